@@ -1,6 +1,5 @@
 using OxyPlot;
 using OxyPlot.Axes;
-using OxyPlot.Pdf;
 using OxyPlot.Series;
 using System;
 using System.IO;
@@ -51,7 +50,6 @@ namespace APsychroChart.ViewModels
                 Color = OxyColors.Black,
                 StrokeThickness = 2,
                 MarkerType = MarkerType.None,
-                Smooth = false
             };
 
             ExhaustSeries = new LineSeries
@@ -59,7 +57,6 @@ namespace APsychroChart.ViewModels
                 Color = OxyColors.Black,
                 StrokeThickness = 2,
                 MarkerType = MarkerType.None,
-                Smooth = false
             };
 
             SupplySeriesStartFinish = new ScatterSeries
@@ -935,67 +932,67 @@ namespace APsychroChart.ViewModels
             // line at x = 1 stops at -15.3845.
             double[] h10_phi = { -62.48202767, -58.99689187, -57.30243454, -51.86734929, -44.25728346, -38.1513055, -31.71888055, -22.67238775, -15.38447074, -10.93168197, -7.683565375, -2.975636904, 0.548964123, 3.653405905, 8.48391297, 12.2175035, 15.28222385, 17.89440142, 19.07199042, 20.17915717, 21.22463286, 22.21560522, 23.15806419, 24.05705561, 24.9168708 };
 
-            // Smooth is turned on so the spline passes through the sparse points without visible
+            // A canonical spline passes through the sparse points without visible
             // kinks. The process series keep straight segments.
             OxyPlot.Series.LineSeries phi10 = new OxyPlot.Series.LineSeries
             {
                 Color = OxyColors.LightGreen,
                 StrokeThickness = 0.5,
-                Smooth = true
+                InterpolationAlgorithm = InterpolationAlgorithms.CanonicalSpline
             };
             OxyPlot.Series.LineSeries phi20 = new OxyPlot.Series.LineSeries
             {
                 Color = OxyColors.LightGreen,
                 StrokeThickness = 0.5,
-                Smooth = true
+                InterpolationAlgorithm = InterpolationAlgorithms.CanonicalSpline
             };
             OxyPlot.Series.LineSeries phi30 = new OxyPlot.Series.LineSeries
             {
                 Color = OxyColors.LightGreen,
                 StrokeThickness = 0.5,
-                Smooth = true
+                InterpolationAlgorithm = InterpolationAlgorithms.CanonicalSpline
             };
             OxyPlot.Series.LineSeries phi40 = new OxyPlot.Series.LineSeries
             {
                 Color = OxyColors.LightGreen,
                 StrokeThickness = 0.5,
-                Smooth = true
+                InterpolationAlgorithm = InterpolationAlgorithms.CanonicalSpline
             };
             OxyPlot.Series.LineSeries phi50 = new OxyPlot.Series.LineSeries
             {
                 Color = OxyColors.LightGreen,
                 StrokeThickness = 0.5,
-                Smooth = true
+                InterpolationAlgorithm = InterpolationAlgorithms.CanonicalSpline
             };
             OxyPlot.Series.LineSeries phi60 = new OxyPlot.Series.LineSeries
             {
                 Color = OxyColors.LightGreen,
                 StrokeThickness = 0.5,
-                Smooth = true
+                InterpolationAlgorithm = InterpolationAlgorithms.CanonicalSpline
             };
             OxyPlot.Series.LineSeries phi70 = new OxyPlot.Series.LineSeries
             {
                 Color = OxyColors.LightGreen,
                 StrokeThickness = 0.5,
-                Smooth = true
+                InterpolationAlgorithm = InterpolationAlgorithms.CanonicalSpline
             };
             OxyPlot.Series.LineSeries phi80 = new OxyPlot.Series.LineSeries
             {
                 Color = OxyColors.LightGreen,
                 StrokeThickness = 0.5,
-                Smooth = true
+                InterpolationAlgorithm = InterpolationAlgorithms.CanonicalSpline
             };
             OxyPlot.Series.LineSeries phi90 = new OxyPlot.Series.LineSeries
             {
                 Color = OxyColors.LightGreen,
                 StrokeThickness = 0.5,
-                Smooth = true
+                InterpolationAlgorithm = InterpolationAlgorithms.CanonicalSpline
             };
             OxyPlot.Series.LineSeries phi100 = new OxyPlot.Series.LineSeries
             {
                 Color = OxyColors.LightGreen,
                 StrokeThickness = 0.5,
-                Smooth = true
+                InterpolationAlgorithm = InterpolationAlgorithms.CanonicalSpline
             };
 
             // A single pass fills all ten curves, which relies on every h array having the same

@@ -1,5 +1,3 @@
-using PdfSharp.Xps.XpsModel;
-
 namespace RalneTec.Classes_etc
 {
     /// <summary>
