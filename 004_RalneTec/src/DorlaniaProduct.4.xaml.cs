@@ -140,10 +140,10 @@ namespace RalneTec
 			// "p00042".
 			switch ((CalculationLevel)Properties.Settings.Default.CalcLevel)
 			{
-				case CalculationLevel.selection:
+				case CalculationLevel.PreSelection:
 					str = "p";
 					break;
-				case CalculationLevel.calculation:
+				case CalculationLevel.Selection:
 					str = "s";
 					break;
 			}
@@ -170,7 +170,7 @@ namespace RalneTec
 			row.Cells[2].ColumnSpan = 2;
 			// The insulation note appears only for hydraulic-and-coil types that are neither a
 			// heater nor isDCW. In every other case the spanning cell stays empty.
-			if (wCoilSupply.CoilDimensions.CoilType == CoilType.hydraulicAndCoil || wCoilSupply.CoilDimensions.CoilType == CoilType.hydraulicAndCoilFull)
+			if (wCoilSupply.CoilDimensions.CoilType == CoilType.M1_CDE || wCoilSupply.CoilDimensions.CoilType == CoilType.M1_CWT)
 			{
 				if (!isWH && !isDCW)
 				{

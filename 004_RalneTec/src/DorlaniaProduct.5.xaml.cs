@@ -212,7 +212,7 @@ namespace RalneTec
             // of their index. The discounted price is at index 4 but in column 5.
             currentRow.Cells[2].ColumnSpan = 2;
 
-            if (fCoilHeater.FreonCoilDimensions.CoilType == CoilType.FCU || fCoilHeater.FreonCoilDimensions.CoilType == CoilType.AHU)
+            if (fCoilHeater.FreonCoilDimensions.CoilType == CoilType.M1_CDE || fCoilHeater.FreonCoilDimensions.CoilType == CoilType.M1_CWT)
             {
                 if (!isDCF)
                 {

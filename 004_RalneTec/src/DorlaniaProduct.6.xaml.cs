@@ -199,10 +199,10 @@ namespace RalneTec
             // Production prints as "p00042". Numbers above 99999 print in full.
             switch ((CalcCoil.States.CalculationLevel)Properties.Settings.Default.CalcLevel)
             {
-                case CalculationLevel.Production:
+                case CalculationLevel.PreSelection:
                     typeOfReference = "p";
                     break;
-                case CalculationLevel.Consultation:
+                case CalculationLevel.Selection:
                     typeOfReference = "s";
                     break;
                 default:
@@ -241,8 +241,8 @@ namespace RalneTec
             row.Cells.Add(new TableCell());
             row.Cells[2].ColumnSpan = 2;     
             
-            if (wCoilSupply.WaterCoilDimensions.CoilType == CoilType.Water_HW ||
-                wCoilSupply.WaterCoilDimensions.CoilType == CoilType.Water_CW)
+            if (wCoilSupply.WaterCoilDimensions.CoilType == CoilType.M1_CDE ||
+                wCoilSupply.WaterCoilDimensions.CoilType == CoilType.M1_CWT)
             {
                 // The insulation note is added only when the coil is water HW or CW and isDCW is
                 // false. Otherwise the spanned cell stays empty.

@@ -642,8 +642,8 @@ namespace RalneTec
             // not allowed. The sketch is redrawn in either case.
             if (inspectSide.SelectedItem == is2)
             {
-                if (coilType == CoilType.DirectExpansion || coilType == CoilType.Cooler ||
-                    coilType == CoilType.Heater || coilType == CoilType.SteamHumidifier)
+                if (coilType == CoilType.M2 || coilType == CoilType.M3 ||
+                    coilType == CoilType.M4 || coilType == CoilType.M5)
                 {
                     okay = false;
                 }

@@ -175,10 +175,10 @@ namespace RalneTec
             // refType empty, and the reference shows digits only.
             switch (Settings.Default.CalcLevel)
             {
-                case (int)CalculationLevel.Premium:
+                case (int)CalculationLevel.PreSelection:
                     refType = "p";
                     break;
-                case (int)CalculationLevel.Solution:
+                case (int)CalculationLevel.Selection:
                     refType = "s";
                     break;
                 default:
@@ -215,7 +215,7 @@ namespace RalneTec
             headerRows.Cells[2].ColumnSpan = 2;
             // The insulation note is shown only for DX or ICE coils when isDCF is false. In every
             // other case the spanned cell stays empty.
-            if (fCoilCooler.FreonCoilDimensions.CoilType == CoilType.DX || fCoilCooler.FreonCoilDimensions.CoilType == CoilType.ICE)
+            if (fCoilCooler.FreonCoilDimensions.CoilType == CoilType.M1_CDE || fCoilCooler.FreonCoilDimensions.CoilType == CoilType.M1_CWT)
             {
                 if (!isDCF)
                 {

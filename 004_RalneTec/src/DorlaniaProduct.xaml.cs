@@ -42,12 +42,12 @@ namespace RalneTec
         ///<summary>
         /// Vandens šildytuvas tiekimo kanale
         ///</summary>       
-        WaterCoil wCoilSupply;
+        CalcCoil.Coils.Water.WaterCoil wCoilSupply;
 
         ///<summary>
         /// Vandens šildytuvas ištraukimo kanale
         ///</summary>
-        WaterCoil wCoilExhaust;
+        CalcCoil.Coils.Water.WaterCoil wCoilExhaust;
 
         ///<summary>
         /// Freoninis oro aušintuvas

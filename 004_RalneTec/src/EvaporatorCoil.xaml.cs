@@ -1095,33 +1095,33 @@ namespace RalneTec
             tableRow.Cells.Add(new TableCell());
             tableRow.Cells[2].ColumnSpan = 2;
            
-            if(coil.CoilDimensions.CoilType == CoilType.DXM1_Insulation && coil.FreonResults.AirVelocity > 2.2 && coil.UsageData.UseFlanges == false)
+            if(coil.CoilDimensions.CoilType == CoilType.M1_CWT && coil.FreonResults.AirVelocity > 2.2 && coil.UsageData.UseFlanges == false)
                 {
                 tableRow.Cells[2].Blocks.Add(new Paragraph(new Run($"{rd["warnDropElimAndInsulation"].ToString()}")));
                 tableRow.Cells[2].Name = "warnDropElimAndInsulation";
                 tableRow.Cells[2].FontStyle = FontStyles.Italic;
                 tableRow.Cells[2].TextAlignment = TextAlignment.Left;
                 }
-            else if(coil.CoilDimensions.CoilType != CoilType.DXM1_Casing_Drop_Elim && coil.FreonResults.AirVelocity > 2.2 && coil.UsageData.UseFlanges == true)
+            else if(coil.CoilDimensions.CoilType != CoilType.M1_CDE && coil.FreonResults.AirVelocity > 2.2 && coil.UsageData.UseFlanges == true)
                 {
                 tableRow.Cells[2].Blocks.Add(new Paragraph(new Run($"{rd["warnDropElimAndSealing"].ToString()}")));
                 tableRow.Cells[2].Name = "warnDropElimAndSealing";
                 tableRow.Cells[2].FontStyle = FontStyles.Italic;
                 tableRow.Cells[2].TextAlignment = TextAlignment.Left;
                 }
-            else if(coil.CoilDimensions.CoilType != CoilType.DXM1_Casing_Drop_Elim && coil.FreonResults.AirVelocity > 2.2 && coil.UsageData.UseFlanges == false)
+            else if(coil.CoilDimensions.CoilType != CoilType.M1_CDE && coil.FreonResults.AirVelocity > 2.2 && coil.UsageData.UseFlanges == false)
                 {
                 tableRow.Cells[2].Blocks.Add(new Paragraph(new Run($"{rd["warnDropElim"].ToString()}")));
                 tableRow.Cells[2].Name = "warnDropElim";
                 tableRow.Cells[2].FontStyle = FontStyles.Italic;
                 }
-            else if(coil.CoilDimensions.CoilType == CoilType.DXM1_Casing_Drop_Elim || coil.CoilDimensions.CoilType == CoilType.DXM1_Insulation)
+            else if(coil.CoilDimensions.CoilType == CoilType.M1_CDE || coil.CoilDimensions.CoilType == CoilType.M1_CWT)
                 {
                 tableRow.Cells[2].Blocks.Add(new Paragraph(new Run($"{rd["repNoteInsulationCW"].ToString()}")));
                 tableRow.Cells[2].Name = "repNoteInsulationCW";
                 tableRow.Cells[2].FontStyle = FontStyles.Italic;
                 }
-            else if(coil.CoilDimensions.CoilType != CoilType.DXM1_Casing_Drop_Elim && coil.UsageData.UseFlanges == true)
+            else if(coil.CoilDimensions.CoilType != CoilType.M1_CDE && coil.UsageData.UseFlanges == true)
                 {
                 tableRow.Cells[2].Blocks.Add(new Paragraph(new Run($"{rd["warnSealing"].ToString()}")));
                 tableRow.Cells[2].Name = "warnSealing";
@@ -1996,7 +1996,7 @@ namespace RalneTec
             double[] hData = new double[0];
             double[] xData = new double[0];
 
-            CommonCoilCalculation.GenerateEvaporatorChart((Evaporator)coil, ref hA, ref xA);
+            CommonCoilCalculation.GenerateEvaporatorChart((Evaporator)coil, out hA, out xA);
             APsychroChart.Calc.GenerateChart(hA, xA, hData, xData);
             Process.Start("h_x_chart.pdf");
             }

@@ -325,7 +325,7 @@ namespace RalneTec
                 InlineUIContainer uiCont = (InlineUIContainer)PPUParagraph.Inlines.First();
                 Viewbox viewBox = (Viewbox)uiCont.Child;
 
-                if (PPUWindow.apump.ValveType == PPUValveType.Akselinis)
+                if (PPUWindow.apump.ValveType == PPUValveType.TwoWayValve)
                 {
                     PPUWindow.DimensionTyping(viewBox, "d0", (string)rd["ppuLegend"]);
                     PPUWindow.DimensionTyping(viewBox, "d1", "1. " + (string)rd["ppu2wayValve"]);
@@ -334,7 +334,7 @@ namespace RalneTec
                     PPUWindow.DimensionTyping(viewBox, "d4", "4. " + (string)rd["ppuBalancValve"]);
                     PPUWindow.DimensionTyping(viewBox, "d5", "5. " + (string)rd["ppuPrimaryPump"]);
                 }
-                else if (PPUWindow.apump.ValveType == PPUValveType.Trieigis)
+                else if (PPUWindow.apump.ValveType == PPUValveType.ThreeWayValve)
                 {
                     PPUWindow.DimensionTyping(viewBox, "d0", (string)rd["ppuLegend"]);
                     PPUWindow.DimensionTyping(viewBox, "d1", "1. " + (string)rd["ppu3wayValve"]);
@@ -347,7 +347,7 @@ namespace RalneTec
                     PPUWindow.DimensionTyping(viewBox, "d8", "8. " + (string)rd["ppuWaterFilter"]);
                     PPUWindow.DimensionTyping(viewBox, "d9", "9. " + (string)rd["ppuPrimaryPump"]);
                 }
-                else if(PPUWindow.apump.ValveType == PPUValveType.Rankinis)
+                else if(PPUWindow.apump.ValveType == PPUValveType.MiniKit)
                 {
                     PPUWindow.DimensionTyping(viewBox, "d0", (string)rd["ppuLegend"]);
                     PPUWindow.DimensionTyping(viewBox, "d1", "1. " + (string)rd["ppuRutulinisRankena"]);

@@ -1110,7 +1110,7 @@ namespace RalneTec
             currentRow.Cells[2].Name = "repSelectionNo";
             var calcMode = string.Empty;
             switch ((CalculationLevel)Settings.Default.CalcLevel) {
-                case CalculationLevel.Presumed:
+                case CalculationLevel.PreSelection:
                     calcMode = "p";
                     break;
                 case CalculationLevel.Selection:
@@ -2071,8 +2071,8 @@ namespace RalneTec
             double[] heatPointsTemp = new double[0];
             double[] coolPoints = new double[0];
             double[] coolPointsTemp = new double[0];
-            CommonCoilCalculation.GenerateHeatingCoilChartPoints(coilHeater, ref heatPoints, ref heatPointsTemp);
-            CommonCoilCalculation.GenerateEvaporatorChart(coilCooler, ref coolPoints, ref coolPointsTemp);
+            CommonCoilCalculation.GenerateHeatingCoilChartPoints(coilHeater, out heatPoints, out heatPointsTemp);
+            CommonCoilCalculation.GenerateEvaporatorChart(coilCooler, out coolPoints, out coolPointsTemp);
            
             //Exporting chart data to .pdf file
             Calc.GenerateChart(heatPoints, heatPointsTemp, coolPoints, coolPointsTemp);

@@ -169,10 +169,10 @@ namespace RalneTec
             {
                 // The calculation level only adds a one-letter prefix; any other level leaves mark
                 // empty.
-                case (int)CalculationLevel.Prophetic:
+                case (int)CalculationLevel.PreSelection:
                     mark = "p";
                     break;
-                case (int)CalculationLevel.Service:
+                case (int)CalculationLevel.Selection:
                     mark = "s";
                     break;
             }

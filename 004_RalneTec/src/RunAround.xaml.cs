@@ -55,7 +55,7 @@ namespace RalneTec
         }
 
         private CalcCoil.Coils.Glycol.RunAround RunAroundSystem;
-        private WaterCoil coilSupply, coilExhaust;
+        private CalcCoil.Coils.Water.WaterCoil coilSupply, coilExhaust;
         public FlowDocument FlowDocument;
 
         #region EXPANDERIU_FUNKCIJOS
@@ -427,7 +427,7 @@ namespace RalneTec
                     minCircuitsSupply, atmPressure, 250000, 
                     waterInTemp.SelectedIndex == 1 ? (double?)waterInputTemp : null, waterFlowRateSelectedOption == 1 ? waterFlowOutputTemp : 0,
                     (GlycolType)fluidTypeValueSelected, glycolPercentageSelected, false,
-                    (InspectionSide)inspSideSupply, ReserveType.NORMAL, 0, coilNames, relHumPriority, isBypass,
+                    (InspectionSide)inspSideSupply, ReserveType.Off, 0, coilNames, relHumPriority, isBypass,
                     (CalculationLevel)Properties.Settings.Default.CalcLevel, Properties.Settings.Default.HeatCorrection,
                     IsCheckVibration: false, ReturnFlowTempSensor.NEW_WATER);
 
@@ -467,7 +467,7 @@ namespace RalneTec
                     minCircuitsExhaust, atmPressure, 250000,
                     waterInTemp.SelectedIndex == 1 ? (double?)waterInputTemp : null, waterFlowRateSelectedOption == 1 ? waterFlowOutputTemp : 0,
                     (GlycolType)fluidTypeValueSelected, glycolPercentageSelected, false,
-                    (InspectionSide)inspSideExhaust, ReserveType.NORMAL, 0, coilNames, relHumPriority, isBypass,
+                    (InspectionSide)inspSideExhaust, ReserveType.Off, 0, coilNames, relHumPriority, isBypass,
                     (CalculationLevel)Properties.Settings.Default.CalcLevel, Properties.Settings.Default.HeatCorrection,
                     IsCheckVibration: false, ReturnFlowTempSensor.NEW_WATER);
                 // class instance

@@ -1435,7 +1435,7 @@ namespace RalneTec
             string prefix = string.Empty;
             switch ((CalculationLevel)(Properties.Settings.Default.CalcLevel))
             {
-                case CalculationLevel.Primary:
+                case CalculationLevel.PreSelection:
                     prefix = "p";
                     break;
                 case CalculationLevel.Selection:
@@ -1481,7 +1481,7 @@ namespace RalneTec
             currentRow.Cells.Add(new TableCell());
             currentRow.Cells[2].ColumnSpan = 2;
 
-            if (coil.CoilDimensions.CoilType == CoilType.WithNozzle && !isHeater &&
+            if (coil.CoilDimensions.CoilType == CoilType.M1_CWT && !isHeater &&
                 coil.WaterResults.AirVelocity > 2.2 && !coil.UsageData.UseFlanges)
             {
                 currentRow.Cells[2].Blocks.Add(
@@ -1490,7 +1490,7 @@ namespace RalneTec
                 currentRow.Cells[2].FontStyle = FontStyles.Italic;
                 currentRow.Cells[2].TextAlignment = TextAlignment.Left;
             }
-            else if (coil.CoilDimensions.CoilType != CoilType.WithNozzleInLength && !isHeater &&
+            else if (coil.CoilDimensions.CoilType != CoilType.M1_CDE && !isHeater &&
                      coil.WaterResults.AirVelocity > 2.2 && coil.UsageData.UseFlanges)
             {
                 currentRow.Cells[2].Blocks.Add(
@@ -1499,7 +1499,7 @@ namespace RalneTec
                 currentRow.Cells[2].FontStyle = FontStyles.Italic;
                 currentRow.Cells[2].TextAlignment = TextAlignment.Left;
             }
-            else if (coil.CoilDimensions.CoilType != CoilType.WithNozzleInLength && !isHeater &&
+            else if (coil.CoilDimensions.CoilType != CoilType.M1_CDE && !isHeater &&
                      coil.WaterResults.AirVelocity > 2.2 && !coil.UsageData.UseFlanges)
             {
                 currentRow.Cells[2].Blocks.Add(new Paragraph(new Run(dict["warnDropElim"].ToString())));
@@ -1508,14 +1508,14 @@ namespace RalneTec
             }
             else
             {
-                if ((coil.CoilDimensions.CoilType == CoilType.WithNozzleInLength ||
-                    coil.CoilDimensions.CoilType == CoilType.WithNozzle) && isHeater == false)
+                if ((coil.CoilDimensions.CoilType == CoilType.M1_CDE ||
+                    coil.CoilDimensions.CoilType == CoilType.M1_CWT) && isHeater == false)
                 {
                     currentRow.Cells[2].Blocks.Add(new Paragraph(new Run(dict["repNoteInsulationCW"].ToString())));
                     currentRow.Cells[2].Name = "repNoteInsulationCW";
                     currentRow.Cells[2].FontStyle = FontStyles.Italic;
                 }
-                else if (coil.CoilDimensions.CoilType != CoilType.WithNozzleInLength && coil.UsageData.UseFlanges)
+                else if (coil.CoilDimensions.CoilType != CoilType.M1_CDE && coil.UsageData.UseFlanges)
                 {
                     currentRow.Cells[2].Blocks.Add(new Paragraph(new Run(dict["warnSealing"].ToString())));
                     currentRow.Cells[2].Name = "warnSealing";
@@ -2856,11 +2856,11 @@ namespace RalneTec
             // configuration.
             if (coil.WaterCoilDimensions.HeaderCount == 2)
             {
-                headerConfig = RefrigerantStepsConfiguration.AccordingToHeaderCount;
+                headerConfig = RefrigerantStepsConfiguration.TwoStepsWithTopAndBottomHeaders;
             }
             else
             {
-                headerConfig = RefrigerantStepsConfiguration.AccordingToTubeCount;
+                headerConfig = RefrigerantStepsConfiguration.OneStepWithOneHeader;
             }
 
             fr = new FactoryReport(coil.WaterResults.CoilNomenclature, headerConfig,
@@ -3020,11 +3020,11 @@ namespace RalneTec
             // successful calculation.
             if (coil is CalcCoil.Coils.Water.WaterCooler)
             {
-                CommonCoilCalculation.GenerateWaterCoolerChartPoints(coil, ref chartPointsDb, ref chartPointsHx);
+                CommonCoilCalculation.GenerateWaterCoolerChartPoints(coil, out chartPointsDb, out chartPointsHx);
             }
             else
             {
-                CommonCoilCalculation.GenerateHeatingCoilChartPoints(coil, ref chartPointsDb, ref chartPointsHx);
+                CommonCoilCalculation.GenerateHeatingCoilChartPoints(coil, out chartPointsDb, out chartPointsHx);
             }
 
             APsychroChart.Calc.GenerateChart(chartPointsDb, chartPointsHx, process, point);

@@ -1396,10 +1396,10 @@ namespace RalneTec
             string calcPrefix = string.Empty;
             switch ((CalculationLevel)RalneTec.Properties.Settings.Default.CalcLevel)
             {
-                case CalculationLevel.Preliminary:
+                case CalculationLevel.PreSelection:
                     calcPrefix = "p";
                     break;
-                case CalculationLevel.Standard:
+                case CalculationLevel.Selection:
                     calcPrefix = "s";
                     break;
             }
@@ -2408,7 +2408,7 @@ namespace RalneTec
             // are generated.
             double[] tin = new double[0], win = new double[0], nt = new double[0], nk = new double[0];
 
-            CommonCoilCalculation.GenerateHeatingCoilChartPoints(this.coil, ref tin, ref win);
+            CommonCoilCalculation.GenerateHeatingCoilChartPoints(this.coil, out tin, out win);
 
             Calc.GenerateChart(tin, win, nt, nk);
 

@@ -11,6 +11,7 @@ using System.Windows.Media;
 using System.Windows.Xps.Packaging;
 using System.Xml;
 using CalcCoil;
+using States = CalcCoil.States;
 
 namespace RalneTec.Classes_etc
 {
@@ -211,7 +212,7 @@ namespace RalneTec.Classes_etc
                 // Fin count is floor(L/pitch)-1. For example 1000/2.5 gives 399.
                 korio_foliumuSkaicius = (int)(Math.Floor(finnedLength / finPitch) - 1);
                 foliumuSvoris = finnedHeight * 27.56833333333333 * rowsNumber * korio_foliumuSkaicius * 0.000001;
-                finsThickness = CommonCoilCalculation.FinsAlThickness((geomType == "G1") ? States.GeometryType.Ribota : States.GeometryType.Lygi, finPitch, int.Parse(foilType), false);
+                finsThickness = CommonCoilCalculation.FinsAlThickness((geomType == "G1") ? States.GeometryType.G1 : States.GeometryType.G2, finPitch, int.Parse(foilType), false);
             }
             double korio_plieninesSkardos_svoris = Math.Round(1.05 * foliumuSvoris * finsThickness * 0.001 * 2720, 2, MidpointRounding.AwayFromZero);
             string plokStkMatoma1 = "Plokštelių sk.: " + korio_foliumuSkaicius.ToString() + "; atstumas tarp pl.: " + finPitch.ToString() + " mm";

@@ -1,0 +1,7 @@
+namespace CalcCoil.Dimensions
+{
+    /// <summary>Header (manifold) sizes of a water coil, handed to the circuiting window.</summary>
+    public class ManifoldDimensions
+    {
+    }
+}
