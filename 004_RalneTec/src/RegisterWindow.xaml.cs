@@ -12,7 +12,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using RalneTec.Classes_etc;
-using Elysium.Controls;
 using Task = System.Threading.Tasks.Task;
 
 namespace RalneTec

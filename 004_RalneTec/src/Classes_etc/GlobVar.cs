@@ -43,7 +43,7 @@ namespace RalneTec.Classes_etc
         {
             try
             {
-                MySqlConnection conn = new MySqlConnection("server=192.168.10.18; uid=coil;password=DB_PASSWORD_PLACEHOLDER;database=DorlaniaCoil;Connection Timeout=5");
+                MySqlConnection conn = new MySqlConnection("server=" + Properties.Settings.Default.MySqlServer + "; uid=coil;password=DB_PASSWORD_PLACEHOLDER;database=DorlaniaCoil;Connection Timeout=5");
                 conn.Open();
                 conn.Close();
                 IsLocal = true;

@@ -74,5 +74,14 @@ namespace RalneTec.Properties
             get { return (string)this["Profile"]; }
             set { this["Profile"] = value; }
         }
+
+        /// <summary>Address of the office MySQL server that GlobVar.Vietiniai probes.</summary>
+        [System.Configuration.UserScopedSetting]
+        [System.Configuration.DefaultSettingValue("127.0.0.1")]
+        public string MySqlServer
+        {
+            get { return (string)this["MySqlServer"]; }
+            set { this["MySqlServer"] = value; }
+        }
     }
 }
