@@ -18,7 +18,6 @@ using CalcCoil.Dimensions;
 using CalcCoil.Validation;
 using CoilRes;
 using Elysium;
-using Elysium.Controls;
 
 namespace RalneTec
 {

@@ -10,16 +10,10 @@ using System.Windows.Xps.Packaging;
 using System.Windows.Xps;
 using System.IO.Packaging;
 using System.Xml;
-using ProcessVentilation;
 using CalcCoil;
 using CalcCoil.States;
 using RalneTec.Classes_etc;
 using CalcCoil.Dimensions;
-using MServices.SupportProps;
-using ProcessVentilation.VentUnitComponents.RunAroundCoil;
-using ProcessVentilation.VentUnitComponents.Components;
-using ProcessVentilation.SupportClasses;
-using ProcessVentilation.VentUnitComponents.RunAroundCoil.Classes_etc;
 
 namespace RalneTec
 {

@@ -14,21 +14,10 @@ using RalneTec.Properties;
 using RalneTec.Classes_etc;
 using System.Windows.Markup;
 using Elysium.Controls;
-using PdfSharp.Drawing;
-using PdfSharp.Pdf;
-using RalneTec.DataService;
-using ArmsImport.Data;
-using ArmsImport;
 using System.Windows.Threading;
-using RalneTec.NomenclatureData;
 using APsychroChart;
 using System.Runtime.Serialization;
 using System.Windows.Media.TextFormatting;
-using RalneTec.Windows;
-using CalcCoil.Calcualtion.FinPitch;
-using RalneTecDataLibrary;
-using ReportService;
-using ArmsImport.Work_Orders;
 
 namespace RalneTec
 {

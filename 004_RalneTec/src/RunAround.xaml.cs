@@ -9,10 +9,8 @@ using System.Xml.Serialization;
 using CalcCoil;
 using CalcCoil.Coils.Water;
 using CalcCoil.Dimensions;
-using CalcCoil.Interfaces;
 using CalcCoil.States;
 using CoilRes;
-using CalcCoil.Coils.Glycol;
 
 namespace RalneTec
 {
@@ -55,7 +53,7 @@ namespace RalneTec
         }
 
         private CalcCoil.Coils.Glycol.RunAround RunAroundSystem;
-        private WaterCoil coilSupply, coilExhaust;
+        private CalcCoil.Coils.Water.WaterCoil coilSupply, coilExhaust;
         public FlowDocument FlowDocument;
 
         #region EXPANDERIU_FUNKCIJOS
