@@ -87,7 +87,9 @@ namespace RalneTec
             waterOutTempValue.Text = tempout.ToString();
             waterOutTempValue.IsEnabled = false;
 
-            fluidTypeValue.SelectedIndex = glygoltype;
+            // GlycolType 0 water, 1-2 ethylene and 3-4 propylene glycol (vol/mass %) map to this
+            // window's 3-item fluid list; the other fluids have none and leave no selection.
+            fluidTypeValue.SelectedIndex = glygoltype <= 4 ? (glygoltype + 1) / 2 : -1;
             fluidTypeValue.IsEnabled = false;
 
 
