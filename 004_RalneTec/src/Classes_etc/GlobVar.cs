@@ -22,7 +22,7 @@ namespace RalneTec.Classes_etc
             string circuitNameComplete = RowsNumber.ToString() + "R" + TubesPerHeight.ToString() + "T" + TotalCircuits.ToString() + "C";
             Directory.SetCurrentDirectory(Path.GetDirectoryName(Assembly.GetEntryAssembly().Location));
 
-            SQLiteConnection sqliteCon = new SQLiteConnection("data source=CircSol;Password=DB_PASSWORD_PLACEHOLDER");
+            SQLiteConnection sqliteCon = new SQLiteConnection("data source=CircSol");
             sqliteCon.Open();
 
             string command = "SELECT * FROM CircuitsToExport WHERE CircName = @circName";
