@@ -94,8 +94,9 @@ namespace CalcCoil
             SelectedValve = ValveType == PPUValveType.TwoWayValve ? valve.TwoWayName : valve.ThreeWayName;
             SelectedActuator = valve.Actuator.Name;
 
-            // The coil loop: coil, valve and the unit's own fittings.
-            SecCircuitPD = coilPD + FinalValvePD + unitPD;
+            // The coil loop: coil, valve and the unit's own fittings. The 2-way report shows it as the
+            // coil's loss next to the valve's, so there it leaves the valve out.
+            SecCircuitPD = coilPD + unitPD + (ValveType == PPUValveType.TwoWayValve ? 0 : FinalValvePD);
 
             double price = 0, mass = 0;
             PPUParts.AddParts(package, size, ref price, ref mass);
@@ -122,7 +123,7 @@ namespace CalcCoil
             }
             else
             {
-                PrimCircPD = pipesPD + SecCircuitPD;
+                PrimCircPD = pipesPD + coilPD + unitPD + FinalValvePD;
                 PumpFullCode = "";
                 PumpType = "";
             }
@@ -168,7 +169,7 @@ namespace CalcCoil
         public string PumpFullCode { get; private set; }
         public string PumpType { get; private set; }
         public PPUValveType ValveType { get; private set; }
-        /// <summary>Coil loop pressure drop (coil, valve, unit), kPa; the circulation pump's duty head.</summary>
+        /// <summary>Coil loop pressure drop (coil, valve but for the 2-way unit, fittings), kPa; the circulation pump's duty head.</summary>
         public double SecCircuitPD { get; private set; }
         /// <summary>Safety valve opening pressure, kPa (3-way unit only).</summary>
         public double SafetyOnPressure { get; private set; }
