@@ -178,6 +178,9 @@ namespace CircuitsSolver
                             int circ = naujamatrica.Matrix[naujiXY[0], naujiXY[1]].c; 
                             int panaudotakeliu = TubesPerCircuit.Take(circ).Sum() - circ;
                             double naujosTotalCounterRate = naujamatrica.TotalCounterRate.Sum();
+                            // The worse stored routing is removed after the parallel scan, not while
+                            // other iterations still index the list.
+                            int pasalinti = -1;
 
                             // Only TarpinesMatricos indices 0 to Count-2 are compared, because the
                             // exclusive upper bound is Count - 1. An entry matches when it has
@@ -200,11 +203,13 @@ namespace CircuitsSolver
                                     if (naujosTotalCounterRate > sarVertTai)
                                     {
                                         didesnis = true;
-                                        TarpinesMatricos.Remove(matrix);
+                                        pasalinti = i;
                                     }
                                     state.Break();
                                 }
                             });
+                            if (pasalinti >= 0)
+                                TarpinesMatricos.RemoveAt(pasalinti);
 
                             // A new partial routing continues only if no stored routing reached
                             // the same point, or if it beats the one that did. This is the pruning

@@ -1,7 +1,10 @@
 using System;
+using System.Linq;
 using CalcCoil;
+using CalcCoil.Coils.Water;
+using CircuitsSolver;
 using CalcCoil.Dimensions;
-using CalcCoil.States;
+using States = CalcCoil.States;
 using Xunit;
 
 namespace RalneTec.Tests.CalcCoil
@@ -41,11 +44,90 @@ namespace RalneTec.Tests.CalcCoil
         [Fact]
         public void FourRowPlainFinCoilHasTypicalAirSide()
         {
-            var air = FinnedTube.Air(new GeometryData(GeometryType.G1), 2.5, 0.12, 4, 2.5, 20, 1.2);
+            var air = FinnedTube.Air(new GeometryData(States.GeometryType.G1), 2.5, 0.12, 4, 2.5, 20, 1.2);
             Assert.InRange(air.HeatTransferCoefficient, 45, 80);
             Assert.InRange(air.FinEfficiency, 0.7, 0.9);
             Assert.InRange(air.DryPressureDrop, 40, 90);
             Assert.True(air.WetPressureDrop > air.DryPressureDrop);
+        }
+    
+        [Fact]
+        public void CircuitListsAndTubeSplit()
+        {
+            var info = CommonCoilCalculation.HydraulicWaterCircuits(3, 5);
+            Assert.Equal(new[] { 1, 2, 3, 4, 5 }, info.TotalCircuits);
+            Assert.Equal(new[] { 4, 4, 4, 3 }, CommonCoilCalculation.TubesPerCircuits(info, 4, 3));
+            // One row: every circuit needs a hairpin of two tubes.
+            Assert.Equal(new[] { 1, 2 }, CommonCoilCalculation.HydraulicWaterCircuits(1, 5).TotalCircuits);
+            Assert.Throws<ArgumentOutOfRangeException>(() => CommonCoilCalculation.TubesPerCircuits(info, 6, 3));
+            Assert.Equal(new[] { 4, 8, 16, 20 }, CommonCoilCalculation.HydraulicCircuits(4, 20, 4));
+            Assert.Empty(CommonCoilCalculation.HydraulicCircuits(1, 5, 4));
+        }
+
+        [Fact]
+        public void SolvedLayoutsHoldEachCircuitsTubesOnce()
+        {
+            var serial = new CircSolver(3, 4, 3, 0);
+            serial.Solve();
+            AssertCircuits(serial.GerosMatricos.Single(), serial.TubesPerCircuit);
+            var parallel = new CircSolverParallel(4, 20, 10, 0);
+            parallel.Solve();
+            AssertCircuits(parallel.GerosMatricos.Single(), parallel.TubesPerCircuit);
+        }
+
+        private static void AssertCircuits(CoilTube[,] matrix, int[] tubesPerCircuit)
+        {
+            var tubes = matrix.Cast<CoilTube>().Where(t => t.c != -1).ToList();
+            for (int c = 1; c <= tubesPerCircuit.Length; c++)
+                Assert.Equal(Enumerable.Range(1, tubesPerCircuit[c - 1]), tubes.Where(t => t.c == c).Select(t => t.p).OrderBy(p => p));
+            Assert.Equal(tubes.Count, tubesPerCircuit.Sum());
+        }
+
+        [Fact]
+        public void StandardHeightsSnapToFlangesAndFinnedHeights()
+        {
+            int[] finned = Enumerable.Range(0, 48).Select(i => 180 + 30 * i).ToArray();
+            Assert.Equal(680, CoilDimensions.GetOverallHeightSelected(685, finned));
+            Assert.Equal(40, CoilDimensions.GetFlangeSelected(685, finned));
+            Assert.Equal(600, CoilDimensions.GetFinnedHeight(680, 40, 40));
+            Assert.Equal(600, CoilDimensions.GetFinnedHeight(610, finned));
+            Assert.Equal(180, CoilDimensions.GetFinnedHeight(100, finned));
+        }
+
+        [Fact]
+        public void ChartPathsOfHeaterAndDehumidifyingCooler()
+        {
+            var heater = new WaterHeater();
+            heater.SetInputData(Input(5, 80, 30, null, 70, 50), Usage(), Dimensions());
+            CommonCoilCalculation.GenerateHeatingCoilChartPoints(heater, out double[] x, out double[] h);
+            Assert.Equal(2, x.Length);
+            Assert.Equal(x[0], x[1], 9);
+            Assert.Equal(MoistAir.Enthalpy(30, x[1] / 1000), h[1], 9);
+
+            var cooler = new WaterCooler();
+            cooler.SetInputData(Input(28, 50, 14, 95, 7, 12), Usage(), Dimensions());
+            CommonCoilCalculation.GenerateWaterCoolerChartPoints(cooler, out x, out h);
+            Assert.Equal(x.Length, h.Length);
+            Assert.True(x.Length > 2);
+            Assert.Equal(MoistAir.HumidityRatio(14, 95, 101325) * 1000, x.Last(), 9);
+            // Leaves the inlet almost at constant x (dry end), then dehumidifies toward the dew point.
+            Assert.True(x[0] - x[1] < (x[0] - x.Last()) / x.Length);
+        }
+
+        private static States.InputData Input(double tIn, double rhIn, double tOut, double? rhOut, double wIn, double wOut)
+        {
+            return new States.InputData(new States.AirParameters(rhIn, tIn), new States.AirParameters(rhOut, tOut),
+                new States.WaterParameters(wIn), new States.WaterParameters(wOut));
+        }
+
+        private static States.UsageDataWater Usage()
+        {
+            return new States.UsageDataWater(3000, 7, 0, null, 0, 0, 0, 101325, 250000, null, 0, States.GlycolType.Water, 0, false);
+        }
+
+        private static WaterCoilDimensions Dimensions()
+        {
+            return new WaterCoilDimensions(States.GeometryType.G1, 2.5, 600, 1000, 0, 0, 0, 0, States.CoilType.M1, 0, 0, 0);
         }
     }
 }

@@ -1,4 +1,4 @@
-using System;
+using System.Linq;
 using CalcCoil.States;
 
 namespace CalcCoil.Dimensions
@@ -48,28 +48,41 @@ namespace CalcCoil.Dimensions
         public double TotalSurfaceArea { get; internal set; }
         public int TubesNumberPerHeight { get; internal set; }
 
-        /// <summary>Top/bottom flange (mm) that goes with an entered overall height.</summary>
+        /// <summary>Standard top/bottom flanges, mm.</summary>
+        private static readonly int[] StandardFlanges = { 20, 30, 40, 50, 60 };
+
+        /// <summary>
+        /// Top/bottom flange (mm) that goes with an entered overall height: the smallest standard flange that leaves a
+        /// standard finned height in the (snapped) overall height.
+        /// </summary>
         public static int GetFlangeSelected(int height, int[] finnedHeights)
         {
-            throw new NotImplementedException(); // calccoil-core phase 2
+            int overall = GetOverallHeightSelected(height, finnedHeights);
+            return StandardFlanges.First(f => finnedHeights.Contains(overall - 2 * f));
         }
 
-        /// <summary>Snaps an entered overall height to a standard overall height.</summary>
+        /// <summary>
+        /// Snaps an entered overall height to a standard overall height (a standard finned height plus two standard
+        /// flanges): the largest one not above the entered height, or the smallest one.
+        /// </summary>
         public static int GetOverallHeightSelected(int height, int[] finnedHeights)
         {
-            throw new NotImplementedException(); // calccoil-core phase 2
+            var overall = finnedHeights.SelectMany(fh => StandardFlanges.Select(f => fh + 2 * f)).ToList();
+            var below = overall.Where(o => o <= height).ToList();
+            return below.Count > 0 ? below.Max() : overall.Min();
         }
 
-        /// <summary>Finned height = overall height - flanges.</summary>
+        /// <summary>Finned height = overall height - top flange - bottom flange.</summary>
         public static int GetFinnedHeight(int overallHeight, int topFlange, int bottomFlange)
         {
-            throw new NotImplementedException(); // calccoil-core phase 2
+            return overallHeight - topFlange - bottomFlange;
         }
 
-        /// <summary>Snaps an entered finned height to the standard list.</summary>
+        /// <summary>Snaps an entered finned height to the standard list: the largest not above it, or the smallest.</summary>
         public static int GetFinnedHeight(int finnedHeight, int[] finnedHeights)
         {
-            throw new NotImplementedException(); // calccoil-core phase 2
+            var below = finnedHeights.Where(fh => fh <= finnedHeight).ToList();
+            return below.Count > 0 ? below.Max() : finnedHeights.Min();
         }
     }
 }
