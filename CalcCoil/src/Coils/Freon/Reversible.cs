@@ -1,8 +1,9 @@
-using System;
-
 namespace CalcCoil.Coils.Freon
 {
-    /// <summary>A reversible DX coil: one geometry calculated in cooling (evaporator) and heating (condenser) mode.</summary>
+    /// <summary>
+    /// A reversible DX coil: one geometry calculated in cooling (evaporator) and heating (condenser) mode.
+    /// The rows and circuits are the smallest that meet both duties within both refrigerant limits.
+    /// </summary>
     public class Reversible
     {
         public Evaporator Cooler { get; private set; }
@@ -14,10 +15,16 @@ namespace CalcCoil.Coils.Freon
             Heater = heater;
         }
 
-        /// <summary>Calculates both modes together.</summary>
+        /// <summary>Calculates both modes together; each coil's error info and results are set as after its own Calculate().</summary>
         public void Calculate()
         {
-            throw new NotImplementedException(); // owner: branch freon
+            if (Cooler.ErrorInfo.ErrorCode != 0 || Heater.ErrorInfo.ErrorCode != 0)
+                return;
+            if (!Cooler.Prepare() || !Heater.Prepare())
+                return;
+            FreonCoil.Rating rating = FreonCoil.Select(new FreonCoil[] { Cooler, Heater });
+            if (rating != null)
+                Cooler.Fill(rating);
         }
     }
 }
