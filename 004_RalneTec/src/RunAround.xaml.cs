@@ -9,10 +9,8 @@ using System.Xml.Serialization;
 using CalcCoil;
 using CalcCoil.Coils.Water;
 using CalcCoil.Dimensions;
-using CalcCoil.Interfaces;
 using CalcCoil.States;
 using CoilRes;
-using CalcCoil.Coils.Glycol;
 
 namespace RalneTec
 {
