@@ -30,7 +30,6 @@ namespace CalcCoil.Coils.Freon
         private static readonly double[] HeaderSizes = { 12, 16, 22, 28, 35, 42, 54, 64, 76.1 };
 
         internal const int MaxRows = 12;
-        private const double RowPitch = 0.026, TubePitch = 0.030;
         private const double HeaderSideCasing = 100, BendSideCasing = 40;
         /// <summary>Velocity limits that size the headers, m/s (vapour and liquid).</summary>
         private const double VapourHeaderVelocity = 15, LiquidHeaderVelocity = 1.0;
@@ -159,6 +158,8 @@ namespace CalcCoil.Coils.Freon
         private int _tubesPerHeight, _steps;
         private double _finnedHeight, _finnedLength; // m
         private double _do, _di; // tube outer and inner diameter, m
+        private GeometryData _geometry;
+        private double _finThickness; // mm
 
         /// <summary>Completes the finned sizes and the cycle; false (with ErrorInfo set) when they do not fit.</summary>
         internal bool Prepare()
@@ -186,9 +187,10 @@ namespace CalcCoil.Coils.Freon
             _steps = layout < StepCounts.Length ? StepCounts[layout] : 1;
             _finnedHeight = d.FinnedHeight * 0.001;
             _finnedLength = d.FinnedLength * 0.001;
-            bool g1 = d.GeometryType != GeometryType.G2;
-            _do = g1 ? 0.00952 : 0.0127;
-            _di = _do - 2 * (g1 ? 0.0004 : 0.0005);
+            _geometry = new GeometryData(d.GeometryType);
+            _finThickness = CommonCoilCalculation.FinsAlThickness(d.GeometryType, d.FinPitch, d.FinCoating, false);
+            _do = _geometry.TubeOuterDiameter * 0.001;
+            _di = _geometry.TubeInnerDiameter * 0.001;
             Cycle = RefrigerationCycle.Calculate(u.RefrigerantType, u.EvaporationTemperature, u.CondensingTemperature,
                 u.HotGasTemperature, u.Subcooling, u.Superheat, Cooling);
             return true;
@@ -255,8 +257,13 @@ namespace CalcCoil.Coils.Freon
 
             int tubes = rows * _tubesPerHeight;
             double tubesPerCircuit = (double)tubes / circuits;
-            AirSide air = AirSide.Of(d.GeometryType, d.FinPitch, _do, rows, _finnedHeight, _finnedLength, u.AirVolFlowrate / 3600);
-            double innerArea = Math.PI * _di * _finnedLength * tubes;
+            double faceArea = FinnedTube.FaceArea(d.FinnedHeight, d.FinnedLength);
+            double faceVelocity = FinnedTube.FaceVelocity(u.AirVolFlowrate, d.FinnedHeight, d.FinnedLength);
+            FinnedTube.AirSide air = FinnedTube.Air(_geometry, d.FinPitch, _finThickness, rows, faceVelocity, tIn, rho);
+            double outerArea = FinnedTube.OuterAreaPerFaceArea(_geometry, d.FinPitch, _finThickness, rows) * faceArea;
+            double innerArea = FinnedTube.InnerAreaPerFaceArea(_geometry, rows) * faceArea;
+            double finShare = air.FinEfficiency < 1 ? (1 - air.SurfaceEfficiency) / (1 - air.FinEfficiency) : 0;
+            double ho = air.HeatTransferCoefficient;
             double flowArea = Math.PI * _di * _di / 4;
             double circuitLength = tubesPerCircuit * (_finnedLength + 30 * _di);
 
@@ -265,12 +272,12 @@ namespace CalcCoil.Coils.Freon
             double dh = Cooling ? Cycle.Point61.Enthalpy - Cycle.Point5.Enthalpy : Cycle.Point2.Enthalpy - Cycle.Point4.Enthalpy;
             double correction = u.HeatTransferCorrection;
 
-            double q = 0, hi = 3000, mRef = 0, g = 0, qSens = 0, xOut = xIn, ntu = 0;
+            double q = 0, hi = 3000, mRef = 0, g = 0, xOut = xIn, ntu = 0;
             for (int it = 0; it < 30; it++)
             {
-                double uaDry = correction / (1 / (hi * innerArea) + 1 / (air.Efficiency(air.Htc) * air.Htc * air.OuterArea));
+                double uaDry = correction / (1 / (hi * innerArea) + 1 / (air.SurfaceEfficiency * ho * outerArea));
                 ntu = uaDry / (mAir * cpAir);
-                double qNew = mAir * cpAir * Math.Abs(tIn - tSat) * (1 - Math.Exp(-ntu));
+                double qNew = mAir * cpAir * Math.Abs(tIn - tSat) * FinnedTube.EffectivenessCrossCounterflow(ntu, 0, rows, true);
                 xOut = xIn;
                 if (Cooling)
                 {
@@ -278,17 +285,16 @@ namespace CalcCoil.Coils.Freon
                     double hsRef = MoistAir.Enthalpy(tSat, MoistAir.HumidityRatio(tSat, 100, p));
                     double cpSat = (MoistAir.Enthalpy(tSat + 0.5, MoistAir.HumidityRatio(tSat + 0.5, 100, p))
                         - MoistAir.Enthalpy(tSat - 0.5, MoistAir.HumidityRatio(tSat - 0.5, 100, p))) * 1000;
-                    double hoWet = air.Htc * cpSat / cpAir;
-                    double etaWet = air.Efficiency(hoWet);
-                    double uaWet = correction / (cpSat / (hi * innerArea) + cpAir / (etaWet * air.Htc * air.OuterArea));
+                    double etaWet = 1 - finShare * (1 - FinnedTube.FinEfficiency(_geometry, _finThickness, ho * cpSat / cpAir));
+                    double uaWet = correction / (cpSat / (hi * innerArea) + cpAir / (etaWet * ho * outerArea));
                     double ntuWet = uaWet / mAir;
-                    double qWet = mAir * (hIn - hsRef) * 1000 * (1 - Math.Exp(-ntuWet));
+                    double qWet = mAir * (hIn - hsRef) * 1000 * FinnedTube.EffectivenessCrossCounterflow(ntuWet, 0, rows, true);
                     if (qWet > qNew)
                     {
                         qNew = qWet;
                         ntu = ntuWet;
                         // Outlet state on the line towards the effective surface state.
-                        double ntuAir = etaWet * air.Htc * air.OuterArea * correction / (mAir * cpAir);
+                        double ntuAir = etaWet * ho * outerArea * correction / (mAir * cpAir);
                         double hOutWet = hIn - qWet / mAir / 1000;
                         double hSurface = hIn - (hIn - hOutWet) / (1 - Math.Exp(-ntuAir));
                         double tSurface = SaturationTemperatureAt(hSurface, p);
@@ -320,10 +326,10 @@ namespace CalcCoil.Coils.Freon
             double tVapour = Cooling ? Cycle.Point61.Temperature : Cycle.Point2.Temperature;
             double pVapour = Cooling ? Cycle.Point61.Pressure : Cycle.Point2.Pressure;
             rating.FreonVelocity = g / r.VapourDensity(tVapour, pVapour);
-            rating.AirVelocity = air.FaceVelocity;
+            rating.AirVelocity = faceVelocity;
             rating.AirDryPressureDrop = air.DryPressureDrop;
             rating.AirWetPressureDrop = Cooling && xOut < xIn ? air.WetPressureDrop : air.DryPressureDrop;
-            rating.OuterArea = air.OuterArea;
+            rating.OuterArea = outerArea;
             rating.InnerVolume = flowArea * _finnedLength * tubes;
 
             double maxDp = u.MaxFreonPressureDrop > 0 ? u.MaxFreonPressureDrop : (u.MaxFreonVelocity > 0 ? double.MaxValue : DefaultPressureDrop);
@@ -410,7 +416,7 @@ namespace CalcCoil.Coils.Freon
         private void FillSizes(int rows, int[] stepCircuits, double mRef, double outerArea)
         {
             FreonCoilDimensions d = FreonCoilDimensions;
-            int depth = (int)(Math.Ceiling((rows * RowPitch * 1000 + 60) / 10) * 10);
+            int depth = (int)(Math.Ceiling((rows * _geometry.RowPitch + 60) / 10) * 10);
             if (d.CasingDepth >= depth) depth = d.CasingDepth;
             d.TubesNumberPerHeight = _tubesPerHeight;
             d.OverallHeight = d.FinnedHeight + d.TopFlange + d.BottomFlange;
@@ -420,7 +426,7 @@ namespace CalcCoil.Coils.Freon
             d.CasingDepthTotal = depth;
             d.CasingDepthWithFlanges = depth + 2 * d.TopFlange;
             if (d.ConnectionLength <= 0) d.ConnectionLength = 100;
-            int headerSpan = (int)Math.Round((rows - 1) * RowPitch * 1000);
+            int headerSpan = (int)Math.Round((rows - 1) * _geometry.RowPitch);
             d.CasingDepthA = (depth - headerSpan) / 2;
             d.CasingDepthB = headerSpan;
             d.CasingDepthC = depth - d.CasingDepthA - d.CasingDepthB;
@@ -622,10 +628,10 @@ namespace CalcCoil.Coils.Freon
             int tubes = rows * _tubesPerHeight;
             double wall = (_do - _di) / 2;
             double tubeLength = Math.Ceiling((25 + d.FinnedLength + 10 + 26) * 1.015) * 0.001;
-            double copper = Math.PI * (_do - wall) * wall * CopperDensity * (tubes * tubeLength + tubes * Math.PI * TubePitch / 2);
-            double finThickness = CommonCoilCalculation.FinsAlThickness(d.GeometryType, d.FinPitch, d.FinCoating, false) * 0.001;
+            double copper = Math.PI * (_do - wall) * wall * CopperDensity * (tubes * tubeLength + tubes * Math.PI * _geometry.TubePitch * 0.0005);
+            double finThickness = _finThickness * 0.001;
             int fins = (int)(Math.Floor(d.FinnedLength / d.FinPitch) - 1);
-            double finArea = _finnedHeight * rows * RowPitch - tubes * Math.PI * _do * _do / 4;
+            double finArea = _finnedHeight * rows * _geometry.RowPitch * 0.001 - tubes * Math.PI * _do * _do / 4;
             double aluminium = fins * finArea * finThickness * AluminiumDensity;
             double headers = 0;
             for (int i = 0; i < _steps; i++)
