@@ -30,7 +30,6 @@ using CalcCoil.Dimensions;
 using CalcCoil.Coils.Freon;
 
 using Path = System.Windows.Shapes.Path;
-using WinForms = System.Windows.Forms;
 using MenuItem = System.Windows.Controls.MenuItem;
 
 namespace RalneTec

@@ -250,7 +250,8 @@ namespace RalneTec
                 // int.Parse is used here, so a reserve with a decimal part throws a
                 // FormatException.
                 double reserveValue = int.Parse(inputtedReserve.Text);
-                int reserveType = ReserveType.SelectedIndex;
+                // Items are 0 no reserve, 1 capacity, 2 surface; the enum is Surface = 0, Capacity = 1, Off = 2.
+                int reserveType = 2 - ReserveType.SelectedIndex;
 
                 int pressureValue = int.Parse(atmPressureValue.Text);
                 int inspectionSide = inspectSide.SelectedIndex;
