@@ -1,5 +1,7 @@
 using System;
 using System.Collections.Generic;
+using CalcCoil.Coils.Water;
+using CalcCoil.States;
 
 namespace CalcCoil
 {
@@ -19,7 +21,7 @@ namespace CalcCoil
         /// <param name="distance">Pipe distance to the main pump, m; 0 when unknown.</param>
         /// <param name="friction">Pipe losses, kPa/m; 0 when unknown.</param>
         /// <param name="fluidType">0 water, 1 ethylene glycol, 2 propylene glycol.</param>
-        /// <param name="glycolRatio">Glycol share, mass %.</param>
+        /// <param name="glycolRatio">Glycol share, volume %.</param>
         /// <param name="valveType">A <see cref="PPUValveType"/> value.</param>
         /// <param name="inspectionSide">0 = right, 1 = left.</param>
         public DorlaniaPPU(double flowRateCapacity, int flowOrCapacity, double waterInTemp, double waterOutTemp, double coilPD,
@@ -41,10 +43,10 @@ namespace CalcCoil
             Rezimas = waterInTemp > waterOutTemp ? CommonCoilCalculation.KoiloRezimas.Sildymas : CommonCoilCalculation.KoiloRezimas.Vesinimas;
 
             // Fluid properties at the mean water temperature.
-            double share = fluidType == 0 ? 0 : glycolRatio / 100.0;
+            var fluid = new FluidMixture(PPUParts.Fluids[fluidType], glycolRatio);
             double meanTemp = 0.5 * (waterInTemp + waterOutTemp);
-            double density = PPUParts.Density(fluidType, share, meanTemp);
-            double heatCapacity = PPUParts.SpecificHeat(fluidType, share, meanTemp);
+            double density = fluid.Density(meanTemp);
+            double heatCapacity = fluid.SpecificHeat(meanTemp);
             double tempDifference = Math.Abs(waterInTemp - waterOutTemp);
 
             // Q [m³/s] · ρ · cp · ΔT = capacity [W].
@@ -195,6 +197,9 @@ namespace CalcCoil
     internal static class PPUParts
     {
         internal static readonly IFormatProvider Invariant = System.Globalization.CultureInfo.InvariantCulture;
+
+        /// <summary>The PPU window's fluid list: water, ethylene and propylene glycol (share by volume).</summary>
+        internal static readonly GlycolType[] Fluids = { GlycolType.Water, GlycolType.EthyleneGlycolVol, GlycolType.PropyleneGlycolVol };
 
         /// <summary>Highest liquid velocity in the unit's pipes, m/s.</summary>
         internal const double MaxVelocity = 1.5;
@@ -378,30 +383,6 @@ namespace CalcCoil
             new Pump("LP 50-250/2.2", "In-line, 3~400 V", 50, 250, 35, 2.2, 1700, 52),
             new Pump("LP 65-250/4.0", "In-line, 3~400 V", 65, 250, 60, 4.0, 2400, 78),
         };
-
-        /// <summary>
-        /// Density, kg/m³. Water after Thiesen; a glycol share raises it in proportion
-        /// (ethylene 50 % ≈ 1069, propylene 50 % ≈ 1041 kg/m³ at 20 °C).
-        /// </summary>
-        internal static double Density(int fluid, double share, double t)
-        {
-            double water = 999.97495 * (1 - (t + 288.9414) * (t - 3.9863) * (t - 3.9863) / (508929.2 * (t + 68.12963)));
-            double rise = fluid == 1 ? 0.1423 : fluid == 2 ? 0.0862 : 0;
-            return water * (1 + rise * share);
-        }
-
-        /// <summary>
-        /// Specific heat, J/(kg·K). Water from a cubic fit of 0–100 °C tables; a glycol share lowers it
-        /// (ethylene 50 % ≈ 3.31, propylene 50 % ≈ 3.56 kJ/(kg·K) at 20 °C) and adds a rise with temperature.
-        /// </summary>
-        internal static double SpecificHeat(int fluid, double share, double t)
-        {
-            double water = 4214.48 + t * (-2.1985 + t * (0.037158 - t * 0.00015227));
-            if (fluid == 0)
-                return water;
-            double drop = fluid == 1 ? 0.416 : 0.2967;
-            return water * (1 - drop * share) + 8.0 * share * (t - 20);
-        }
 
         /// <summary>Liquid velocity in a size's bore, m/s, for a flow in m³/h.</summary>
         internal static double Velocity(double flow, Size size)

@@ -1,5 +1,7 @@
 using System;
 using System.Collections.Generic;
+using CalcCoil.Coils.Water;
+using CalcCoil.States;
 
 namespace CalcCoil
 {
@@ -10,8 +12,8 @@ namespace CalcCoil
     /// </summary>
     public class DorlaniaPPULCHX_New
     {
-        /// <summary>The loop is taken as ethylene glycol of this mass share at this temperature, °C.</summary>
-        private const double LoopGlycolShare = 0.3, LoopTemperature = 5;
+        /// <summary>The loop is taken as ethylene glycol of this volume share, %, at this temperature, °C.</summary>
+        private const double LoopGlycolShare = 30, LoopTemperature = 5;
 
         /// <summary>Frequency inverter price (EUR) and mass (kg): a base plus a part per kW of motor power.</summary>
         private const double InverterPrice = 150, InverterPricePerKW = 110, InverterMass = 1.5, InverterMassPerKW = 1.2;
@@ -49,7 +51,7 @@ namespace CalcCoil
             }
             PPUParts.Size connection = PPUParts.Sizes[size];
 
-            double density = PPUParts.Density(1, LoopGlycolShare, LoopTemperature);
+            double density = new FluidMixture(GlycolType.EthyleneGlycolVol, LoopGlycolShare).Density(LoopTemperature);
             double unitPD = PPUParts.PathPressureDrop(PPUParts.LoopPackage, size, density, flow);
 
             double price = 0, mass = 0;

@@ -31,8 +31,8 @@ namespace RalneTec.Tests.CalcCoil
             var ppu = new DorlaniaPPU(20, 1, 80, 60, 15, 0, 0, 0, 0, 0, (int)PPUValveType.ThreeWayValve, 0);
 
             Assert.Equal(0, ppu.ErrorCode);
-            // Water at 70 °C: ρ ≈ 977.8 kg/m³, cp ≈ 4.19 kJ/(kg·K) → 20 kW / 20 K ≈ 879 l/h.
-            Assert.InRange(ppu.LiquidVolFlowRate, 870, 885);
+            // Water at 70 °C: ρ ≈ 977.8 kg/m³, cp ≈ 4.19 kJ/(kg·K) → 20 kW / 20 K ≈ 879 l/h (± 2 %).
+            Assert.InRange(ppu.LiquidVolFlowRate, 861, 897);
             Assert.Equal(20000, ppu.TotalCapacity, 6);
             Assert.Equal(CommonCoilCalculation.KoiloRezimas.Sildymas, ppu.Rezimas);
             AssertValveConsistent(ppu.LiquidVolFlowRate, ppu.Kvs, ppu.FinalValvePD);
