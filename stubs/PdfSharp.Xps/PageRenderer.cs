@@ -159,7 +159,15 @@ namespace PdfSharp.Xps
             if (family == null)
                 return;
             double emSize = Number(g, "FontRenderingEmSize", 12);
-            XFont font = new XFont(family, emSize);
+            XFont font;
+            try
+            {
+                font = new XFont(family, emSize);
+            }
+            catch (Exception)
+            {
+                return; // a font PDFsharp cannot read: its glyphs are skipped
+            }
             double x = Number(g, "OriginX", 0), y = Number(g, "OriginY", 0);
 
             XGraphicsState state = gfx.Save();
