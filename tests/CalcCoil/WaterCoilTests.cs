@@ -81,6 +81,32 @@ namespace RalneTec.Tests.CalcCoil
             Assert.Equal(1, coil.UsageDataWater.CoilSHR, 3);
         }
 
+        // As PriceCalculator.xaml.cs CalculatePrice_Click variant 0: fixed conditions, rows and circuits given, no Calculate().
+        private static (string code, double cost, double time) Price(int rows)
+        {
+            var heater = new WaterHeater();
+            var input = new InputData(new AirParameters(95, 0), new AirParameters(), new WaterParameters(80), new WaterParameters());
+            var usage = new UsageDataWater(1000, 80, 40, null, 0, rows, 4, 101325, 250000, 60, 0, (GlycolType)0, 0, false);
+            var dims = new WaterCoilDimensions(GeometryType.G1, 2.5, 0, 0, 700, 1100, 0, 1.0, CoilType.M1, 100, 0, 0);
+            heater.SetInputData(input, usage, dims);
+            Assert.Equal(0, heater.ErrorInfo.ErrorCode);
+            string code = ""; double cost = 0, time = 0;
+            heater.ExtPriceCalculation(ref code, ref cost, ref time);
+            return (code, cost, time);
+        }
+
+        [Fact]
+        public void PriceCalculatorPricesTheGivenRowsAndCircuits()
+        {
+            var two = Price(2);
+            var four = Price(4);
+
+            Assert.Equal("02R", two.code.Split('-')[2]);
+            Assert.Equal("1×4C", two.code.Split('-')[6]);
+            Assert.True(two.cost > 0 && two.time > 0);
+            Assert.True(four.cost > two.cost && four.time > two.time);
+        }
+
         [Fact]
         public void FluidBelowItsFreezingPointIsRejected()
         {
