@@ -79,6 +79,7 @@ namespace RalneTec
             {
                 // One case per tool window, e.g.
                 // case WindowTypes.wc: { var t = new WaterCoil(); t.NuskaitomFaila(file); w = t; break; }
+                case WindowTypes.ra: { var t = new RunAround(); t.NuskaitomFaila(file); w = t; break; }
                 case WindowTypes.pp: { var t = new PPUWindow(); t.NuskaitomFaila(file); w = t; break; }
                 case WindowTypes.pl: { var t = new PPU_LCHX(); t.NuskaitomFaila(file); w = t; break; }
                 case WindowTypes.ct: { var t = new CircuitingTool(); t.NuskaitomFaila(file); w = t; break; }
