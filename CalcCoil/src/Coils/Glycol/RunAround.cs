@@ -43,7 +43,6 @@ namespace CalcCoil.Coils.Glycol
         public RunAround(WaterHeater supply, WaterCooler exhaust, int calculateOption, double value)
         {
             var us = supply.UsageDataWater;
-            var ue = exhaust.UsageDataWater;
             double ts1 = supply.InputData.AirParametersIn.Temperature.Value;
             double te1 = exhaust.InputData.AirParametersIn.Temperature.Value;
             if (ts1 >= te1)
