@@ -82,6 +82,8 @@ namespace RalneTec
                 case WindowTypes.ra: { var t = new RunAround(); t.NuskaitomFaila(file); w = t; break; }
                 case WindowTypes.pp: { var t = new PPUWindow(); t.NuskaitomFaila(file); w = t; break; }
                 case WindowTypes.pl: { var t = new PPU_LCHX(); t.NuskaitomFaila(file); w = t; break; }
+                case WindowTypes.wc: { var t = new WaterCoil(); t.NuskaitomFaila(file); w = t; break; }
+                case WindowTypes.pc: { w = new PriceCalculator(); break; }
                 case WindowTypes.ct: { var t = new CircuitingTool(); t.NuskaitomFaila(file); w = t; break; }
             }
             if (w == null)
