@@ -1740,7 +1740,7 @@ namespace RalneTec
                 coil.FreonResults.CoilNomenclature,
                 coil.UsageDataFreon.StepsConfiguration,
                 coil.FreonCoilDimensions.ConnectionLength,
-                ""
+                coil.FreonResults.DistributorCode
                 );
             fr.MakeReport(this);
             }

@@ -1821,7 +1821,7 @@ namespace RalneTec
             var facRep = new Classes_etc.FactoryReport(coilCooler.FreonResults.CoilNomenclature,
                                                        coilCooler.UsageDataFreon.StepsConfiguration,
                                                        coilCooler.FreonCoilDimensions.ConnectionLength,
-                                                       "");
+                                                       coilCooler.FreonResults.DistributorCode);
             facRep.MakeReport(this);
         }
 

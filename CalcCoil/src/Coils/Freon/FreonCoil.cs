@@ -403,6 +403,9 @@ namespace CalcCoil.Coils.Freon
             res.FluidVelocity = rating.FreonVelocity;
 
             FillSizes(rating.Rows, rating.StepCircuits, rating.FreonMassFlow, rating.OuterArea);
+            if (!string.IsNullOrEmpty(u.ProductName))
+                d.ProductDimensions = new ProductDimensions { L = d.CasingDepthTotal, L1 = d.CasingDepthWithFlanges, B = d.OverallLength,
+                                                              H = d.OverallHeight, b = d.FinnedLength, h = d.FinnedHeight };
             double headerVolume = HeaderVolume(rating.StepCircuits);
             res.CoilInternalVolume = new[] { rating.InnerVolume * 1000, headerVolume * 1000 };
             res.FreonMass = FreonCharge(rating.InnerVolume, headerVolume);
