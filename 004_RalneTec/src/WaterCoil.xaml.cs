@@ -2867,18 +2867,6 @@ namespace RalneTec
                                               coil.WaterCoilDimensions.ConnectionLength, "");
 
             fr.MakeReport(this);
-
-            fr = new FactoryReport("DX-G10-06R-1055-0540-000-2×12C_1×6C-24F-M1-C30-IS1-XX-2×½_1×⅝/3×22",
-                RefrigerantStepsConfiguration.ManualStepsConfiguration, 150, "2×D58-4-12-14_1×D118-14-6-316");
-
-            if (fr.errorMessage == string.Empty)
-            {
-                fr.MakeReport(this);
-            }
-            else
-            {
-                MessageBox.Show(fr.errorMessage);
-            }
         }
 
         private void FullReportGenerator_Click(object sender, RoutedEventArgs e)
