@@ -84,6 +84,9 @@ namespace RalneTec
                 case WindowTypes.wc: { var t = new WaterCoil(); t.NuskaitomFaila(file); w = t; break; }
                 case WindowTypes.pc: { w = new PriceCalculator(); break; }
                 case WindowTypes.ct: { var t = new CircuitingTool(); t.NuskaitomFaila(file); w = t; break; }
+                case WindowTypes.ec: { var t = new EvaporatorCoil(); t.NuskaitomFaila(file); w = t; break; }
+                case WindowTypes.cc: { var t = new CondenserCoil(); t.NuskaitomFaila(file); w = t; break; }
+                case WindowTypes.rc: { var t = new ReversibleCoil(); t.NuskaitomFaila(file); w = t; break; }
             }
             if (w == null)
                 return false;
