@@ -1,5 +1,7 @@
 // Part of the stand-in for the PdfSharp.Xps converter (not served): turns XPS geometries (the abbreviated path
-// syntax of Data, Clip and Figures, and PathGeometry/PathFigure markup) into PDFsharp paths.
+// syntax of Data, Clip and Figures, and PathGeometry/PathFigure markup) into PDFsharp paths: one path of all figures
+// for filling and clipping, and one path per figure for stroking (PDFsharp's StartFigure does not begin a new
+// subpath, so an open figure is stroked on its own and the figures of the area are closed before the next one).
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -12,6 +14,13 @@ namespace PdfSharp.Xps
     internal class Geometry
     {
         readonly XGraphicsPath path = new XGraphicsPath();
+        readonly List<XGraphicsPath> outlines = new List<XGraphicsPath>();
+        bool figureOpen;
+
+        /// <summary>All figures, for filling and clipping.</summary>
+        public XGraphicsPath Area { get { return path; } }
+        /// <summary>Each figure on its own, for stroking.</summary>
+        public List<XGraphicsPath> Outlines { get { return outlines; } }
         XPoint current, figureStart, lastControl;
         bool lastWasCubic, lastWasQuadratic;
         XMatrix transform = XMatrix.Identity;
@@ -19,15 +28,15 @@ namespace PdfSharp.Xps
         Geometry() { path.FillMode = XFillMode.Alternate; }
 
         /// <summary>Parses the abbreviated syntax, e.g. "F1 M 0,0 L 10,0 10,10 Z".</summary>
-        public static XGraphicsPath Parse(string data)
+        public static Geometry Parse(string data)
         {
             Geometry g = new Geometry();
             g.AddFigures(data);
-            return g.path;
+            return g;
         }
 
         /// <summary>Reads a PathGeometry element (Figures attribute or PathFigure children, FillRule, Transform).</summary>
-        public static XGraphicsPath FromElement(XElement pathGeometry)
+        public static Geometry FromElement(XElement pathGeometry)
         {
             Geometry g = new Geometry();
             if ((string)pathGeometry.Attribute("FillRule") == "NonZero")
@@ -40,7 +49,7 @@ namespace PdfSharp.Xps
                 g.AddFigures(figures);
             foreach (XElement figure in pathGeometry.Elements().Where(e => e.Name.LocalName == "PathFigure"))
                 g.AddFigure(figure);
-            return g.path;
+            return g;
         }
 
         void AddFigure(XElement figure)
@@ -185,7 +194,10 @@ namespace PdfSharp.Xps
 
         void MoveTo(XPoint p)
         {
-            path.StartFigure();
+            if (figureOpen)
+                path.CloseFigure();
+            figureOpen = false;
+            outlines.Add(new XGraphicsPath());
             current = figureStart = p;
             lastWasCubic = lastWasQuadratic = false;
         }
@@ -193,6 +205,8 @@ namespace PdfSharp.Xps
         void LineTo(XPoint p)
         {
             path.AddLine(transform.Transform(current), transform.Transform(p));
+            outlines[outlines.Count - 1].AddLine(transform.Transform(current), transform.Transform(p));
+            figureOpen = true;
             current = p;
             lastWasCubic = lastWasQuadratic = false;
         }
@@ -200,6 +214,8 @@ namespace PdfSharp.Xps
         void CubicTo(XPoint c1, XPoint c2, XPoint end)
         {
             path.AddBezier(transform.Transform(current), transform.Transform(c1), transform.Transform(c2), transform.Transform(end));
+            outlines[outlines.Count - 1].AddBezier(transform.Transform(current), transform.Transform(c1), transform.Transform(c2), transform.Transform(end));
+            figureOpen = true;
             current = end;
             lastControl = c2;
             lastWasCubic = true;
@@ -266,6 +282,8 @@ namespace PdfSharp.Xps
         void Close()
         {
             path.CloseFigure();
+            outlines[outlines.Count - 1].CloseFigure();
+            figureOpen = false;
             current = figureStart;
             lastWasCubic = lastWasQuadratic = false;
         }

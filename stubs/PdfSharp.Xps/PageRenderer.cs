@@ -1,10 +1,12 @@
 // Part of the stand-in for the PdfSharp.Xps converter (not served): draws the markup of one XPS FixedPage with
 // PDFsharp's XGraphics. Canvas (RenderTransform, Clip), Path (Data, Fill, Stroke) and Glyphs (UnicodeString at
-// OriginX/OriginY, FontRenderingEmSize, Indices advances) are drawn with solid colour brushes; anything else
-// (images, gradients, visual brushes, opacity masks) is skipped.
+// OriginX/OriginY, FontRenderingEmSize, Indices advances) are drawn with solid colour brushes; a Path filled with a
+// VisualBrush or an ImageBrush (PNG, JPEG, BMP) gets its content once, mapped from Viewbox to Viewport; anything
+// else (gradients, tiling, opacity and opacity masks) is skipped.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
+using System.IO;
 using System.Linq;
 using System.Xml.Linq;
 using PdfSharp.Drawing;
@@ -39,13 +41,16 @@ namespace PdfSharp.Xps
                     ReadResources(child);
             }
             foreach (XElement child in parent.Elements())
+                Element(child);
+        }
+
+        void Element(XElement e)
+        {
+            switch (e.Name.LocalName)
             {
-                switch (child.Name.LocalName)
-                {
-                    case "Canvas": Canvas(child); break;
-                    case "Path": Path(child); break;
-                    case "Glyphs": Glyphs(child); break;
-                }
+                case "Canvas": Canvas(e); break;
+                case "Path": Path(e); break;
+                case "Glyphs": Glyphs(e); break;
             }
         }
 
@@ -92,12 +97,12 @@ namespace PdfSharp.Xps
                 value = (string)element.Attribute("Matrix");
             if (value != null && !value.StartsWith("{"))
                 gfx.MultiplyTransform(Matrix(value));
-            XGraphicsPath clip = GeometryOf(e, "Clip");
+            Geometry clip = GeometryOf(e, "Clip");
             if (clip != null)
-                gfx.IntersectClip(clip);
+                gfx.IntersectClip(clip.Area);
         }
 
-        XGraphicsPath GeometryOf(XElement e, string property)
+        Geometry GeometryOf(XElement e, string property)
         {
             string value = (string)e.Attribute(property);
             if (value != null && !value.StartsWith("{"))
@@ -108,10 +113,11 @@ namespace PdfSharp.Xps
 
         void Path(XElement p)
         {
-            XGraphicsPath geometry = GeometryOf(p, "Data");
+            Geometry geometry = GeometryOf(p, "Data");
             if (geometry == null)
                 return;
             XBrush fill = Brush(p, "Fill");
+            XElement tileBrush = fill == null ? PropertyElement(p, "Fill") : null;
             XPen pen = null;
             XSolidBrush stroke = Brush(p, "Stroke");
             if (stroke != null)
@@ -130,16 +136,63 @@ namespace PdfSharp.Xps
                     pen.DashOffset = Number(p, "StrokeDashOffset", 0);
                 }
             }
-            if (fill == null && pen == null)
+            if (fill == null && pen == null && tileBrush == null)
                 return;
             XGraphicsState state = gfx.Save();
             Transform(p);
-            if (pen != null && fill != null)
-                gfx.DrawPath(pen, fill, geometry);
-            else if (pen != null)
-                gfx.DrawPath(pen, geometry);
+            if (tileBrush != null)
+                TileBrush(tileBrush, geometry.Area);
+            if (fill != null)
+                gfx.DrawPath(fill, geometry.Area);
+            if (pen != null)
+            {
+                foreach (XGraphicsPath outline in geometry.Outlines)
+                    gfx.DrawPath(pen, outline);
+            }
+            gfx.Restore(state);
+        }
+
+        /// <summary>Fills the area with a VisualBrush's visual or an ImageBrush's image, mapped from Viewbox to Viewport.</summary>
+        void TileBrush(XElement brush, XGraphicsPath area)
+        {
+            string kind = brush.Name.LocalName;
+            if (kind != "VisualBrush" && kind != "ImageBrush")
+                return;
+            double[] viewbox = Geometry.Numbers((string)brush.Attribute("Viewbox") ?? "");
+            double[] viewport = Geometry.Numbers((string)brush.Attribute("Viewport") ?? "");
+            if (viewbox.Length != 4 || viewport.Length != 4 || viewbox[2] == 0 || viewbox[3] == 0)
+                return;
+            XGraphicsState state = gfx.Save();
+            gfx.IntersectClip(area);
+            string transform = (string)brush.Attribute("Transform");
+            XElement transformElement = PropertyElement(brush, "Transform");
+            if (transformElement != null)
+                transform = (string)transformElement.Attribute("Matrix");
+            if (transform != null && !transform.StartsWith("{"))
+                gfx.MultiplyTransform(Matrix(transform));
+            gfx.TranslateTransform(viewport[0], viewport[1]);
+            gfx.ScaleTransform(viewport[2] / viewbox[2], viewport[3] / viewbox[3]);
+            gfx.TranslateTransform(-viewbox[0], -viewbox[1]);
+            if (kind == "VisualBrush")
+            {
+                XElement visual = PropertyElement(brush, "Visual");
+                if (visual != null)
+                    Element(visual);
+            }
             else
-                gfx.DrawPath(fill, geometry);
+            {
+                byte[] data = xps.GetPart(XpsModel.XpsDocument.ResolveUri(pageName, (string)brush.Attribute("ImageSource") ?? ""));
+                try
+                {
+                    // The image's own size in 1/96 inch is the space its Viewbox is given in.
+                    XImage image = XImage.FromStream(new MemoryStream(data));
+                    gfx.DrawImage(image, 0, 0, image.PointWidth * 96 / 72, image.PointHeight * 96 / 72);
+                }
+                catch (Exception)
+                {
+                    // a missing part or an image format PDFsharp cannot read is skipped
+                }
+            }
             gfx.Restore(state);
         }
 
