@@ -32,7 +32,8 @@ namespace CalcCoil.Coils.Water
         FluidMixture fluid;
         TubeGeometry geo;
         int rows, circuits;
-        double airIn, rhIn, wIn, pAtm, fluidIn;
+        double airIn, rhIn, wIn, pAtm, fluidIn, rhoAir;
+        FinnedTube.AirSide air;
 
         protected WaterCoil()
         {
@@ -215,7 +216,7 @@ namespace CalcCoil.Coils.Water
 
         List<int> AllowedCircuits()
         {
-            return Pending.Circuits(rows, geo.TubesPerHeight);
+            return CommonCoilCalculation.HydraulicWaterCircuits(rows, geo.TubesPerHeight).TotalCircuits;
         }
 
         /// <summary>
@@ -299,10 +300,12 @@ namespace CalcCoil.Coils.Water
             airIn = InputData.AirParametersIn.Temperature.Value;
             rhIn = InputData.AirParametersIn.RelHumidity.Value;
             pAtm = u.AtmosphericPressure > 0 ? u.AtmosphericPressure : 101325;
-            wIn = Pending.W(airIn, rhIn, pAtm);
+            wIn = MoistAir.HumidityRatio(airIn, rhIn, pAtm);
             fluidIn = InputData.WaterParametersIn.Temperature.Value;
             fluid = new FluidMixture(u.GlycolType, u.GlycolRatio);
             geo = new TubeGeometry(g, WaterCoilDimensions);
+            rhoAir = MoistAir.Density(airIn, wIn, pAtm);
+            air = FinnedTube.Air(geo.Data, geo.FinPitch, geo.FinThickness, rows, u.AirVolFlowrate / 3600 / geo.FaceArea, airIn, rhoAir);
         }
 
         /// <summary>Outlet states and duty of one rating.</summary>
@@ -351,14 +354,10 @@ namespace CalcCoil.Coils.Water
         {
             var u = UsageDataWater;
             var correction = u.HeatTransferCorrection > 0 ? u.HeatTransferCorrection : 1;
-            var rhoAir = Pending.Density(airIn, wIn, pAtm);
             var mAir = u.AirVolFlowrate / 3600 * rhoAir / (1 + wIn);
             var cpAir = 1006 + 1860 * wIn;
-            var hIn = Pending.H(airIn, wIn);
-
-            var ho = Pending.AirH(geo.MaxVelocity(u.AirVolFlowrate), geo.Dc);
-            var etaF = Pending.FinEff(ho, geo.FinThickness, geo.Dc / 2, geo.FinRadius);
-            var etaO = 1 - geo.FinShare * (1 - etaF);
+            var hIn = Enthalpy(airIn, wIn);
+            double ho = air.HeatTransferCoefficient, etaO = air.SurfaceEfficiency;
             var ao = geo.AirSurface(rows) * scale;
             var ai = geo.InnerSurface(rows) * scale;
 
@@ -375,7 +374,8 @@ namespace CalcCoil.Coils.Water
                 double cAir = mAir * cpAir, cFluid = flow * cp;
                 var ua = correction / (1 / (etaO * ho * ao) + 1 / (hi * ai));
                 double cMin = Math.Min(cAir, cFluid), cMax = Math.Max(cAir, cFluid);
-                var qDry = Pending.Eff(ua / cMin, cMin / cMax) * cMin * Math.Abs(fluidIn - airIn);
+                var qDry = FinnedTube.EffectivenessCrossCounterflow(ua / cMin, cMin / cMax, rows, cAir <= cFluid)
+                           * cMin * Math.Abs(fluidIn - airIn);
                 point = new RatingPoint
                 {
                     Capacity = qDry,
@@ -387,24 +387,25 @@ namespace CalcCoil.Coils.Water
 
                 if (IsCooler)
                 {
-                    var hsIn = Pending.H(fluidIn, Pending.W(fluidIn, 100, pAtm));
+                    var hsIn = SaturatedEnthalpy(fluidIn);
                     var tOut = point.FluidOutT;
                     var qWet = 0.0;
                     for (int i = 0; i < 4; i++)
                     {
                         var dt = Math.Max(tOut - fluidIn, 0.1);
-                        var cs = (Pending.H(fluidIn + dt, Pending.W(fluidIn + dt, 100, pAtm)) - hsIn) / dt;
+                        var cs = (SaturatedEnthalpy(fluidIn + dt) - hsIn) / dt;
                         var uaWet = correction / (cs / (hi * ai) + cpAir / (etaO * ho * ao));
                         double cA = mAir, cF = cFluid / cs, cmin = Math.Min(cA, cF), cmax = Math.Max(cA, cF);
-                        qWet = Math.Max(0, Pending.Eff(uaWet / cmin, cmin / cmax) * cmin * (hIn - hsIn));
+                        qWet = Math.Max(0, FinnedTube.EffectivenessCrossCounterflow(uaWet / cmin, cmin / cmax, rows, cA <= cF)
+                                           * cmin * (hIn - hsIn));
                         tOut = fluidIn + qWet / cFluid;
                     }
-                    if (qWet <= qDry && point.AirOutT < DewPoint())
+                    if (qWet <= qDry && point.AirOutT < MoistAir.DewPoint(wIn, pAtm))
                     {
                         // Dry duty, but air cannot leave a dry surface colder than its dew point: it leaves
                         // saturated at the enthalpy the duty leaves it.
-                        var tSat = Pending.TsatFromH(hIn - qDry / mAir, pAtm);
-                        var wSat = Pending.W(tSat, 100, pAtm);
+                        var tSat = SaturationTemperature(hIn - qDry / mAir);
+                        var wSat = MoistAir.HumidityRatio(tSat, 100, pAtm);
                         point.AirOutT = tSat;
                         point.AirOutW = wSat;
                         point.Sensible = Math.Min(qDry, cAir * (airIn - tSat));
@@ -415,10 +416,10 @@ namespace CalcCoil.Coils.Water
                         var hOut = hIn - qWet / mAir;
                         var ntuAir = correction * etaO * ho * ao / cAir;
                         var hsEff = hIn - (hIn - hOut) / (1 - Math.Exp(-ntuAir));
-                        var tsEff = Pending.TsatFromH(hsEff, pAtm);
+                        var tsEff = SaturationTemperature(hsEff);
                         var tAirOut = tsEff + (airIn - tsEff) * Math.Exp(-ntuAir);
-                        var wOut = (hOut - 1006 * tAirOut) / (2501000 + 1860 * tAirOut);
-                        wOut = Math.Min(wIn, Math.Min(wOut, Pending.W(tAirOut, 100, pAtm)));
+                        var wOut = (hOut / 1000 - 1.006 * tAirOut) / (2501 + 1.86 * tAirOut);
+                        wOut = Math.Min(wIn, Math.Min(wOut, MoistAir.HumidityRatio(tAirOut, 100, pAtm)));
                         point = new RatingPoint
                         {
                             Capacity = qWet,
@@ -435,16 +436,22 @@ namespace CalcCoil.Coils.Water
             return point;
         }
 
-        /// <summary>Dew point of the inlet air, °C.</summary>
-        double DewPoint()
+        /// <summary>Enthalpy of moist air, J/kg dry air.</summary>
+        static double Enthalpy(double t, double w) { return 1000 * MoistAir.Enthalpy(t, w); }
+
+        /// <summary>Enthalpy of saturated air at t °C, J/kg dry air.</summary>
+        double SaturatedEnthalpy(double t) { return Enthalpy(t, MoistAir.HumidityRatio(t, 100, pAtm)); }
+
+        /// <summary>Temperature of saturated air with enthalpy h J/kg (bisection), °C.</summary>
+        double SaturationTemperature(double h)
         {
-            double lo = -60, hi = airIn;
+            double lo = -60, hi = 100;
             for (int i = 0; i < 50; i++)
             {
                 var mid = (lo + hi) / 2;
-                if (Pending.W(mid, 100, pAtm) > wIn) hi = mid; else lo = mid;
+                if (SaturatedEnthalpy(mid) > h) hi = mid; else lo = mid;
             }
-            return lo;
+            return (lo + hi) / 2;
         }
 
         /// <summary>Writes a selection into the outlet states, usage data, dimensions and results.</summary>
@@ -455,7 +462,7 @@ namespace CalcCoil.Coils.Water
             var u = UsageDataWater;
             var p = s.Point;
             InputData.AirParametersOut.Temperature = p.AirOutT;
-            InputData.AirParametersOut.RelHumidity = Math.Min(100, Pending.Rh(p.AirOutT, p.AirOutW, pAtm));
+            InputData.AirParametersOut.RelHumidity = Math.Min(100, MoistAir.RelativeHumidity(p.AirOutT, p.AirOutW, pAtm));
             InputData.WaterParametersOut.Temperature = p.FluidOutT;
 
             u.RowsNumber = rows;
@@ -475,10 +482,9 @@ namespace CalcCoil.Coils.Water
             var h = Hydraulics(s.FluidFlow);
             WaterResults.FluidVelocity = h.Velocity;
             WaterResults.CalculatedWaterPressureDrop = h.PressureDrop;
-            var vFace = u.AirVolFlowrate / 3600 / (geo.FinnedLength * geo.FinnedHeight);
-            WaterResults.AirVelocity = vFace;
-            WaterResults.CalculatedAirDryPressureDrop = Pending.AirDp(vFace, rows, false);
-            WaterResults.CalculatedAirWetPressureDrop = p.Condensate > 0 ? Pending.AirDp(vFace, rows, true) : WaterResults.CalculatedAirDryPressureDrop;
+            WaterResults.AirVelocity = u.AirVolFlowrate / 3600 / geo.FaceArea;
+            WaterResults.CalculatedAirDryPressureDrop = air.DryPressureDrop;
+            WaterResults.CalculatedAirWetPressureDrop = p.Condensate > 0 ? air.WetPressureDrop : air.DryPressureDrop;
 
             Build(s.FluidFlow / fluid.Density(fluidIn));
         }

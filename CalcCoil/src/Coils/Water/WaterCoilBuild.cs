@@ -91,7 +91,7 @@ namespace CalcCoil.Coils.Water
             var tubeLength = geo.TubeLength(rows) + bends * Math.PI * geo.TubePitch / 2;
             var header = Headers[index] / 1000;
             var copper = (tubeLength * Math.PI * (geo.Do - geo.Wall) * geo.Wall + 2 * geo.FinnedHeight * Math.PI * header * HeaderWall) * CopperDensity;
-            var fins = d.FinsNumberPerCoil * (geo.FinnedHeight * rows * geo.RowPitch - tubes * Math.PI * geo.Dc * geo.Dc / 4) * geo.FinThickness * AluminiumDensity;
+            var fins = d.FinsNumberPerCoil * (geo.FinnedHeight * rows * geo.RowPitch - tubes * Math.PI * geo.Dc * geo.Dc / 4) * geo.FinThickness / 1000 * AluminiumDensity;
             var casing = 2.0 * (d.OverallLength + d.OverallHeight) * d.CasingDepthTotal / 1e6 * CasingSheet * SteelDensity;
             WaterResults.CoilWeight = copper + fins + casing;
             WaterResults.CoilInternalVolume = 1000 * (tubeLength * Math.PI * geo.Di * geo.Di / 4
