@@ -44,7 +44,7 @@ namespace RalneTec.Tests.CalcCoil
             Assert.True(System.Math.Abs(recovered - given) <= 0.01 * given, $"exhaust {recovered} W, supply {given} W");
             double cold = supply.InputData.WaterParametersOut.Temperature.Value;
             double warm = supply.InputData.WaterParametersIn.Temperature.Value;
-            Assert.Equal(cold, exhaust.InputData.WaterParametersIn.Temperature.Value, 2);
+            Assert.Equal(cold, exhaust.InputData.WaterParametersIn.Temperature.Value, 0.005);
             Assert.Equal(warm, exhaust.InputData.WaterParametersOut.Temperature.Value, 6);
             Assert.True(-10 < cold && cold < warm && warm < 22, $"loop {cold} / {warm} °C");
             double supplyOut = supply.InputData.AirParametersOut.Temperature.Value;
