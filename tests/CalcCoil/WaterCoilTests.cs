@@ -11,11 +11,11 @@ namespace RalneTec.Tests.CalcCoil
         // Builds the inputs as WaterCoil.xaml.cs Calculate_Click does (outlet given as air temperature, fluid as
         // outlet temperature, 1000 x 600 mm finned, fin pitch 2.5 mm, G1, M1) and runs SetInputData + Calculate.
         private static WaterCoil Run(WaterCoil coil, double airFlow, double airT, double airRh, double waterIn,
-            double waterOut, double airOut, GlycolType fluid = GlycolType.Water, double glycol = 0)
+            double waterOut, double airOut, GlycolType fluid = GlycolType.Water, double glycol = 0, double waterPd = 0)
         {
             var input = new InputData(new AirParameters(airRh, airT), new AirParameters((double?)null, (double?)null),
                 new WaterParameters(waterIn), new WaterParameters((double?)null));
-            var usage = new UsageDataWater(airFlow, waterIn, 0, airOut, 0, 0, 0, 101325, 250000, waterOut, 0, fluid, glycol,
+            var usage = new UsageDataWater(airFlow, waterIn, waterPd, airOut, 0, 0, 0, 101325, 250000, waterOut, 0, fluid, glycol,
                 false, InspectionSide.IS1, ReserveType.Surface, 0, "", false, false, CalculationLevel.None, 1, false, ReturnFlowTempSensor.No);
             var dims = new WaterCoilDimensions(GeometryType.G1, 2.5, 600, 1000, 0, 0, 0, 0, CoilType.M1, 0, 0, 40, false, false, true);
             coil.SetInputData(input, usage, dims);
@@ -69,6 +69,18 @@ namespace RalneTec.Tests.CalcCoil
             Assert.InRange(coil.UsageDataWater.CondensateFlowRate / (b.mAir * (b.wIn - b.wOut) * 3600), 0.95, 1.05);
             Assert.True(coil.UsageDataWater.CoilSHR < 1);
             Assert.True(coil.WaterResults.CalculatedAirWetPressureDrop > coil.WaterResults.CalculatedAirDryPressureDrop);
+        }
+
+        [Fact]
+        public void FluidPressureDropLimitTakesMoreCircuits()
+        {
+            var free = Run(new WaterCooler(), 5000, 28, 50, 7, 12, 14);
+            var limited = Run(new WaterCooler(), 5000, 28, 50, 7, 12, 14, waterPd: 10);
+
+            Assert.Equal(0, limited.ErrorInfo.ErrorCode);
+            Assert.True(free.WaterResults.CalculatedWaterPressureDrop > 10);
+            Assert.True(limited.WaterResults.CalculatedWaterPressureDrop <= 10);
+            Assert.True(limited.UsageDataWater.CircuitsNumber > free.UsageDataWater.CircuitsNumber);
         }
 
         [Fact]

@@ -322,7 +322,7 @@ namespace CalcCoil.Coils.Water
 
         internal struct Hydraulic
         {
-            public double Velocity, PressureDrop, Reynolds;
+            public double Velocity, PressureDrop;
         }
 
         /// <summary>Fluid velocity (m/s) and pressure drop (kPa) at a mass flow (kg/s).</summary>
@@ -340,7 +340,6 @@ namespace CalcCoil.Coils.Water
             return new Hydraulic
             {
                 Velocity = v,
-                Reynolds = rho * v * geo.Di / mu,
                 PressureDrop = TubeSide.PressureDrop(rho, mu, v, geo.Di, length, bends, vConn) / 1000
             };
         }

@@ -162,7 +162,7 @@ namespace CalcCoil.Coils.Water
             if (group == "DCW") return "DCW-" + (side == "is2" ? "is2" : "is1");
             if (group == "SVK") return u.ProductName.StartsWith("SVK-400×200-2", StringComparison.Ordinal) ? "SVK-1C" : "SVK";
             var module = ModuleCode.ToLowerInvariant();
-            return "h2o-" + module + "-" + (u.FreezeSensor && module == "m1" ? "fs" : "xx") + "-"
+            return "h2o-" + module + "-" + (u.FreezeSensor && d.CoilType == CoilType.M1 ? "fs" : "xx") + "-"
                    + (d.CoilType == CoilType.M1_CWT ? "cwt" : d.CoilType == CoilType.M1_CDE ? "cde" : "cxx") + "-"
                    + (circuits == 1 ? "1cir" : "xcir") + "-1h-" + side;
         }
