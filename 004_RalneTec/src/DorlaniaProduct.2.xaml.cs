@@ -10,7 +10,6 @@ using System.Printing;
 using Elysium.Controls;
 using CalcCoil;
 using CalcCoil.Coils.Water;
-using CalcCoil.Coils.Electric;
 using CalcCoil.Coils.Freon;
 using CalcCoil.Dimensions;
 using CalcCoil.States;

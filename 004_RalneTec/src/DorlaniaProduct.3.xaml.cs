@@ -3,11 +3,9 @@
 using CalcCoil.Coils.Freon;
 using CalcCoil.Coils.Water;
 using CalcCoil.Dimensions;
-using CalcCoil.Fans;
 using CalcCoil.FluidBehaviour;
 using CoilRes;
 using Elysium.Controls;
-using PdfSharp.Xps;
 using System;
 using System.ComponentModel;
 using System.Data.SQLite;

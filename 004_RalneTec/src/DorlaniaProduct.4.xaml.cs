@@ -8,9 +8,7 @@ using RalneTec.Classes_etc;
 using CalcCoil;
 using CalcCoil.Dimensions;
 using CalcCoil.States;
-using KoiloKodas_TestAid.Classes_etc;
 using CircuitsSolver;
-using Washing;
 namespace RalneTec
 {
 	/// <summary>

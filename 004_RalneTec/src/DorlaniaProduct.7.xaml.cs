@@ -19,11 +19,9 @@ using RalneTec.Classes_etc;
 using RalneTec.Properties;
 using APsychroChart;
 using CalcCoil;
-using CalcCoil.CoilCorrectionFactors;
 using CalcCoil.Coils.Water;
 using CalcCoil.States;
 using CircuitsSolver;
-using Elysium.Controls;
 using Microsoft.Win32;
 using Window = Elysium.Controls.Window;
 
@@ -700,7 +698,7 @@ namespace RalneTec
                     }
                     else
                     {
-                        CommonCoilCalculation.GenerateWaterCoolerChartPoints((WaterCooler)wCoilExhaust, out tout, out xout);
+                        CommonCoilCalculation.GenerateHeatingCoilChartPoints(wCoilExhaust, out tout, out xout);
                     }
                 }
             }

@@ -13,6 +13,6 @@ namespace RalneTec
         /// One static connection shared by every window instance; opening and closing must be
         /// coordinated across them.
         /// </summary>
-        static SQLiteConnection con = new SQLiteConnection("data source=amprod;Password=DB_PASSWORD_PLACEHOLDER");
+        static SQLiteConnection con = new SQLiteConnection("data source=amprod");
     }
 }

@@ -1,7 +1,5 @@
 using CalcCoil.Coils.Freon;
 using CalcCoil.Dimensions;
-using CalcCoil.Features;
-using CalcCoil.Phrases;
 using CalcCoil.States;
 using CircuitsSolver;
 using Elysium.Controls;

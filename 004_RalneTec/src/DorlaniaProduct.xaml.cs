@@ -14,7 +14,6 @@ using System.Windows.Controls;
 using System.Windows.Documents;
 using CalcCoil;
 using CalcCoil.Coils;
-using CalcCoil.Fans;
 using CalcCoil.Coils.Water;
 using CalcCoil.Coils.Freon;
 #endregion
@@ -61,7 +60,6 @@ namespace RalneTec
         #endregion
         
         #region DatabaseVariables
-        static SQLiteConnection con;
         /// <summary>
         /// Each instance gets its own command, but all are bound to the one static connection.
         /// </summary>

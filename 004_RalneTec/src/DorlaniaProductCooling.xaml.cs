@@ -3,15 +3,12 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media;
-using MessageBox = Elysium.Controls.MessageBox;
 using System.ComponentModel;
 using CalcCoil.Coils.Water;
 using CalcCoil.Coils.Freon;
 using CoilRes;
 using System.IO;
 using System.Xml;
-using Peter;
-using PdfSharp.Xps;
 
 namespace RalneTec
 {
