@@ -81,6 +81,7 @@ namespace RalneTec
                 // case WindowTypes.wc: { var t = new WaterCoil(); t.NuskaitomFaila(file); w = t; break; }
                 case WindowTypes.pp: { var t = new PPUWindow(); t.NuskaitomFaila(file); w = t; break; }
                 case WindowTypes.pl: { var t = new PPU_LCHX(); t.NuskaitomFaila(file); w = t; break; }
+                case WindowTypes.ap: { var t = new DorlaniaProduct(); t.NuskaitomFaila(file); w = t; break; }
             }
             if (w == null)
                 return false;
