@@ -176,6 +176,23 @@ namespace RalneTec.Tests.Program
             }
         }
 
+        // GlobVar.circuitingExists on the shipped CircSol: a stored circuiting is found, another is not.
+        [Fact]
+        public void CircSolAnswersTheStandardCircuitingQuery()
+        {
+            using (var con = new SQLiteConnection("data source=" + Path.Combine(Repo(), "004_RalneTec", "CircSol")))
+            {
+                con.Open();
+                var cmd = new SQLiteCommand("SELECT * FROM CircuitsToExport WHERE CircName = @circName", con);
+                cmd.Parameters.AddWithValue("@circName", "4R20T5C");
+                using (var reader = cmd.ExecuteReader())
+                    Assert.True(reader.Read());
+                cmd.Parameters["@circName"].Value = "4R20T7C";
+                using (var reader = cmd.ExecuteReader())
+                    Assert.False(reader.Read());
+            }
+        }
+
         [Fact]
         public void ADXAndAWaterProductAreRatedFromTheirRows()
         {
