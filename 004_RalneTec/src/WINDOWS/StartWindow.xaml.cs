@@ -88,6 +88,7 @@ namespace RalneTec
                 case WindowTypes.ec: { var t = new EvaporatorCoil(); t.NuskaitomFaila(file); w = t; break; }
                 case WindowTypes.cc: { var t = new CondenserCoil(); t.NuskaitomFaila(file); w = t; break; }
                 case WindowTypes.rc: { var t = new ReversibleCoil(); t.NuskaitomFaila(file); w = t; break; }
+                case WindowTypes.ap: { var t = new DorlaniaProduct(); t.NuskaitomFaila(file); w = t; break; }
             }
             if (w == null)
                 return false;
