@@ -170,10 +170,10 @@ namespace CalcCoil.Coils.Freon
             if (d.FinnedHeight <= 0)
             {
                 if (flange <= 0)
-                    flange = FreonPending.GetFlangeSelected(); // CoilDimensions.GetFlangeSelected(d.OverallHeight, FinnedHeights)
-                d.FinnedHeight = FreonPending.GetFinnedHeight(d.OverallHeight, flange, flange); // CoilDimensions.GetFinnedHeight
+                    flange = CoilDimensions.GetFlangeSelected(d.OverallHeight, FinnedHeights);
+                d.FinnedHeight = CoilDimensions.GetFinnedHeight(d.OverallHeight, flange, flange);
             }
-            d.FinnedHeight = FreonPending.GetFinnedHeight(d.FinnedHeight); // CoilDimensions.GetFinnedHeight(d.FinnedHeight, FinnedHeights)
+            d.FinnedHeight = CoilDimensions.GetFinnedHeight(d.FinnedHeight, FinnedHeights);
             d.TopFlange = d.BottomFlange = d.Flange = flange;
             if (d.FinnedLength <= 0)
                 d.FinnedLength = (int)(d.OverallLength - HeaderSideCasing - BendSideCasing);
@@ -188,7 +188,7 @@ namespace CalcCoil.Coils.Freon
             _finnedHeight = d.FinnedHeight * 0.001;
             _finnedLength = d.FinnedLength * 0.001;
             _geometry = new GeometryData(d.GeometryType);
-            _finThickness = FreonPending.FinsAlThickness(); // CommonCoilCalculation.FinsAlThickness(d.GeometryType, d.FinPitch, d.FinCoating, false)
+            _finThickness = CommonCoilCalculation.FinsAlThickness(d.GeometryType, d.FinPitch, d.FinCoating, false);
             _do = _geometry.TubeOuterDiameter * 0.001;
             _di = _geometry.TubeInnerDiameter * 0.001;
             Cycle = RefrigerationCycle.Calculate(u.RefrigerantType, u.EvaporationTemperature, u.CondensingTemperature,
@@ -201,7 +201,7 @@ namespace CalcCoil.Coils.Freon
         {
             if (UsageDataFreon.CircuitsNumber > 0)
                 return new[] { UsageDataFreon.CircuitsNumber };
-            return FreonPending.HydraulicCircuits(rows, _tubesPerHeight, 2 * _steps); // CommonCoilCalculation.HydraulicCircuits
+            return CommonCoilCalculation.HydraulicCircuits(rows, _tubesPerHeight, 2 * _steps);
         }
 
         /// <summary>Circuits of each refrigerant step: as given, split by the step capacities, or even.</summary>
