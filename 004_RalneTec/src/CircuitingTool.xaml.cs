@@ -139,13 +139,6 @@ namespace RalneTec
             DrawCircuiting();
         }
 
-        protected override void OnMouseLeftButtonDown(MouseButtonEventArgs e)
-        {
-            base.OnMouseLeftButtonDown(e);
-            if (e.ButtonState == MouseButtonState.Pressed)
-                DragMove();
-        }
-
         /// <summary>
         /// Takes the inputs and lays out an empty tube grid with every counter at its start.
         /// Nothing is drawn while tubes, rows or circuits are missing.
