@@ -35,7 +35,7 @@ namespace RalneTec.Tests.CalcCoil
             AirParameters i = coil.InputData.AirParametersIn, o = coil.InputData.AirParametersOut;
             double xIn = MoistAir.HumidityRatio(i.Temperature.Value, i.RelHumidity.Value, 101325);
             double xOut = MoistAir.HumidityRatio(o.Temperature.Value, o.RelHumidity.Value, 101325);
-            double mAir = 5000 / 3600.0 * MoistAir.Density(i.Temperature.Value, xIn, 101325) / (1 + xIn);
+            double mAir = coil.UsageDataFreon.AirVolFlowrate / 3600 * MoistAir.Density(i.Temperature.Value, xIn, 101325) / (1 + xIn);
             return mAir * Math.Abs(MoistAir.Enthalpy(o.Temperature.Value, xOut) - MoistAir.Enthalpy(i.Temperature.Value, xIn)) * 1000;
         }
 
@@ -118,6 +118,26 @@ namespace RalneTec.Tests.CalcCoil
                 h2.Calculate();
                 Assert.True(c2.InputData.AirParametersOut.Temperature > 16 || h2.InputData.AirParametersOut.Temperature < 25);
             }
+        }
+
+        [Fact]
+        public void CalculateFixedRatesTheCatalogueGeometryAsGiven()
+        {
+            // As the product window: rows, circuits per step and the distributor arrays from the database.
+            Evaporator coil = new Evaporator();
+            coil.SetInputData(Air(50, 28), new UsageDataFreon(3000, 5, 45, 0, 3, 5, RefrigerantType.R32,
+                RefrigerantStepsConfiguration.TwoStepsInterlaced, null, 80, 16, 0, 3, 12, new[] { 6, 6, 0, 0, 0, 0 }, 101325,
+                InspectionSide.IS2, ReserveType.Off, 0, "VERSO DX 3", false, 0, false, CalculationLevel.None, 1), new FreonCoilDimensions(
+                GeometryType.G1, 510, 800, 0, 0.0, 2.5, 0.0, 40, 100, new int[6], new int[6], new int[6], new int[6], CoilType.M1, 0, true, false));
+            coil.CalculateFixed();
+
+            Assert.Equal(0, coil.ErrorInfo.ErrorCode);
+            Assert.Equal(3, coil.UsageDataFreon.RowsNumber);
+            Assert.Equal(12, coil.UsageDataFreon.CircuitsNumber);
+            Assert.Equal("2×06C", coil.FreonResults.CoilNomenclature.Split('-')[6]);
+            Assert.Equal("dx-m1-cxx-2steps-il-is2", coil.FreonCoilDimensions.SketchCode);
+            Assert.Equal(510, coil.FreonCoilDimensions.ProductDimensions.h);
+            Assert.Equal(AirSideCapacity(coil), coil.UsageDataFreon.CoilCapacity, coil.UsageDataFreon.CoilCapacity * 0.01);
         }
 
         [Fact]
