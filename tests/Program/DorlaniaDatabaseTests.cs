@@ -204,6 +204,7 @@ namespace RalneTec.Tests.Program
                 Assert.Equal(0, dx.ErrorInfo.ErrorCode);
                 Assert.True(dx.UsageDataFreon.CoilCapacity > 0);
                 Assert.True(dx.InputData.AirParametersOut.Temperature < 27);
+                Assert.Equal("DCF-is1-2H", dx.FreonCoilDimensions.SketchCode);
 
                 WaterCoil water;
                 using (SQLiteDataReader reader = Nomenclature(con, "DH", "DH-250", false))

@@ -475,7 +475,9 @@ namespace CalcCoil.Coils.Freon
             SetSketchCode();
         }
 
-        /// <summary>Drawing name: dx-{m}-{cwt|cde|cxx}-{steps}-{is} or cd-{m}-{steps}-{is}.</summary>
+        private static readonly string[] DcfTwoHeaders = { "DCF-3,0-20-2", "DCF-4,0-27-2", "DCF-4,5-31-2", "DCF-7,0-48-2" };
+
+        /// <summary>Drawing name: dx-{m}-{cwt|cde|cxx}-{steps}-{is}, cd-{m}-{steps}-{is}, or a DCF product drawing.</summary>
         private void SetSketchCode()
         {
             FreonCoilDimensions d = FreonCoilDimensions;
@@ -483,7 +485,15 @@ namespace CalcCoil.Coils.Freon
             string model = (type >= 3 && type <= 6) ? "m" + (type - 1) : "m1";
             int layout = Math.Min((int)UsageDataFreon.StepsConfiguration, StepCodes.Length - 1);
             string side = UsageDataFreon.InspectionSide == InspectionSide.IS2 ? "is2" : "is1";
-            if (Cooling)
+            string product = UsageDataFreon.ProductName ?? "";
+            if (product.StartsWith("DCF", StringComparison.Ordinal))
+            {
+                // Catalogue DCF products have drawings of their own, as the product window names them
+                // (DCF-3,0-20-2-IS1: two headers; DCF-7,0-48-3-IS1: three).
+                string name = product.Substring(0, product.Length - 4);
+                d.SketchCode = "DCF-" + side + (DcfTwoHeaders.Contains(name) ? "-2H" : name == "DCF-7,0-48-3" ? "-3H" : "");
+            }
+            else if (Cooling)
             {
                 string casing = d.CoilType == CoilType.M1_CWT ? "cwt" : (d.CoilType == CoilType.M1_CDE ? "cde" : "cxx");
                 d.SketchCode = "dx-" + model + "-" + casing + "-" + StepCodes[layout] + "-" + side;
