@@ -77,18 +77,16 @@ namespace RalneTec
             System.Windows.Window w = null;
             switch (wt)
             {
-                // One case per tool window, e.g.
-                // case WindowTypes.wc: { var t = new WaterCoil(); t.NuskaitomFaila(file); w = t; break; }
+                case WindowTypes.wc: { var t = new WaterCoil(); t.NuskaitomFaila(file); w = t; break; }
+                case WindowTypes.cc: { var t = new CondenserCoil(); t.NuskaitomFaila(file); w = t; break; }
+                case WindowTypes.ec: { var t = new EvaporatorCoil(); t.NuskaitomFaila(file); w = t; break; }
+                case WindowTypes.rc: { var t = new ReversibleCoil(); t.NuskaitomFaila(file); w = t; break; }
                 case WindowTypes.ra: { var t = new RunAround(); t.NuskaitomFaila(file); w = t; break; }
                 case WindowTypes.pp: { var t = new PPUWindow(); t.NuskaitomFaila(file); w = t; break; }
                 case WindowTypes.pl: { var t = new PPU_LCHX(); t.NuskaitomFaila(file); w = t; break; }
-                case WindowTypes.wc: { var t = new WaterCoil(); t.NuskaitomFaila(file); w = t; break; }
+                case WindowTypes.ap: { var t = new DorlaniaProduct(); t.NuskaitomFaila(file); w = t; break; }
                 case WindowTypes.pc: { w = new PriceCalculator(); break; }
                 case WindowTypes.ct: { var t = new CircuitingTool(); t.NuskaitomFaila(file); w = t; break; }
-                case WindowTypes.ec: { var t = new EvaporatorCoil(); t.NuskaitomFaila(file); w = t; break; }
-                case WindowTypes.cc: { var t = new CondenserCoil(); t.NuskaitomFaila(file); w = t; break; }
-                case WindowTypes.rc: { var t = new ReversibleCoil(); t.NuskaitomFaila(file); w = t; break; }
-                case WindowTypes.ap: { var t = new DorlaniaProduct(); t.NuskaitomFaila(file); w = t; break; }
             }
             if (w == null)
                 return false;
