@@ -60,7 +60,8 @@ namespace RalneTec.Tests.Program
             cmd.Parameters.AddWithValue("@name", name);
             object resultID = cmd.ExecuteScalar();
             cmd.Parameters.Clear();
-            cmd.CommandText = isDX ? "SELECT * FROM nomenclatureDX WHERE ID = " + resultID : "SELECT * FROM nomenclature WHERE ID = " + resultID;
+            cmd.CommandText = isDX ? "SELECT * FROM nomenclatureDX WHERE ID = @id" : "SELECT * FROM nomenclature WHERE ID = @id";
+            cmd.Parameters.AddWithValue("@id", resultID);
             var reader = cmd.ExecuteReader();
             Assert.True(reader.Read(), group + " " + name);
             return reader;
