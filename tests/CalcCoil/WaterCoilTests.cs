@@ -93,6 +93,31 @@ namespace RalneTec.Tests.CalcCoil
             Assert.Equal(1, coil.UsageDataWater.CoilSHR, 3);
         }
 
+        // As DorlaniaProduct.2.xaml.cs Calculate_Click for a water product: rows and circuits fixed, CalculateFixed()
+        // against the air outlet temperature of the window.
+        [Fact]
+        public void ProductRatedAgainstAnOutletTemperatureReportsItsReserves()
+        {
+            WaterCoil Product(double airOut)
+            {
+                var coil = new WaterHeater();
+                var input = new InputData(new AirParameters(80, -10), new AirParameters(), new WaterParameters(70), new WaterParameters());
+                var usage = new UsageDataWater(3000, 70, 0, airOut, 0, 0, 6, 101325, 250000, 50, 0, GlycolType.Water, 0, false);
+                usage.SetRowsCircuits(2, 6);
+                coil.SetInputData(input, usage, new WaterCoilDimensions(GeometryType.G1, 2.5, 600, 1000, 0, 0, 0, 0, CoilType.M1, 0, 0, 40));
+                coil.CalculateFixed();
+                Assert.Equal(0, coil.ErrorInfo.ErrorCode);
+                return coil;
+            }
+
+            var met = Product(15);
+            var missed = Product(35);
+
+            Assert.InRange(met.InputData.AirParametersOut.Temperature.Value, 15, 35);
+            Assert.True(met.UsageDataWater.CalculatedReserveCapacity > 0 && met.UsageDataWater.CalculatedReserveSurface > 0);
+            Assert.True(missed.UsageDataWater.CalculatedReserveCapacity < 0 && missed.UsageDataWater.CalculatedReserveSurface < 0);
+        }
+
         // As PriceCalculator.xaml.cs CalculatePrice_Click variant 0: fixed conditions, rows and circuits given, no Calculate().
         private static (string code, double cost, double time) Price(int rows)
         {

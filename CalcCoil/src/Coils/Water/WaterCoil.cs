@@ -152,6 +152,13 @@ namespace CalcCoil.Coils.Water
                 Fail("The product cannot meet the fluid condition.");
                 return;
             }
+            // Rated against a duty, the product reports its reserves as a selection does.
+            var design = u.RequiredAirOutletTemperature.HasValue || u.RequiredCapacity > 0 ? Design() : null;
+            if (design != null)
+            {
+                s.SurfaceReserve = design.SurfaceReserve;
+                s.CapacityReserve = design.CapacityReserve;
+            }
             Publish(s);
         }
 
