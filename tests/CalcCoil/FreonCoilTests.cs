@@ -81,9 +81,10 @@ namespace RalneTec.Tests.CalcCoil
             Assert.True(u.CalculatedReserveCapacity >= 10);
             Assert.Equal(AirSideCapacity(coil), u.CoilCapacity, u.CoilCapacity * 0.01);
             Assert.Equal(u.FreonMassFlowRate * (u.RefrCycle.Point3ss.Enthalpy - u.RefrCycle.Point4.Enthalpy) * 1000, u.CoilCapacity, u.CoilCapacity * 1e-6);
-            // R134a: 10.2 bar at 40 °C; the liquid leaves subcooled by 3 K.
+            // R134a: 10.2 bar at 40 °C; the liquid leaves subcooled by 3 K, at 252 kJ/kg (IIR).
             Assert.Equal(10.17, u.RefrCycle.Point3ss.Pressure, 10.17 * 0.02);
             Assert.Equal(37, u.RefrCycle.Point4.Temperature, 6);
+            Assert.Equal(252, u.RefrCycle.Point4.Enthalpy, 252 * 0.015);
             Assert.Equal(coil.FreonResults.CalculatedAirDryPressureDrop, coil.FreonResults.CalculatedAirWetPressureDrop);
             Assert.StartsWith("cd-m1-", coil.FreonCoilDimensions.SketchCode);
         }

@@ -7,8 +7,8 @@ namespace CalcCoil.FluidBehaviour
     /// Refrigerant properties from corresponding-states fits on each refrigerant's critical point, acentric factor,
     /// molar mass and ideal-gas heat capacity:
     /// saturation pressure by Lee–Kesler, latent heat by Clausius–Clapeyron with Haggenmacher's ΔZ,
-    /// vapour departure functions by the Pitzer–Abbott second virial coefficient, liquid density by Rackett,
-    /// liquid viscosity by Letsou–Stiel, vapour viscosity by Yoon–Thodos, liquid conductivity by Sato–Riedel.
+    /// vapour departure functions by the Pitzer–Abbott second virial coefficient, liquid heat capacity by Rowlinson–Bondi,
+    /// liquid density by Rackett, liquid viscosity by Letsou–Stiel, vapour viscosity by Yoon–Thodos, liquid conductivity by Sato–Riedel.
     /// Zeotropic blends are treated as one pseudo-pure fluid at the mean of dew and bubble temperature,
     /// with a fixed mean glide. Temperatures °C, pressures bar (absolute), enthalpies kJ/kg (IIR: saturated
     /// liquid 200 kJ/kg at 0 °C).
@@ -42,8 +42,7 @@ namespace CalcCoil.FluidBehaviour
             CpIdeal = cpIdeal;
             Glide = glide;
             _r = Ru / m;
-            _hOffset = 0;
-            _hOffset = 200 - LiquidEnthalpy(0);
+            _hOffset = 200 + LatentHeat(0) - VapourEnthalpy(0, SaturationPressure(0));
         }
 
         // Index = RefrigerantType value.
@@ -153,16 +152,21 @@ namespace CalcCoil.FluidBehaviour
             return CpIdeal - (p / Pc) * tr2D2b / tr * _r;
         }
 
-        /// <summary>Enthalpy of saturated (and, incompressible, of subcooled) liquid at t, °C; kJ/kg.</summary>
+        /// <summary>Enthalpy of saturated (and, incompressible, of subcooled) liquid at t, °C; kJ/kg: LiquidCp integrated from 0 °C (Simpson's rule).</summary>
         public double LiquidEnthalpy(double t)
         {
-            return VapourEnthalpy(t, SaturationPressure(t)) - LatentHeat(t);
+            const int n = 10;
+            double step = t / n, sum = 0;
+            for (int i = 0; i <= n; i++)
+                sum += ((i == 0 || i == n) ? 1 : (i % 2 == 1 ? 4 : 2)) * LiquidCp(i * step);
+            return 200 + sum * step / 3;
         }
 
-        /// <summary>Liquid specific heat, kJ/(kg K).</summary>
+        /// <summary>Liquid specific heat, kJ/(kg K) (Rowlinson–Bondi).</summary>
         public double LiquidCp(double t)
         {
-            return (LiquidEnthalpy(t + 0.5) - LiquidEnthalpy(t - 0.5));
+            double tr = (t + T0) / Tc;
+            return CpIdeal + _r * (1.586 + 0.49 / (1 - tr) + Omega * (4.2775 + 6.3 * Math.Pow(1 - tr, 1.0 / 3) / tr + 0.4355 / (1 - tr)));
         }
 
         /// <summary>Vapour density at t, °C, and p, bar; kg/m³ (virial equation of state).</summary>

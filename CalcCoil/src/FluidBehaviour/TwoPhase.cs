@@ -45,7 +45,7 @@ namespace CalcCoil.FluidBehaviour
             double a = SinglePhaseGradient(g, d, r.LiquidDensity(t), r.LiquidViscosity(t));
             double b = SinglePhaseGradient(g, d, r.VapourDensity(t, p), r.VapourViscosity(t));
             double gmsh = a + 2 * (b - a) * x;
-            return gmsh * Math.Pow(1 - x, 1.0 / 3) + b * x * x * x;
+            return gmsh * Math.Pow(Math.Max(1 - x, 0), 1.0 / 3) + b * x * x * x; // x may pass 1 by rounding in the mean
         }
 
         /// <summary>Mean frictional gradient over a quality range (Simpson's rule), Pa/m.</summary>
