@@ -79,7 +79,8 @@ namespace CalcCoil
             double vmax = faceVelocity / sigma;
             double re = airDensity * vmax * dc / mu;
             double lnRe = Math.Log(re);
-            int n = rows;
+            // The correlations were fitted to coils of 1-6 rows; deeper coils take the 6-row values.
+            int n = Math.Min(rows, 6);
 
             double j;
             if (n == 1)

@@ -49,6 +49,9 @@ namespace RalneTec.Tests.CalcCoil
             Assert.InRange(air.FinEfficiency, 0.7, 0.9);
             Assert.InRange(air.DryPressureDrop, 40, 90);
             Assert.True(air.WetPressureDrop > air.DryPressureDrop);
+            // A deep coil keeps about the coefficient of a 6-row one (the correlations are not extrapolated past 6 rows).
+            Assert.InRange(FinnedTube.Air(new GeometryData(States.GeometryType.G1), 2.5, 0.12, 12, 2.5, 20, 1.2).HeatTransferCoefficient
+                / air.HeatTransferCoefficient, 0.9, 1);
         }
     
         [Fact]
