@@ -1,3 +1,5 @@
+using System.Globalization;
+using System.Xml.Linq;
 using CalcCoil.Dimensions;
 using CalcCoil.States;
 using CalcCoil.Validation;
@@ -29,5 +31,25 @@ namespace CalcCoil
 
         /// <summary>DriveWorks CAD export of the calculated coil.</summary>
         public abstract string DriveWorksXml();
+
+        /// <summary>The DriveWorks export: the coil code, the sizes every coil has, then the coil kind's own fields.</summary>
+        protected string DriveWorksXml(string code, params XAttribute[] own)
+        {
+            CoilDimensions d = CoilDimensions;
+            UsageData u = UsageData;
+            var coil = new XElement("Coil",
+                new XAttribute("Code", code ?? ""),
+                new XAttribute("Rows", u.RowsNumber),
+                new XAttribute("TubesPerHeight", d.TubesNumberPerHeight),
+                new XAttribute("Circuits", u.CircuitsNumber),
+                new XAttribute("FinnedLength", d.FinnedLength),
+                new XAttribute("FinnedHeight", d.FinnedHeight),
+                new XAttribute("FinPitch", d.FinPitch.ToString(CultureInfo.InvariantCulture)),
+                new XAttribute("OverallLength", d.OverallLength),
+                new XAttribute("OverallHeight", d.OverallHeight),
+                new XAttribute("CasingDepth", d.CasingDepthTotal));
+            coil.Add(own);
+            return new XElement("DriveWorks", coil).ToString();
+        }
     }
 }

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using System.Text;
+using System.Xml.Linq;
 using CalcCoil.Dimensions;
 using CalcCoil.FluidBehaviour;
 using CalcCoil.States;
@@ -675,25 +676,9 @@ namespace CalcCoil.Coils.Freon
         /// <summary>DriveWorks CAD export: the parameters of the calculated coil.</summary>
         public override string DriveWorksXml()
         {
-            FreonCoilDimensions d = FreonCoilDimensions;
-            UsageDataFreon u = UsageDataFreon;
-            StringBuilder sb = new StringBuilder();
-            sb.Append("<?xml version=\"1.0\" encoding=\"utf-8\"?><DriveWorks><Coil>");
-            Action<string, object> add = (name, value) => sb.Append("<" + name + ">" + Convert.ToString(value, CultureInfo.InvariantCulture) + "</" + name + ">");
-            add("Code", FreonResults.CoilNomenclature);
-            add("Rows", u.RowsNumber);
-            add("TubesPerHeight", d.TubesNumberPerHeight);
-            add("Circuits", u.CircuitsNumber);
-            add("FinnedLength", d.FinnedLength);
-            add("FinnedHeight", d.FinnedHeight);
-            add("FinPitch", d.FinPitch);
-            add("OverallLength", d.OverallLength);
-            add("OverallHeight", d.OverallHeight);
-            add("CasingDepth", d.CasingDepthTotal);
-            add("Inlet", d.InletConnection);
-            add("Outlet", d.OutletConnection);
-            sb.Append("</Coil></DriveWorks>");
-            return sb.ToString();
+            return DriveWorksXml(FreonResults.CoilNomenclature,
+                new XAttribute("Inlet", FreonCoilDimensions.InletConnection ?? ""),
+                new XAttribute("Outlet", FreonCoilDimensions.OutletConnection ?? ""));
         }
 
         /// <summary>Code, prime cost and time of a coil given by its geometry, rows and circuits, with given step connections (mm).</summary>

@@ -199,26 +199,14 @@ namespace CalcCoil.Coils.Water
         public override string DriveWorksXml()
         {
             var d = WaterCoilDimensions;
-            var u = UsageDataWater;
             var ci = CultureInfo.InvariantCulture;
-            return new XElement("DriveWorks",
-                new XElement("Coil",
-                    new XAttribute("Code", WaterResults.CoilNomenclature ?? ""),
-                    new XAttribute("Geometry", geo == null ? d.GeometryType.ToString() : geo.Geometry.ToString()),
-                    new XAttribute("Rows", u.RowsNumber),
-                    new XAttribute("TubesPerHeight", d.TubesNumberPerHeight),
-                    new XAttribute("Circuits", u.CircuitsNumber),
-                    new XAttribute("FinnedLength", d.FinnedLength),
-                    new XAttribute("FinnedHeight", d.FinnedHeight),
-                    new XAttribute("FinPitch", d.FinPitch.ToString(ci)),
-                    new XAttribute("OverallLength", d.OverallLength),
-                    new XAttribute("OverallHeight", d.OverallHeight),
-                    new XAttribute("CasingDepth", d.CasingDepthTotal),
-                    new XAttribute("Flange", d.TopFlange),
-                    new XAttribute("ConnectionSize", d.ConnectionSize.ToString(ci)),
-                    new XAttribute("ConnectionLength", d.ConnectionLength),
-                    new XAttribute("HeaderDiameter", d.D16),
-                    new XAttribute("InspectionSide", u.InspectionSide.ToString()))).ToString();
+            return DriveWorksXml(WaterResults.CoilNomenclature,
+                new XAttribute("Geometry", geo == null ? d.GeometryType.ToString() : geo.Geometry.ToString()),
+                new XAttribute("Flange", d.TopFlange),
+                new XAttribute("ConnectionSize", d.ConnectionSize.ToString(ci)),
+                new XAttribute("ConnectionLength", d.ConnectionLength),
+                new XAttribute("HeaderDiameter", d.D16),
+                new XAttribute("InspectionSide", UsageDataWater.InspectionSide.ToString()));
         }
 
         /// <summary>Code, prime cost (€) and manufacturing time (s) of the given geometry, rows and circuits, without a thermal calculation.</summary>
