@@ -20,7 +20,8 @@ namespace RalneTec
         /// </summary>
         private static readonly Dictionary<string, string> Languages = new Dictionary<string, string>
         {
-            { "en", "English" }
+            { "en", "English" }, { "fr", "French" }, { "lt", "Lithuanian" }, { "ru", "Russian" }, { "de", "Germany" },
+            { "fi", "Finnish" }, { "cs", "Czech" }, { "it", "Italian" }, { "lv", "Latvian" }, { "ukr", "Ukrainian" }
         };
 
         public StartWindow()
