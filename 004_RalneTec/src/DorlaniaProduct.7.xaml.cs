@@ -309,6 +309,17 @@ namespace RalneTec
 
         private void FactoryReportGenerator_Click(object sender, RoutedEventArgs e)
         {
+            FactoryReport fr;
+            // The rated coil: the DX cooler as the evaporator window builds it, else the water
+            // supply coil as the water coil window builds it.
+            if (isDX)
+                fr = new FactoryReport(fCoilCooler.FreonResults.CoilNomenclature, fCoilCooler.UsageDataFreon.StepsConfiguration,
+                    fCoilCooler.FreonCoilDimensions.ConnectionLength, fCoilCooler.FreonResults.DistributorCode);
+            else
+                fr = new FactoryReport(wCoilSupply.WaterResults.CoilNomenclature, wCoilSupply.WaterCoilDimensions.HeaderCount == 2 ?
+                    RefrigerantStepsConfiguration.TwoStepsWithTopAndBottomHeaders : RefrigerantStepsConfiguration.OneStepWithOneHeader,
+                    wCoilSupply.WaterCoilDimensions.ConnectionLength, "");
+            fr.MakeReport(this);
         }
 
         private void OpenBtn_Click(object sender, RoutedEventArgs e)

@@ -1549,7 +1549,7 @@ namespace RalneTec
         #region Menu Buttons Click Events
         private void Help_Click(object sender, RoutedEventArgs e)
         {
-
+            System.Diagnostics.Process.Start("manual.pdf");
         }
         /// <summary>
         /// The new StartWindow is made the main window before this one closes.

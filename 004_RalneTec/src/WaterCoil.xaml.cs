@@ -1233,6 +1233,7 @@ namespace RalneTec
 
         private void Help_Click(object sender, RoutedEventArgs e)
         {
+            System.Diagnostics.Process.Start("manual.pdf");
         }
 
         #endregion

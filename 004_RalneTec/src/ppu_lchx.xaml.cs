@@ -608,7 +608,20 @@ namespace RalneTec
 		}
 
 		private void ActuatorView_Click(object sender, RoutedEventArgs e)
-		{}
+		{
+			string file;
+
+			// Only the SAX619.03 actuator has its own sheet; every other actuator opens the common one.
+			if (apump.SelectedActuator == "SAX619.03")
+			{
+				file = AppDomain.CurrentDomain.BaseDirectory + "Resources\\SAX.pdf";
+			}
+			else
+			{
+				file = AppDomain.CurrentDomain.BaseDirectory + "Resources\\Siemens_actuators.pdf";
+			}
+			Process.Start(file);
+		}
 
 		private void ValveView_Click(object sender, RoutedEventArgs e)
 		{
@@ -1209,6 +1222,7 @@ namespace RalneTec
 
 		private void Help_Click(object sender, RoutedEventArgs e)
 		{
+			Process.Start("manual.pdf");
 		}
 
 		private void NewBtn_Click(object sender, RoutedEventArgs e)

@@ -64,6 +64,7 @@ namespace CalcCoil
                 PPUParts.Valve valve = PPUParts.SelectValve(flow, pd1, connection.DN);
                 Kvs = valve.Kvs;
                 ValveDN = valve.DN;
+                SelectedActuator = valve.Actuator.Name;
                 FinalValvePD = PPUParts.ValvePressureDrop(flow, Kvs);
                 Authority = FinalValvePD / (FinalValvePD + pd1);
                 price += valve.Price * PPUParts.ThreeWayValvePriceFactor + valve.Actuator.Price;
@@ -131,6 +132,8 @@ namespace CalcCoil
         /// <summary>Valve pressure drop, kPa: 100·(Q/Kvs)².</summary>
         public double FinalValvePD { get; private set; }
         public int ValveDN { get; private set; }
+        /// <summary>Actuator of the 3-way valve; null with the frequency inverter.</summary>
+        public string SelectedActuator { get; private set; }
         /// <summary>Valve pressure drop / (valve pressure drop + coil 1 pressure drop).</summary>
         public double Authority { get; private set; }
         public string PumpCodeName { get; private set; }
