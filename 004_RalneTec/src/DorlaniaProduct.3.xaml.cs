@@ -388,8 +388,10 @@ namespace RalneTec
 
         private void Window_Closed(object sender, EventArgs e)
         {
-            // The connection is closed before the last session is saved.
-            con.Close();
+            // The connection is closed before the last session is saved, unless a product window
+            // opened from this one still reads through it.
+            if (!Application.Current.Windows.OfType<DorlaniaProduct>().Any(w => w != this))
+                con.Close();
             // Išsaugomas .acoil failas
             IssaugomFaila(AppDomain.CurrentDomain.BaseDirectory + @"last/ap.acoil");
         }

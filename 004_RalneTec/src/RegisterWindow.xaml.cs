@@ -109,18 +109,18 @@ namespace RalneTec
                     { "versija", GlobVar.EncryptDecrypt(true, Assembly.GetExecutingAssembly().GetName().Version.ToString(), key) }
                 };
                 string url = "https://updates.example/Update/kompakt/aCoil/Registracija2.php";
-                HttpWebRequest req = WebRequest.Create(url) as HttpWebRequest;
-                req.AllowAutoRedirect = false;
-                req.Method = "HEAD";
-                HttpWebResponse resp = req.GetResponse() as HttpWebResponse;
-                resp.Close();
-                if (resp.StatusCode == HttpStatusCode.Found)
-                    url = resp.GetResponseHeader("Location");
-
-                // client.UploadValues returns page's source as byte array (Byte[])
-                // so it must be transformed into string
                 try
                 {
+                    HttpWebRequest req = WebRequest.Create(url) as HttpWebRequest;
+                    req.AllowAutoRedirect = false;
+                    req.Method = "HEAD";
+                    HttpWebResponse resp = req.GetResponse() as HttpWebResponse;
+                    resp.Close();
+                    if (resp.StatusCode == HttpStatusCode.Found)
+                        url = resp.GetResponseHeader("Location");
+
+                    // client.UploadValues returns page's source as byte array (Byte[])
+                    // so it must be transformed into string
                     var responsebytes = wc.UploadValues(url, "POST", postData);
                     resString = Encoding.UTF8.GetString(responsebytes);
                     resString = Regex.Replace(resString, @"[^\u0000-\u007F]", string.Empty);

@@ -1209,10 +1209,8 @@ namespace RalneTec
 					flowRateCapacityValue.Text = NumberHelper.ConvertToLocalNumberString(r.FlowRateValue);
 					hydrPD1Value.Text = NumberHelper.ConvertToLocalNumberString(r.HydrPD1);
 					hydrPD2Value.Text = NumberHelper.ConvertToLocalNumberString(r.HydrPD2);
-					// Loading always selects the frequency inverter and clears the casing check;
-					// the saved operation type and casing are not applied.
-					operationType.SelectedIndex = 1;
-					withCasingCheck.IsChecked = false;
+					operationType.SelectedIndex = r.OperType;
+					withCasingCheck.IsChecked = r.WithCasing;
 				}
 				catch (Exception)
 				{

@@ -202,21 +202,21 @@ namespace RalneTec
             TableCell reset3 = table.RowGroups[0].Rows[0].Cells[5];
             reset3.Blocks.Clear();
             double pCost = Properties.Settings.Default.PrimeCost;
-            // With showPrice off, the price cells stay cleared, which hides the prices in the
-            // printed report.
-            if (showPrice.IsChecked) 
+            // With showPrice off, or while PriceKoef is 0 (as the report hides them), the price
+            // cells stay cleared, which hides the prices in the printed report.
+            if (showPrice.IsChecked && Properties.Settings.Default.PriceKoef != 0)
                 reset3.Blocks.Add(new Paragraph(new Run(pCost.ToString("0.00"))));
 
             // Discount
             TableCell reset4 = table.RowGroups[0].Rows[1].Cells[5];
             reset4.Blocks.Clear();
-            if (showPrice.IsChecked)
+            if (showPrice.IsChecked && Properties.Settings.Default.PriceKoef != 0)
                 reset4.Blocks.Add(new Paragraph(new Run(discount.Text)));
 
             // Final Cost
             TableCell reset5 = table.RowGroups[0].Rows[2].Cells[4];
             reset5.Blocks.Clear();
-            if (showPrice.IsChecked)
+            if (showPrice.IsChecked && Properties.Settings.Default.PriceKoef != 0)
                 reset5.Blocks.Add(new Paragraph(new Run(finalCostValue.Text)));
 
 
