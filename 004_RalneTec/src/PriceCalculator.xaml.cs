@@ -234,52 +234,55 @@ namespace RalneTec
 
                 // Each circuit configuration uses a fixed number of step pairs: index 0 uses one,
                 // 1 and 2 use two, 3 uses three, 4 uses four and 5 uses all six. Unused entries
-                // stay 0. Only the millimetre boxes are read here.
+                // stay 0. The water variant has no steps. Variant 2 takes its inlets in inches from
+                // the inch boxes; the price takes mm.
+                double StepIn(ComboBox mm, ComboBox inch) { return coilVariantValue.SelectedIndex == 2 ? double.Parse(inch.Text) * 25.4 : double.Parse(mm.Text); }
+                if (coilVariantValue.SelectedIndex != 0)
                 switch (circuitsConfiguration.SelectedIndex)
                 {
                     case 0: 
-                        stepIn[0] = double.Parse(fStepInmm.Text);
+                        stepIn[0] = StepIn(fStepInmm, fStepInInch);
                         stepOut[0] = double.Parse(fStepOutmm.Text);
                         break;
 
                     case 1:
                     case 2:
-                        stepIn[0] = double.Parse(fStepInmm.Text);
+                        stepIn[0] = StepIn(fStepInmm, fStepInInch);
                         stepOut[0] = double.Parse(fStepOutmm.Text);
-                        stepIn[1] = double.Parse(sStepInmm.Text);
+                        stepIn[1] = StepIn(sStepInmm, sStepInInch);
                         stepOut[1] = double.Parse(sStepOutmm.Text);
                         break;
                     case 3:
-                        stepIn[0] = double.Parse(fStepInmm.Text);
+                        stepIn[0] = StepIn(fStepInmm, fStepInInch);
                         stepOut[0] = double.Parse(fStepOutmm.Text);
-                        stepIn[1] = double.Parse(sStepInmm.Text);
+                        stepIn[1] = StepIn(sStepInmm, sStepInInch);
                         stepOut[1] = double.Parse(sStepOutmm.Text);
-                        stepIn[2] = double.Parse(tStepInmm.Text);
+                        stepIn[2] = StepIn(tStepInmm, tStepInInch);
                         stepOut[2] = double.Parse(tStepOutmm.Text);
                         break;
                     case 4:
 
-                        stepIn[0] = double.Parse(fStepInmm.Text);
+                        stepIn[0] = StepIn(fStepInmm, fStepInInch);
                         stepOut[0] = double.Parse(fStepOutmm.Text);
-                        stepIn[1] = double.Parse(sStepInmm.Text);
+                        stepIn[1] = StepIn(sStepInmm, sStepInInch);
                         stepOut[1] = double.Parse(sStepOutmm.Text);
-                        stepIn[2] = double.Parse(tStepInmm.Text);
+                        stepIn[2] = StepIn(tStepInmm, tStepInInch);
                         stepOut[2] = double.Parse(tStepOutmm.Text);
-                        stepIn[3] = double.Parse(foStepInmm.Text);
+                        stepIn[3] = StepIn(foStepInmm, foStepInInch);
                         stepOut[3] = double.Parse(foStepOutmm.Text);
                         break;
                     case 5:
-                        stepIn[0] = double.Parse(fStepInmm.Text);
+                        stepIn[0] = StepIn(fStepInmm, fStepInInch);
                         stepOut[0] = double.Parse(fStepOutmm.Text);
-                        stepIn[1] = double.Parse(sStepInmm.Text);
+                        stepIn[1] = StepIn(sStepInmm, sStepInInch);
                         stepOut[1] = double.Parse(sStepOutmm.Text);
-                        stepIn[2] = double.Parse(tStepInmm.Text);
+                        stepIn[2] = StepIn(tStepInmm, tStepInInch);
                         stepOut[2] = double.Parse(tStepOutmm.Text);
-                        stepIn[3] = double.Parse(foStepInmm.Text);
+                        stepIn[3] = StepIn(foStepInmm, foStepInInch);
                         stepOut[3] = double.Parse(foStepOutmm.Text);
-                        stepIn[4] = double.Parse(fioStepInmm.Text);
+                        stepIn[4] = StepIn(fioStepInmm, fioStepInInch);
                         stepOut[4] = double.Parse(fioStepOutmm.Text);
-                        stepIn[5] = double.Parse(sioStepInmm.Text);
+                        stepIn[5] = StepIn(sioStepInmm, sioStepInInch);
                         stepOut[5] = double.Parse(sioStepOutmm.Text);
                         break;
                 }
@@ -389,7 +392,7 @@ namespace RalneTec
 
 
 
-                else  if (coilVariantValue.SelectedIndex == 1)
+                else  if (coilVariantValue.SelectedIndex == 1 || coilVariantValue.SelectedIndex == 2)
                 {
                     var ceck = new Condenser();
 

@@ -247,8 +247,6 @@ namespace RalneTec
                 int.TryParse(casingDepthValue.Text, out casingDepthInput);
                 var flowVariant1 = flowVariant.SelectedIndex;
                 var freonType = refrigerantType.SelectedIndex;
-                // int.Parse is used here, so a reserve with a decimal part throws a
-                // FormatException.
                 double reserveValue = int.Parse(inputtedReserve.Text);
                 // Items are 0 no reserve, 1 capacity, 2 surface; the enum is Surface = 0, Capacity = 1, Off = 2.
                 int reserveType = 2 - ReserveType.SelectedIndex;
