@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using Xunit;
 
@@ -37,6 +38,18 @@ namespace RalneTec.Tests.APsychroChart
             Assert.Equal("%PDF", System.Text.Encoding.ASCII.GetString(head));
             Assert.Equal(3, PointsOf("SupplySeries"));
             Assert.Equal(2, PointsOf("ExhaustSeries"));
+        }
+
+        [Fact]
+        public void HeaterChartPdfKeepsPhiInHumidityLabel()
+        {
+            string pdf = InTempDir();
+
+            // Water heater: -5 °C / 80 % (x 1.98 g/kg, h -0.1 kJ/kg) heated to 25 °C.
+            global::APsychroChart.Calc.GenerateChart(new double[] { 1.98, 1.98 }, new double[] { -0.1, 30.2 }, new double[0], new double[0]);
+
+            using (var doc = UglyToad.PdfPig.PdfDocument.Open(pdf))
+                Assert.Contains("φ = 10%", string.Concat(doc.GetPage(1).Letters.Select(l => l.Value)));
         }
 
         [Fact]

@@ -3,6 +3,7 @@ using OxyPlot.Axes;
 using OxyPlot.Series;
 using System;
 using System.IO;
+using PdfExporter = OxyPlot.SkiaSharp.PdfExporter;
 
 namespace APsychroChart.ViewModels
 {
