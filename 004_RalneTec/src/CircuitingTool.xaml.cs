@@ -197,9 +197,10 @@ namespace RalneTec
         }
 
         /// <summary>
-        /// Solves the layout with CircSolver (inspection side IS1 only) and places its first
-        /// solution on a fresh grid, clicking the holes in circuit and tube order, so that the
-        /// counters and the undo history are the same as for a layout drawn by hand.
+        /// Solves the layout with CircSolver (inspection side IS1 only; stopped after 30 s with the
+        /// best layout found by then) and places it on a fresh grid, clicking the holes in circuit
+        /// and tube order, so that the counters and the undo history are the same as for a layout
+        /// drawn by hand.
         /// </summary>
         private async void Auto_Click(object sender, RoutedEventArgs e)
         {
@@ -212,7 +213,7 @@ namespace RalneTec
             }
 
             CircSolver solver = new CircSolver(RowsNumber, TubesPerHeight, TotalCircuits, 0);
-            solving = new CancellationTokenSource();
+            solving = new CancellationTokenSource(TimeSpan.FromSeconds(30));
             AutoBtn.IsEnabled = false;
             Mouse.OverrideCursor = Cursors.Wait;
             try

@@ -51,11 +51,10 @@ namespace RalneTec
             var lastHolesUndo = RedoStack.Pop();
             Redo(lastHolesUndo);
             UndoStack.Push(lastHolesUndo);
-            var app = Application.Current.Windows.OfType<CircuitingTool>().SingleOrDefault();
 
-            // Checked after Redo(lastHolesUndo) has run, so TubesPerCircuit is whatever that call
-            // left. A match pulls the next entry along, matching the chained undo.
-            if (lastHolesUndo.NewState.TubeNo == app.TubesPerCircuit && lastHolesUndo.NewState.State != holesState.outlet)
+            // An outlet entry lies beneath the closing tube's entry, so it is redone with it,
+            // matching the chained undo.
+            if (RedoStack.Count > 0 && RedoStack.Peek().NewState.State == holesState.outlet)
             {
                 Redo();
             }
@@ -97,11 +96,6 @@ namespace RalneTec
                 hole.holeState = operacija.PrevState.State;
 
                 app.TubesRemaining++;
-                // TubesRemaining wraps to 0 once it climbs to TubesPerCircuit.
-                if (app.TubesRemaining == app.TubesPerCircuit)
-                {
-                    app.TubesRemaining = 0;
-                }
 
                 //grazinti debita per pries tai suzymeta skyle
                 app.totalCounterRate -= hole.CounterRate;
@@ -190,6 +184,7 @@ namespace RalneTec
                     if (app.CompletedCircuits < app.TotalCircuits)
                     {
                         app.TubesPerCircuit = app.TubesPerCircuits[app.CompletedCircuits];
+                        app.TubesRemaining = app.TubesPerCircuit;
                     }
                 }
 

@@ -321,6 +321,8 @@ namespace RalneTec
             };
             ct.buferis.NaujaOperacija(holeSave);
             rightClickedTubeHole.PointNumber = 1;
+            // A reused hole may still hold the score of an undone link; an inlet scores nothing.
+            rightClickedTubeHole.CounterRate = 0;
             // The running total resets only at the first inlet, so the rate spans all circuits,
             // matching the denominator that sums completed circuits.
             ct.totalCounterRate = (ct.CompletedCircuits) == 0 ? 0 : ct.totalCounterRate;

@@ -78,6 +78,18 @@ namespace RalneTec.Tests.CalcCoil
             AssertCircuits(parallel.GerosMatricos.Single(), parallel.TubesPerCircuit);
         }
 
+        // Auto on 6R24T8C: the search does not end by itself, so Auto cancels it after a fixed
+        // time and places the best complete layout found by then.
+        [Fact]
+        public void CancelledSolveKeepsTheBestCompleteLayout()
+        {
+            var solver = new CircSolver(6, 24, 8, 0);
+            var watch = System.Diagnostics.Stopwatch.StartNew();
+            solver.Solve(new System.Threading.CancellationTokenSource(TimeSpan.FromSeconds(3)).Token);
+            Assert.True(watch.Elapsed < TimeSpan.FromSeconds(6));
+            AssertCircuits(solver.GerosMatricos.Single(), solver.TubesPerCircuit);
+        }
+
         private static void AssertCircuits(CoilTube[,] matrix, int[] tubesPerCircuit)
         {
             var tubes = matrix.Cast<CoilTube>().Where(t => t.c != -1).ToList();
