@@ -15,13 +15,6 @@ namespace RalneTec.Tests.CoilRes
         private static readonly XNamespace X = "http://schemas.microsoft.com/winfx/2006/xaml";
         private static readonly string[] Steps = { "1step-rc", "2steps-il", "2steps-fc", "3steps-il", "4steps-mc", "6steps-mc" };
 
-        private static string Repo()
-        {
-            var dir = new DirectoryInfo(AppContext.BaseDirectory);
-            while (!File.Exists(Path.Combine(dir.FullName, "RalneTec.sln"))) dir = dir.Parent;
-            return dir.FullName;
-        }
-
         private static IEnumerable<string> D(int from, int to, params string[] more) =>
             Enumerable.Range(from, to - from + 1).Select(i => "d" + i).Concat(more);
 
@@ -57,7 +50,7 @@ namespace RalneTec.Tests.CoilRes
         [Fact]
         public void EveryReachableNameIsADrawingWithClipAndTheLabelsItsWindowWrites()
         {
-            string dir = Path.Combine(Repo(), "003_CoilRes", "Resources");
+            string dir = Path.Combine(RepoDir.Root(), "003_CoilRes", "Resources");
             var expected = Expected();
             Assert.Equal(196, expected.Count);
             Assert.Equal(expected.Keys.OrderBy(k => k, StringComparer.Ordinal),
@@ -84,7 +77,7 @@ namespace RalneTec.Tests.CoilRes
         [Fact]
         public void ProgramPicturesHaveTheRootsTheirLoadersCast()
         {
-            string res = Path.Combine(Repo(), "004_RalneTec", "src", "Resources");
+            string res = Path.Combine(RepoDir.Root(), "004_RalneTec", "src", "Resources");
             Assert.Equal(Wpf + "Viewbox", XDocument.Load(Path.Combine(res, "inspectionsides.xaml")).Root.Name);
             foreach (var (file, key) in new[] { ("KomfoCoilIcon.xaml", "KomfoCoilIcon"), ("KomfoLogoReport.xaml", "KomfoLogo") })
             {

@@ -18,17 +18,10 @@ namespace RalneTec.Tests.Program
     {
         private static readonly XNamespace X = "http://schemas.microsoft.com/winfx/2006/xaml";
 
-        private static string Repo()
-        {
-            var dir = new DirectoryInfo(AppContext.BaseDirectory);
-            while (!File.Exists(Path.Combine(dir.FullName, "RalneTec.sln"))) dir = dir.Parent;
-            return dir.FullName;
-        }
-
         // The connection string of DorlaniaProduct.8.xaml.cs, with the file's place beside the program.
         private static SQLiteConnection Open()
         {
-            var con = new SQLiteConnection("data source=" + Path.Combine(Repo(), "004_RalneTec", "amprod"));
+            var con = new SQLiteConnection("data source=" + Path.Combine(RepoDir.Root(), "004_RalneTec", "amprod"));
             con.Open();
             return con;
         }
@@ -36,7 +29,7 @@ namespace RalneTec.Tests.Program
         // The productGroup item texts of DorlaniaProduct.xaml, in index order.
         private static List<string> ProductGroups()
         {
-            var xaml = XDocument.Load(Path.Combine(Repo(), "004_RalneTec", "src", "DorlaniaProduct.xaml"));
+            var xaml = XDocument.Load(Path.Combine(RepoDir.Root(), "004_RalneTec", "src", "DorlaniaProduct.xaml"));
             return xaml.Descendants().Single(e => (string)e.Attribute(X + "Name") == "productGroup")
                 .Elements().Select(e => (string)e.Attribute("Content")).ToList();
         }
@@ -181,7 +174,7 @@ namespace RalneTec.Tests.Program
         [Fact]
         public void CircSolAnswersTheStandardCircuitingQuery()
         {
-            using (var con = new SQLiteConnection("data source=" + Path.Combine(Repo(), "004_RalneTec", "CircSol")))
+            using (var con = new SQLiteConnection("data source=" + Path.Combine(RepoDir.Root(), "004_RalneTec", "CircSol")))
             {
                 con.Open();
                 var cmd = new SQLiteCommand("SELECT * FROM CircuitsToExport WHERE CircName = @circName", con);

@@ -13,14 +13,7 @@ namespace RalneTec.Tests.Program
     {
         private static readonly XNamespace X = "http://schemas.microsoft.com/winfx/2006/xaml";
 
-        private static string Repo()
-        {
-            var dir = new DirectoryInfo(AppContext.BaseDirectory);
-            while (!File.Exists(Path.Combine(dir.FullName, "RalneTec.sln"))) dir = dir.Parent;
-            return dir.FullName;
-        }
-
-        private static string Src() => Path.Combine(Repo(), "004_RalneTec", "src");
+        private static string Src() => Path.Combine(RepoDir.Root(), "004_RalneTec", "src");
 
         // Every dictionary name of Report.xaml.cs but English (nine).
         public static TheoryData<string> Languages() => new TheoryData<string>(
