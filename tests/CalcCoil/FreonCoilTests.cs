@@ -171,6 +171,32 @@ namespace RalneTec.Tests.CalcCoil
         }
 
         [Fact]
+        public void CondenserCollectorsAreSizesTheFactoryReportHolds()
+        {
+            // The collector sizes of the factory report's tables (ArPapildomiElementai_Classes.cs), mm.
+            string[] collectors = { "22", "28", "35", "42", "54", "64", "76.1", "88.9" };
+            Condenser coil = new Condenser();
+            coil.SetInputData(Air(40, 30), Usage(0, 48, 70, 0, RefrigerantType.R410A, 40, 0, 0, 0), Dimensions());
+            coil.Calculate();
+
+            Assert.Equal(0, coil.ErrorInfo.ErrorCode);
+            string[] sizes = coil.FreonResults.CoilNomenclature.Split('-')[12].Split('/', '_');
+            Assert.All(sizes, s => Assert.Contains(s.Substring(2), collectors));
+        }
+
+        [Fact]
+        public void GivenCircuitsKeepThePressureDropLimit()
+        {
+            // As the evaporator window in rows mode: 4 rows, 2 circuits.
+            Evaporator coil = new Evaporator();
+            coil.SetInputData(Air(60, 30), Usage(2, 45, 0, 5, RefrigerantType.R134a, null, 0, 4, 2), Dimensions());
+            coil.Calculate();
+
+            Assert.Equal(2, coil.ErrorInfo.ErrorCode);
+            Assert.Equal("The refrigerant pressure drop or velocity limit cannot be kept with any circuiting.", coil.ErrorInfo.ErrorMessage);
+        }
+
+        [Fact]
         public void CondenserPriceWithoutCalculationUsesTheGivenStepConnections()
         {
             // As the price calculator: fixed conditions, rows and circuits given, two steps of 28 / 16 mm.

@@ -11,12 +11,12 @@ namespace RalneTec.Tests.CalcCoil
         /// The two coils as RunAround.xaml.cs Calculate_Click builds them: 1000 x 700 mm overall, fin pitch 2.2,
         /// 30 % ethylene glycol by volume, fluid temperature and flow left automatic (0 and null), no reserve.
         /// </summary>
-        static (WaterHeater, WaterCooler) Coils(double supplyAir, double supplyRh, double exhaustAir, double exhaustRh, int rows)
+        static (WaterHeater, WaterCooler) Coils(double supplyAir, double supplyRh, double exhaustAir, double exhaustRh, int rows, int circuits = 0)
         {
             WaterCoil Build(WaterCoil coil, double t, double rh)
             {
                 var input = new InputData(new AirParameters(rh, t), new AirParameters(), new WaterParameters(0), new WaterParameters());
-                var usage = new UsageDataWater(5000, 0, 30, null, 0, rows, 0, 101325, 250000, null, 0,
+                var usage = new UsageDataWater(5000, 0, 30, null, 0, rows, circuits, 101325, 250000, null, 0,
                     (GlycolType)1, 30, false, InspectionSide.IS1, ReserveType.Off, 0, "", false, false,
                     (CalculationLevel)0, 1, IsCheckVibration: false, ReturnFlowTempSensor.NEW_WATER);
                 var dimensions = new WaterCoilDimensions((GeometryType)0, 2.2, 0, 0, 700, 1000, 0, 0, (CoilType)0, 180, 0, 0, true, false, true);
@@ -51,6 +51,18 @@ namespace RalneTec.Tests.CalcCoil
             Assert.Equal((supplyOut + 10) / 32 * 100, system.Efficiency, 6);
             if (option == 0) Assert.True(system.Efficiency >= value - 0.1);
             Assert.InRange(system.EfficiencyEcodesign, 1, 99);
+        }
+
+        [Fact]
+        public void GivenCircuitsKeepTheFluidPressureDropLimit()
+        {
+            // Rows mode with 6 rows and 1 circuit each: far above the 30 kPa the window passes.
+            var (supply, exhaust) = Coils(-10, 85, 22, 40, 6, 1);
+
+            new global::CalcCoil.Coils.Glycol.RunAround(supply, exhaust, 2, 0);
+
+            Assert.Equal("The given rows and circuits cannot meet the fluid condition.",
+                supply.ErrorInfo.ErrorMessage ?? exhaust.ErrorInfo.ErrorMessage);
         }
 
         [Fact]

@@ -131,7 +131,7 @@ namespace RalneTec.Classes_etc
                 Kolektorius = new elementas[n];//ilgis priklausomai nuo kolektoriu kiekio
                 object[,] CollectorDiameters =
                 {
-                    {22, "½"},{28, "¾"},{35, "1"},{42, "1¼"},{54, "1½"},{64, "2"},{76.1, "2½"},{88.9, "3"}
+                    {22, "½"},{28, "¾"},{35, "1"},{42, "1¼"},{54, "1½"},{64, "2"},{"76.1", "2½"},{"88.9", "3"}
                 };
                 string collDia = string.Empty;//Collector Hole diammter
                 for (int i = 0; i < n; i++)
@@ -204,7 +204,7 @@ namespace RalneTec.Classes_etc
             Kolektorius = new elementas[n];//ilgis priklausomai nuo kolektoriu kiekio
             object[,] CollectorDiameters =
             {
-                {22, "½"},{28, "¾"},{35, "1"},{42, "1¼"},{54, "1½"},{64, "2"},{76.1, "2½"},{88.9, "3"}
+                {22, "½"},{28, "¾"},{35, "1"},{42, "1¼"},{54, "1½"},{64, "2"},{"76.1", "2½"},{"88.9", "3"}
             };
             string collDia = string.Empty;//Collector Hole diammter
             for (int i = 0; i < n; i++)

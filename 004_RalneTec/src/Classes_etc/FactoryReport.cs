@@ -490,11 +490,6 @@ namespace RalneTec.Classes_etc
             XpsDocument xpsDoc = new XpsDocument(package, CompressionOption.Fast, uiArtifacts_pack.AbsoluteUri);
 			var xpsWriter = XpsDocument.CreateXpsDocumentWriter(xpsDoc);
 
-			// The plain paginator is written first, then the document is closed; the headered
-			// paginator below writes to the same writer afterwards.
-			xpsWriter.Write(((IDocumentPaginatorSource)FlowDocument).DocumentPaginator);
-			xpsDoc.Close();
-
 			//Paginator with page header for Report
 			DocumentPaginator factPaginator = new HeaderedFlowDocumentPaginator(FlowDocument);
             xpsWriter.Write(factPaginator);

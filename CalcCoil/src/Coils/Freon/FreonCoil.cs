@@ -27,8 +27,8 @@ namespace CalcCoil.Coils.Freon
         /// <summary>Refrigerant steps of the layouts 0-5.</summary>
         private static readonly int[] StepCounts = { 1, 2, 2, 3, 4, 6 };
         private static readonly string[] StepCodes = { "1step-rc", "2steps-il", "2steps-fc", "3steps-il", "4steps-mc", "6steps-mc" };
-        /// <summary>Copper header and liquid-line outer diameters, mm.</summary>
-        private static readonly double[] HeaderSizes = { 12, 16, 22, 28, 35, 42, 54, 64, 76.1 };
+        /// <summary>Copper header outer diameters, mm: the collector sizes the factory report holds.</summary>
+        private static readonly double[] HeaderSizes = { 22, 28, 35, 42, 54, 64, 76.1, 88.9 };
 
         internal const int MaxRows = 12;
         private const double HeaderSideCasing = 100, BendSideCasing = 40;
@@ -335,7 +335,7 @@ namespace CalcCoil.Coils.Freon
 
             double maxDp = u.MaxFreonPressureDrop > 0 ? u.MaxFreonPressureDrop : (u.MaxFreonVelocity > 0 ? double.MaxValue : DefaultPressureDrop);
             double maxV = u.MaxFreonVelocity > 0 ? u.MaxFreonVelocity : double.MaxValue;
-            rating.WithinRefrigerantLimits = u.CircuitsNumber > 0 || (rating.FreonPressureDrop <= maxDp && rating.FreonVelocity <= maxV);
+            rating.WithinRefrigerantLimits = rating.FreonPressureDrop <= maxDp && rating.FreonVelocity <= maxV;
 
             // Reserves against the requirement: capacity in W, surface as transfer units (UA is proportional to the area).
             double required = 0;

@@ -160,6 +160,7 @@ namespace CalcCoil.Coils.Glycol
                 d.FinCoating, d.RequiredConnectionSize, d.CoilType, d.ConnectionLength, d.CasingDepth, d.TopFlange);
             var input = new InputData(new AirParameters(rh, airTemperature), new AirParameters(), new WaterParameters(), new WaterParameters());
             copy.SetInputData(input, usage, dimensions);
+            copy.CircuitsChosen = true;
         }
 
         /// <summary>Air heat capacity rate of a coil's air stream, W/K.</summary>

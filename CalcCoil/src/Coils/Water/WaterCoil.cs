@@ -32,6 +32,8 @@ namespace CalcCoil.Coils.Water
         FluidMixture fluid;
         TubeGeometry geo;
         int rows, circuits;
+        /// <summary>True once a selection chose the circuits: rated again (the run-around loop), they are not held to the limit twice.</summary>
+        internal bool CircuitsChosen;
         double airIn, rhIn, wIn, pAtm, fluidIn, rhoAir;
         FinnedTube.AirSide air;
 
@@ -189,9 +191,11 @@ namespace CalcCoil.Coils.Water
                 if (givenCircuits <= 0)
                 {
                     circuits = ChooseCircuits(allowed, s.FluidFlow);
+                    CircuitsChosen = true;
                     s = ratingOnly ? RateAsIs() : Design();
                     if (s == null) continue;
                 }
+                else if (!CircuitsChosen && !WithinLimit(Hydraulics(s.FluidFlow))) continue;
                 if (ratingOnly || MeetsReserve(s)) return s;
             }
             return null;
@@ -211,14 +215,19 @@ namespace CalcCoil.Coils.Water
         /// <summary>Fewest circuits that keep the fluid pressure drop (when a limit is given) or the velocity within bounds.</summary>
         int ChooseCircuits(List<int> allowed, double flow)
         {
-            var limit = UsageDataWater.RequiredFluidPressureDrop;
             foreach (var c in allowed)
             {
                 circuits = c;
-                var h = Hydraulics(flow);
-                if (limit > 0 ? h.PressureDrop <= limit : h.Velocity <= MaxFluidVelocity) return c;
+                if (WithinLimit(Hydraulics(flow))) return c;
             }
             return allowed[allowed.Count - 1];
+        }
+
+        /// <summary>The fluid pressure drop (when a limit is given) or the velocity is within bounds.</summary>
+        bool WithinLimit(Hydraulic h)
+        {
+            var limit = UsageDataWater.RequiredFluidPressureDrop;
+            return limit > 0 ? h.PressureDrop <= limit : h.Velocity <= MaxFluidVelocity;
         }
 
         List<int> AllowedCircuits()
