@@ -11,12 +11,12 @@ namespace RalneTec.Tests.CalcCoil
         /// The two coils as RunAround.xaml.cs Calculate_Click builds them: 1000 x 700 mm overall, fin pitch 2.2,
         /// 30 % ethylene glycol by volume, fluid temperature and flow left automatic (0 and null), no reserve.
         /// </summary>
-        static (WaterHeater, WaterCooler) Coils(double supplyAir, double supplyRh, double exhaustAir, double exhaustRh, int rows, int circuits = 0)
+        static (WaterHeater, WaterCooler) Coils(double supplyAir, double supplyRh, double exhaustAir, double exhaustRh, int rows, int circuits = 0, int limit = 30)
         {
             WaterCoil Build(WaterCoil coil, double t, double rh)
             {
                 var input = new InputData(new AirParameters(rh, t), new AirParameters(), new WaterParameters(0), new WaterParameters());
-                var usage = new UsageDataWater(5000, 0, 30, null, 0, rows, circuits, 101325, 250000, null, 0,
+                var usage = new UsageDataWater(5000, 0, limit, null, 0, rows, circuits, 101325, 250000, null, 0,
                     (GlycolType)1, 30, false, InspectionSide.IS1, ReserveType.Off, 0, "", false, false,
                     (CalculationLevel)0, 1, IsCheckVibration: false, ReturnFlowTempSensor.NEW_WATER);
                 var dimensions = new WaterCoilDimensions((GeometryType)0, 2.2, 0, 0, 700, 1000, 0, 0, (CoilType)0, 180, 0, 0, true, false, true);
@@ -26,14 +26,16 @@ namespace RalneTec.Tests.CalcCoil
             return ((WaterHeater)Build(new WaterHeater(), supplyAir, supplyRh), (WaterCooler)Build(new WaterCooler(), exhaustAir, exhaustRh));
         }
 
-        // Outlet modes of the window: efficiency 40 % by the supply air, by the exhaust air, and 4 given rows.
+        // Outlet modes of the window: efficiency 40 % by the supply air, by the exhaust air, and 4 given rows; with a
+        // 2 kPa fluid limit the circuits the library chose are rated again on the loop without failing the limit.
         [Theory]
-        [InlineData(0, 40, 0)]
-        [InlineData(1, 40, 0)]
-        [InlineData(2, 0, 4)]
-        public void LoopBalancesBetweenTheAirStreams(int option, double value, int rows)
+        [InlineData(0, 40, 0, 30)]
+        [InlineData(1, 40, 0, 30)]
+        [InlineData(2, 0, 4, 30)]
+        [InlineData(0, 40, 0, 2)]
+        public void LoopBalancesBetweenTheAirStreams(int option, double value, int rows, int limit)
         {
-            var (supply, exhaust) = Coils(-10, 85, 22, 40, rows);
+            var (supply, exhaust) = Coils(-10, 85, 22, 40, rows, 0, limit);
 
             var system = new global::CalcCoil.Coils.Glycol.RunAround(supply, exhaust, option, value);
 
