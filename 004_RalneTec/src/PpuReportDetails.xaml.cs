@@ -223,17 +223,18 @@ namespace RalneTec
             // the report hides them) leaves them empty rather than keeping old values.
             c3.Blocks.Clear();
             double primeCost = Settings.Default.PrimeCost;
-            if (showPrice.IsChecked && Settings.Default.PriceKoef != 0) c3.Blocks.Add(new Paragraph(new Run(primeCost.ToString("0.00"))));
+            bool prices = showPrice.IsChecked && Settings.Default.PriceKoef != 0;
+            if (prices) c3.Blocks.Add(new Paragraph(new Run(primeCost.ToString("0.00"))));
 
             TableCell c4 = table.RowGroups[0].Rows[1].Cells[5];
             c4.Blocks.Clear();
-            if (showPrice.IsChecked && Settings.Default.PriceKoef != 0) c4.Blocks.Add(new Paragraph(new Run(discount.Text)));
+            if (prices) c4.Blocks.Add(new Paragraph(new Run(discount.Text)));
 
             TableCell c5 = table.RowGroups[0].Rows[2].Cells[4];
             c5.Blocks.Clear();
             // finalCostValue is current here because every discount edit recomputes it through
             // Discount_TextChanged.
-            if (showPrice.IsChecked && Settings.Default.PriceKoef != 0) c5.Blocks.Add(new Paragraph(new Run(finalCostValue.Text)));
+            if (prices) c5.Blocks.Add(new Paragraph(new Run(finalCostValue.Text)));
 
             DocumentPaginator dp = new Classes_etc.HeaderedFlowDocumentPaginator(doc);
             xpsdw.Write(dp);

@@ -204,19 +204,20 @@ namespace RalneTec
             double pCost = Properties.Settings.Default.PrimeCost;
             // With showPrice off, or while PriceKoef is 0 (as the report hides them), the price
             // cells stay cleared, which hides the prices in the printed report.
-            if (showPrice.IsChecked && Properties.Settings.Default.PriceKoef != 0)
+            bool prices = showPrice.IsChecked && Properties.Settings.Default.PriceKoef != 0;
+            if (prices)
                 reset3.Blocks.Add(new Paragraph(new Run(pCost.ToString("0.00"))));
 
             // Discount
             TableCell reset4 = table.RowGroups[0].Rows[1].Cells[5];
             reset4.Blocks.Clear();
-            if (showPrice.IsChecked && Properties.Settings.Default.PriceKoef != 0)
+            if (prices)
                 reset4.Blocks.Add(new Paragraph(new Run(discount.Text)));
 
             // Final Cost
             TableCell reset5 = table.RowGroups[0].Rows[2].Cells[4];
             reset5.Blocks.Clear();
-            if (showPrice.IsChecked && Properties.Settings.Default.PriceKoef != 0)
+            if (prices)
                 reset5.Blocks.Add(new Paragraph(new Run(finalCostValue.Text)));
 
 
