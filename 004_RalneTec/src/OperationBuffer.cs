@@ -91,7 +91,13 @@ namespace RalneTec
             }
             hole.CircuitNumber = operacija.PrevState.CircNo;
             hole.PointNumber = operacija.PrevState.TubeNo;
-            if (operacija.NewState.State != holesState.outlet)
+            // A leftover hole marked blank was never linked, so it only gets its state back and,
+            // as in Redo, no counter changes.
+            if (operacija.NewState.State == holesState.blank)
+            {
+                hole.holeState = operacija.PrevState.State;
+            }
+            else if (operacija.NewState.State != holesState.outlet)
             {
                 hole.holeState = operacija.PrevState.State;
 
