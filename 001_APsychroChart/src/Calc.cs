@@ -66,6 +66,12 @@ namespace APsychroChart
             double[] x_exhaust_n = new double[_xe.Length];
             double[] h_exhaust_n = new double[_xe.Length];
 
+            // Fewer enthalpy entries than humidity-ratio entries draws nothing.
+            if (_hs.Length < _xs.Length || _he.Length < _xe.Length)
+            {
+                return;
+            }
+
             int i = 0;
             foreach (string s in _xs)
             {

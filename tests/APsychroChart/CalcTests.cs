@@ -58,6 +58,9 @@ namespace RalneTec.Tests.APsychroChart
             string pdf = InTempDir();
 
             global::APsychroChart.Calc.GenerateChart(new double[] { 2, 8 }, new double[] { 20 }, new double[] { 6 }, new double[] { 30 });
+            // The native form with fewer enthalpies than humidity ratios, supply or exhaust.
+            global::APsychroChart.Calc.GenerateChart("2;8", "20", "6", "30");
+            global::APsychroChart.Calc.GenerateChart("2", "20", "6;7", "30");
 
             Assert.False(File.Exists(pdf));
         }
