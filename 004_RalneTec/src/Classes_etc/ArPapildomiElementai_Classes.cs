@@ -80,7 +80,7 @@ namespace RalneTec.Classes_etc
         public void Reset() { position = -1; }
         public IEnumerator GetEnumerator()
         {
-            return this;
+            return elementList.GetEnumerator();
         }
     }
 
@@ -182,7 +182,7 @@ namespace RalneTec.Classes_etc
         public void Reset() { position = -1; }
         public IEnumerator GetEnumerator()
         {
-            return this;
+            return elementList.GetEnumerator();
         }
     }
 
@@ -254,7 +254,7 @@ namespace RalneTec.Classes_etc
         public void Reset() { position = -1; }
         public IEnumerator GetEnumerator()
         {
-            return this;
+            return elementList.GetEnumerator();
         }
     }
 
@@ -304,7 +304,7 @@ namespace RalneTec.Classes_etc
         public void Reset() { position = -1; }
         public IEnumerator GetEnumerator()
         {
-            return this;
+            return elementList.GetEnumerator();
         }
     }
 }
