@@ -25,6 +25,7 @@ namespace RalneTec
             // every exit path, including parse exceptions. Each dialog below switches to the arrow
             // first because a modal dialog would otherwise show the wait cursor.
             Mouse.OverrideCursor = Cursors.Wait;
+            IDataReader reader = null;
             try
             {
                 // Stop here if any required field is empty, before any text box is parsed or the
@@ -65,7 +66,7 @@ namespace RalneTec
                 {
                     cmd.CommandText = "SELECT * FROM nomenclature WHERE ID = " + resultID;
                 }
-                var reader = cmd.ExecuteReader();
+                reader = cmd.ExecuteReader();
                 // From here on, every column value comes from this single row. All reads must
                 // happen before the reader is closed further down.
                 reader.Read();
@@ -653,6 +654,8 @@ namespace RalneTec
                 // This resets the cursor even when parsing or the database throws, because none of
                 // these exceptions are caught in this method.
                 Mouse.OverrideCursor = null;
+                if (reader != null)
+                    reader.Close();
             }
         }
     }
