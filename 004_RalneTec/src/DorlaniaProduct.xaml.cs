@@ -1,5 +1,6 @@
 #region usings
 using System;
+using System.Collections.Generic;
 using System.Data;
 using System.Data.SQLite;
 using System.Reflection;
@@ -93,6 +94,10 @@ namespace RalneTec
         bool isProduct;
         #endregion
 
+        // Class handlers are registered once per process and forwarded to every open window.
+        static bool _classHandlersRegistered;
+        static readonly List<DorlaniaProduct> _openInstances = new List<DorlaniaProduct>();
+
        
         public FlowDocument FlowDocument;
         #region EventHandlers
@@ -109,17 +114,23 @@ namespace RalneTec
             InitializeComponent();
 
             // EventHandlers registration
-            EventManager.RegisterClassHandler(typeof(TextBox), TextBox.TextChangedEvent, new RoutedEventHandler(AnyTextBox_OnTextChanged)); // reaguojam į lauko turinio pasikeitimus
-            // Class handlers apply to every CheckBox, ComboBox and TextBox in the process, not
-            // only those in this window; each handler therefore checks the parent window type
-            // before clearing results.
-            EventManager.RegisterClassHandler(typeof(CheckBox), CheckBox.CheckedEvent, new RoutedEventHandler(AnyCheckBox_OnChecked)); // reaguojam į žymės pasikeitimus
-            EventManager.RegisterClassHandler(typeof(ComboBox), ComboBox.SelectionChangedEvent, new RoutedEventHandler(AnyComboBox_OnSelectionChanged)); // reaguojam į pasirinkimo pasikeitimus
-            EventManager.RegisterClassHandler(typeof(TextBox), TextBox.GotFocusEvent, new RoutedEventHandler(AnyTextBox_OnGotFocus)); // kai užeinam į lauką pažymim visą tekstą
+            _openInstances.Add(this);
+            Closed += (s, e) => _openInstances.Remove(this);
+            if (!_classHandlersRegistered)
+            {
+                _classHandlersRegistered = true;
+                EventManager.RegisterClassHandler(typeof(TextBox), TextBox.TextChangedEvent, new RoutedEventHandler((s, e) => { foreach (var w in _openInstances.ToArray()) w.AnyTextBox_OnTextChanged(s, e); })); // reaguojam į lauko turinio pasikeitimus
+                // Class handlers apply to every CheckBox, ComboBox and TextBox in the process, not
+                // only those in this window; each handler therefore checks the parent window type
+                // before clearing results.
+                EventManager.RegisterClassHandler(typeof(CheckBox), CheckBox.CheckedEvent, new RoutedEventHandler((s, e) => { foreach (var w in _openInstances.ToArray()) w.AnyCheckBox_OnChecked(s, e); })); // reaguojam į žymės pasikeitimus
+                EventManager.RegisterClassHandler(typeof(ComboBox), ComboBox.SelectionChangedEvent, new RoutedEventHandler((s, e) => { foreach (var w in _openInstances.ToArray()) w.AnyComboBox_OnSelectionChanged(s, e); })); // reaguojam į pasirinkimo pasikeitimus
+                EventManager.RegisterClassHandler(typeof(TextBox), TextBox.GotFocusEvent, new RoutedEventHandler((s, e) => { foreach (var w in _openInstances.ToArray()) w.AnyTextBox_OnGotFocus(s, e); })); // kai užeinam į lauką pažymim visą tekstą
 
-            // Registered with handledEventsToo set to true, so Window_KeyDown runs for every
-            // window's key presses even after a control has already handled the event.
-            EventManager.RegisterClassHandler(typeof(Window), Keyboard.KeyDownEvent, new KeyEventHandler(Window_KeyDown), true);
+                // Registered with handledEventsToo set to true, so Window_KeyDown runs for every
+                // window's key presses even after a control has already handled the event.
+                EventManager.RegisterClassHandler(typeof(Window), Keyboard.KeyDownEvent, new KeyEventHandler((s, e) => { foreach (var w in _openInstances.ToArray()) w.Window_KeyDown(s, e); }), true);
+            }
             
             // Atidarom prisijungimą prie duomenų bazės
             var directoryPath = Path.GetDirectoryName(Assembly.GetEntryAssembly().Location);
