@@ -1586,7 +1586,7 @@ namespace RalneTec
             string infosource = AppDomain.CurrentDomain.BaseDirectory;
             string validDir = @"CalcHistory/3_" ;
             RalneTec.Properties.Settings u = RalneTec.Properties.Settings.Default;
-            var r = u.ReferenceNo++;
+            var r = ++u.ReferenceNo;
             IssaugomFaila(infosource + validDir + r.ToString("00000"));
             RalneTec.Properties.Settings.Default.Save();
             SetDocument();
