@@ -226,7 +226,14 @@ namespace RalneTec
                 double tIn = 80;
                 double waterFlow = 60;
                 int volumeFlowFactor = 0;
-                int circuitsNr = int.Parse(CircuitsValue.Text);
+                int circuitsNr;
+                if (!int.TryParse(CircuitsValue.Text, out circuitsNr))
+                {
+                    MessageDialog circuitsDialog = new MessageDialog((string)Application.Current.Resources.MergedDictionaries[2]["error"], (string)Application.Current.Resources.MergedDictionaries[2]["autoCircuiting"], this.Left, this.Top, this.ActualWidth, this.ActualHeight, this.WindowState) { Owner = this };
+                    Mouse.OverrideCursor = Cursors.Arrow;
+                    circuitsDialog.ShowDialog();
+                    return;
+                }
                 double connectionSize = CalcCoil.Constants.ConnectionSizes[coilConnection.SelectedIndex, 1];
 
                 double[] stepIn = new double[6];
