@@ -353,10 +353,14 @@ namespace RalneTec
                 numericTextBox.TextBoxMaskBehavior.SetMinimumValue(glycol, 0);
                 numericTextBox.TextBoxMaskBehavior.SetMaximumValue(glycol, 60);
                 // Clamping keeps a value left over from a fixed fluid inside the new range. For
-                // example, 100 from index 4 becomes 60. double.Parse requires the current text to
-                // be a number.
-                glycol.Text = Math.Max(double.Parse(glycol.Text), numericTextBox.TextBoxMaskBehavior.GetMinimumValue(glycol)).ToString();
-                glycol.Text = Math.Min(double.Parse(glycol.Text), numericTextBox.TextBoxMaskBehavior.GetMaximumValue(glycol)).ToString();
+                // example, 100 from index 4 becomes 60. Text that is not a number is left as it
+                // is.
+                double glycolValue;
+                if (double.TryParse(glycol.Text, out glycolValue))
+                {
+                    glycol.Text = Math.Max(glycolValue, numericTextBox.TextBoxMaskBehavior.GetMinimumValue(glycol)).ToString();
+                    glycol.Text = Math.Min(double.Parse(glycol.Text), numericTextBox.TextBoxMaskBehavior.GetMaximumValue(glycol)).ToString();
+                }
                 glycol.IsEnabled = true;
             }
         }
