@@ -23,26 +23,30 @@ namespace RalneTec
         private bool _paskaiciuota;
         private GridLength[] starHeight;
         private Report rp;
+        private static bool _classHandlersRegistered;
 
         public RunAround()
         {
             InitializeComponent();
 
-            // Class handlers stay registered for the whole process and cannot be removed, and each
-            // new window adds another set. The parent window checks in the handlers depend on
-            // this.
-            EventManager.RegisterClassHandler(typeof(TextBox), TextBoxBase.TextChangedEvent,
-                new RoutedEventHandler(AnyTextBox_OnTextChanged));
-            EventManager.RegisterClassHandler(typeof(CheckBox), ToggleButton.CheckedEvent,
-                new RoutedEventHandler(AnyCheckBox_OnChecked));
-            EventManager.RegisterClassHandler(typeof(ComboBox), Selector.SelectionChangedEvent,
-                new RoutedEventHandler(AnyComboBox_OnSelectionChanged));
-            EventManager.RegisterClassHandler(typeof(TextBox), GotFocusEvent,
-                new RoutedEventHandler(AnyTextBox_OnGotFocus));
-            // The final true argument makes Window_KeyDown run even for key presses that another
-            // handler has already marked as handled.
-            EventManager.RegisterClassHandler(typeof(Window), KeyDownEvent,
-                new KeyEventHandler(Window_KeyDown), true);
+            // Class handlers stay registered for the whole process and cannot be removed, so they
+            // are registered once and pass each event on to the window that owns the control.
+            if (!_classHandlersRegistered)
+            {
+                _classHandlersRegistered = true;
+                EventManager.RegisterClassHandler(typeof(TextBox), TextBoxBase.TextChangedEvent,
+                    new RoutedEventHandler(OnAnyTextBoxTextChanged));
+                EventManager.RegisterClassHandler(typeof(CheckBox), ToggleButton.CheckedEvent,
+                    new RoutedEventHandler(OnAnyCheckBoxChecked));
+                EventManager.RegisterClassHandler(typeof(ComboBox), Selector.SelectionChangedEvent,
+                    new RoutedEventHandler(OnAnyComboBoxSelectionChanged));
+                EventManager.RegisterClassHandler(typeof(TextBox), GotFocusEvent,
+                    new RoutedEventHandler(AnyTextBox_OnGotFocus));
+                // The final true argument makes Window_KeyDown run even for key presses that another
+                // handler has already marked as handled.
+                EventManager.RegisterClassHandler(typeof(Window), KeyDownEvent,
+                    new KeyEventHandler(OnAnyWindowKeyDown), true);
+            }
 
             // The array has one slot per row, but only the first two rows are filled. Those are
             // the rows whose expanders resize; a collapse saves a row's height here and an expand
@@ -50,6 +54,26 @@ namespace RalneTec
             starHeight = new GridLength[oldExpanderGrid.RowDefinitions.Count];
             starHeight[0] = oldExpanderGrid.RowDefinitions[0].Height;
             starHeight[1] = oldExpanderGrid.RowDefinitions[1].Height;
+        }
+
+        private static void OnAnyTextBoxTextChanged(object sender, RoutedEventArgs e)
+        {
+            (GetParentWindow((DependencyObject)sender) as RunAround)?.AnyTextBox_OnTextChanged(sender, e);
+        }
+
+        private static void OnAnyCheckBoxChecked(object sender, RoutedEventArgs e)
+        {
+            (GetParentWindow((DependencyObject)sender) as RunAround)?.AnyCheckBox_OnChecked(sender, e);
+        }
+
+        private static void OnAnyComboBoxSelectionChanged(object sender, RoutedEventArgs e)
+        {
+            (GetParentWindow((DependencyObject)sender) as RunAround)?.AnyComboBox_OnSelectionChanged(sender, e);
+        }
+
+        private static void OnAnyWindowKeyDown(object sender, KeyEventArgs e)
+        {
+            (sender as RunAround)?.Window_KeyDown(sender, e);
         }
 
         private CalcCoil.Coils.Glycol.RunAround RunAroundSystem;
@@ -91,7 +115,7 @@ namespace RalneTec
         /// <summary>
         /// Pazymi visa teksto lauko turini, kai jis gauna fokusa
         /// </summary>
-        private void AnyTextBox_OnGotFocus(object sender,RoutedEventArgs e)
+        private static void AnyTextBox_OnGotFocus(object sender,RoutedEventArgs e)
         {
             TextBox textbox = (TextBox)sender;
             textbox.SelectAll();
