@@ -81,7 +81,7 @@ namespace RalneTec
                 case Units.TemperatureDimensions.Ré:
                     return fromValue * 5.0 / 4.0 + 273.15;
                 case Units.TemperatureDimensions.GM:
-                    return (fromValue * 125.0 / 9.0) + 422.038;
+                    return (fromValue * 125.0 / 9.0) + 394.261;
                 // An unlisted unit returns 0.0 instead of throwing, so a missing case shows up
                 // only as a wrong result.
                 default:
@@ -114,7 +114,7 @@ namespace RalneTec
                 case Units.TemperatureDimensions.Ré:
                     return (fromValue - 273.15) * 4.0 / 5.0;
                 case Units.TemperatureDimensions.GM:
-                    return (fromValue - 422.038) * 9.0 / 125.0;
+                    return (fromValue - 394.261) * 9.0 / 125.0;
                 default:
                     return 0.0;
             }
@@ -180,7 +180,7 @@ namespace RalneTec
                 case Units.PressureDimensions.inHg:
                     return 3386.389 * fromValue;
                 case Units.PressureDimensions.ftHg:
-                    return 4063.666 * fromValue;
+                    return 40636.66 * fromValue;
                 case Units.PressureDimensions.psf:
                     return 47.88026 * fromValue;
                 case Units.PressureDimensions.psi:
@@ -235,7 +235,7 @@ namespace RalneTec
                 case Units.PressureDimensions.inHg:
                     return fromValue / 3386.389;
                 case Units.PressureDimensions.ftHg:
-                    return fromValue / 4063.666;
+                    return fromValue / 40636.66;
                 case Units.PressureDimensions.psf:
                     return fromValue / 47.88026;
                 case Units.PressureDimensions.psi:
