@@ -1938,11 +1938,11 @@ namespace RalneTec
         /// </summary>
         private void ReportGenerator_Click(object sender, RoutedEventArgs e)
         {
-            // The post-increment means the file name uses the current number while the stored
-            // counter moves on. Save makes the new counter persist even if the program stops
+            // The pre-increment means the file name uses the new number, the same one that is
+            // stored and printed. Save makes the new counter persist even if the program stops
             // later.
             string destPath = AppDomain.CurrentDomain.BaseDirectory + @"CalcHistory/2_",
-                projName = RalneTec.Properties.Settings.Default.ReferenceNo++.ToString("00000");
+                projName = (++RalneTec.Properties.Settings.Default.ReferenceNo).ToString("00000");
             IssaugomFaila(destPath + projName);
             RalneTec.Properties.Settings.Default.Save();
             this.SetDocument();
@@ -1983,6 +1983,10 @@ namespace RalneTec
             if (this.circuitsConfiguration != null)
             {
                 EnableCoilTypes();
+            }
+            if (this.noOfCircuitsPD != null)
+            {
+                AvailableCircuitCalc();
             }
             SchemaClear(SketchCode());
         }
@@ -2290,6 +2294,7 @@ namespace RalneTec
                 this.inspectSide.SelectedIndex = cs.InspectSide;
                 this.foilType.SelectedIndex = cs.FoilType;
                 this.circuitsConfiguration.SelectedIndex = cs.StepsConfiguration;
+                this.CircuitsValue.SelectedIndex = cs.CircuitsValue;
                 this.circByCapacityMode.SelectedIndex = cs.CircuitingByCapacity;
                 this.firstStepCapacity.Text = NumberHelper.ConvertToLocalNumberString(cs.StepsCapacity[0]);
                 this.secondStepCapacity.Text = NumberHelper.ConvertToLocalNumberString(cs.StepsCapacity[1]);
