@@ -40,27 +40,27 @@ namespace RalneTec
 
 			//event changes
 
-			EventManager.RegisterClassHandler(typeof(TextBox), TextBox.TextChangedEvent, new RoutedEventHandler(this.AnyTextBox_OnTextChanged));
-			// Class handlers registered here apply to every CheckBox, TextBox and ComboBox in the
-			// whole application, not just this window, so each handler below filters by the owning
-			// window before reacting.
-			EventManager.RegisterClassHandler(typeof(CheckBox), CheckBox.CheckedEvent, new RoutedEventHandler(this.AnyCheckBox_OnChecked));
-			EventManager.RegisterClassHandler(typeof(ComboBox), ComboBox.SelectionChangedEvent, new RoutedEventHandler(this.AnyComboBox_OnSelectionChanged));
-			EventManager.RegisterClassHandler(typeof(TextBox), TextBox.GotFocusEvent, new RoutedEventHandler(this.AnyTextBox_OnGotFocus));
+			this.AddHandler(TextBox.TextChangedEvent, new RoutedEventHandler(this.AnyTextBox_OnTextChanged));
+			// Handlers registered here receive the routed events bubbling up from the CheckBoxes,
+			// TextBoxes and ComboBoxes of this window; each handler below still filters by the
+			// owning window before reacting.
+			this.AddHandler(CheckBox.CheckedEvent, new RoutedEventHandler(this.AnyCheckBox_OnChecked));
+			this.AddHandler(CheckBox.UncheckedEvent, new RoutedEventHandler(this.AnyCheckBox_OnChecked));
+			this.AddHandler(ComboBox.SelectionChangedEvent, new RoutedEventHandler(this.AnyComboBox_OnSelectionChanged));
+			this.AddHandler(TextBox.GotFocusEvent, new RoutedEventHandler(this.AnyTextBox_OnGotFocus));
 		}
 
 		private void AnyComboBox_OnSelectionChanged(object sender, RoutedEventArgs e)
 		{
 			// Only react once a calculation has been shown; before that there are no results to
 			// invalidate.
-			if (_paskaiciuota)
+			if (_paskaiciuota && e.OriginalSource is ComboBox cb)
 			{
-				var parent = GetParentWindow((ComboBox)sender);
+				var parent = GetParentWindow(cb);
 				if (parent != null)
 				{
-					// The type-name check keeps controls in other windows (report, dialogs, other
-					// tools) from resetting this window's results, because the class handler fires
-					// for all of them.
+					// The type-name check keeps controls that do not belong to this window from
+					// resetting this window's results.
 					if (parent.GetType().Name == "PPU_LCHX")
 					{
 						AnyChanges();
@@ -71,9 +71,9 @@ namespace RalneTec
 
 		private void AnyCheckBox_OnChecked(object sender, RoutedEventArgs e)
 		{
-			if (_paskaiciuota)
+			if (_paskaiciuota && e.OriginalSource is CheckBox chb)
 			{
-				var parent = GetParentWindow((CheckBox)sender);
+				var parent = GetParentWindow(chb);
 				if (parent != null)
 				{
 					if (parent.GetType().Name == "PPU_LCHX")
@@ -88,10 +88,10 @@ namespace RalneTec
 		{
 			if (_paskaiciuota)
 			{
-				var tb = (TextBox)sender;
+				var tb = e.OriginalSource as TextBox;
 				// Read-only result boxes are filled by SetResults; skipping them stops the results
 				// being written from clearing themselves.
-				if (!tb.IsReadOnly)
+				if (tb != null && !tb.IsReadOnly)
 				{
 					var parent = GetParentWindow(tb);
 					if (parent != null)
@@ -139,7 +139,10 @@ namespace RalneTec
 
 		private void AnyTextBox_OnGotFocus(object sender, RoutedEventArgs e)
 		{
-			((TextBox)sender).SelectAll();
+			if (e.OriginalSource is TextBox tb)
+			{
+				tb.SelectAll();
+			}
 		}
 
 		/// <summary>
@@ -444,6 +447,14 @@ namespace RalneTec
 				}
 			}
 
+			catch (FormatException ex)
+			{
+				MessageDialog fail = new MessageDialog((string)Application.Current.Resources.MergedDictionaries[2]["error"],
+					ex.Message, this.Left, this.Top, this.ActualWidth, this.ActualHeight, this.WindowState)
+				{ Owner = this };
+				Mouse.OverrideCursor = Cursors.Arrow;
+				fail.ShowDialog();
+			}
 			catch (Exception)
 			{
 				// Data missing, error, etc
