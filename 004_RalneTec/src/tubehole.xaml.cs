@@ -387,7 +387,8 @@ namespace RalneTec
 
 
             // The clicked hole will be this circuit's last. With several circuits, sides 0 and 1
-            // require it in the two columns opposite the inlet columns.
+            // require it in the two columns opposite the inlet columns, side 2 in the two rows
+            // opposite the inlet rows.
             if (previousTubeHole.PointNumber == tubesPerCicuit - 1 & hasCollector)// uzpildytas vozelis prie koletoriaus
             {
                 if (inspSide == 0)
@@ -433,7 +434,7 @@ namespace RalneTec
                 }
                 else if (inspSide == 2)
                 {
-                    if (rightClickedTubeHole.Ypos != rowsNumber && rightClickedTubeHole.Ypos != rowsNumber - 1)
+                    if (rightClickedTubeHole.Ypos != 2 * tubesPerHeight && rightClickedTubeHole.Ypos != 2 * tubesPerHeight - 1)
                     {
                         return false;
                     }
