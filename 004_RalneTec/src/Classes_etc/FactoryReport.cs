@@ -636,14 +636,9 @@ namespace RalneTec.Classes_etc
             position = 0;
         }
 
-        /// <summary>
-        /// Returns this same object as its own enumerator, so only one pass works: position is
-        /// never put back to -1, and Reset sets it to 0, which skips the first element on the next
-        /// pass.
-        /// </summary>
         public IEnumerator GetEnumerator()
         {
-            return this;
+            return elementList.GetEnumerator();
         }
     }
 }
