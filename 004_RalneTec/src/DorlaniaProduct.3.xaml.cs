@@ -430,13 +430,17 @@ namespace RalneTec
                 numericTextBox.TextBoxMaskBehavior.SetMaximumValue(glycol, 60.0);
 
                 // The text is clamped into the new range. For example, "75" becomes "60" and "-5"
-                // becomes "0". double.Parse throws if the box does not hold a number.
-                glycol.Text = Math
-                   .Max(double.Parse(glycol.Text), numericTextBox.TextBoxMaskBehavior.GetMinimumValue(glycol))
-                   .ToString();
-                glycol.Text = Math
-                   .Min(double.Parse(glycol.Text), numericTextBox.TextBoxMaskBehavior.GetMaximumValue(glycol))
-                   .ToString();
+                // becomes "0". Text that is not a number is left as it is.
+                double glycolValue;
+                if (double.TryParse(glycol.Text, out glycolValue))
+                {
+                    glycol.Text = Math
+                       .Max(glycolValue, numericTextBox.TextBoxMaskBehavior.GetMinimumValue(glycol))
+                       .ToString();
+                    glycol.Text = Math
+                       .Min(double.Parse(glycol.Text), numericTextBox.TextBoxMaskBehavior.GetMaximumValue(glycol))
+                       .ToString();
+                }
                 glycol.IsEnabled = true;
             }
 

@@ -1294,8 +1294,12 @@ namespace RalneTec
             {
                 TextBoxMaskBehavior.SetMinimumValue(glycol, 0);
                 TextBoxMaskBehavior.SetMaximumValue(glycol, 60);
-                glycol.Text = Math.Max(double.Parse(glycol.Text), TextBoxMaskBehavior.GetMinimumValue(glycol)).ToString();
-                glycol.Text = Math.Min(double.Parse(glycol.Text), TextBoxMaskBehavior.GetMaximumValue(glycol)).ToString();
+                double glycolValue;
+                if (double.TryParse(glycol.Text, out glycolValue))
+                {
+                    glycol.Text = Math.Max(glycolValue, TextBoxMaskBehavior.GetMinimumValue(glycol)).ToString();
+                    glycol.Text = Math.Min(double.Parse(glycol.Text), TextBoxMaskBehavior.GetMaximumValue(glycol)).ToString();
+                }
                 glycol.IsEnabled = true;
             }
 
