@@ -1611,6 +1611,7 @@ namespace RalneTec
             {
             if (circByCapacityMode != null) EnableStepsCapacities();
             if (circuitsConfiguration != null) EnableCoilTypes();
+            AvailableCircuitCalc();
             SchemaClear(SketchCode());            
             }
 
@@ -1891,6 +1892,7 @@ namespace RalneTec
                 this.foilType.SelectedIndex = wcs.FoilType;
                 this.circByCapacityMode.SelectedIndex = wcs.CircuitingByCapacity;
                 this.circuitsConfiguration.SelectedIndex = wcs.StepsConfiguration;
+                this.CircuitsValue.SelectedIndex = wcs.CircuitsValue;
 
                 this.firstStepCapacity.Text = NumberHelper.ConvertToLocalNumberString(wcs.StepsCapacity[0]);
                 this.secondStepCapacity.Text = NumberHelper.ConvertToLocalNumberString(wcs.StepsCapacity[1]);
