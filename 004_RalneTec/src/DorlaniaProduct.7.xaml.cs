@@ -250,12 +250,10 @@ namespace RalneTec
             string path = AppDomain.CurrentDomain.BaseDirectory + @"CalcHistory/";
             string HURRAY = "0_";
             Settings onsonso = RalneTec.Properties.Settings.Default;
-            // The postfix increment gives the current number to this report and stores the next
-            // one. For example, with ReferenceNo 42 the history file is "0_00042" and the setting
-            // becomes 43.
-            var number = onsonso.ReferenceNo++;
-            // The saved project records Settings.ReferenceNo, which at this point already holds
-            // the incremented value.
+            // The prefix increment gives the new number to this report, its history file and the
+            // saved project. For example, with ReferenceNo 42 the history file is "0_00043" and
+            // the setting becomes 43.
+            var number = ++onsonso.ReferenceNo;
             IssaugomFaila(path + HURRAY + number.ToString("00000"));
             // Saving persists the increment, so the next report gets a new number even after a
             // restart.

@@ -689,11 +689,12 @@ namespace RalneTec
             #region Reference number
             var st = Properties.Settings.Default;
 
-            var num = st.ReferenceNo;
+            var num = st.ReferenceNo + 1;
 
-            // The counter is advanced before saving. The saved file keeps the old number in its
-            // name, and Save persists the increment so the next report gets a new one.
-            st.ReferenceNo = num + 1;
+            // The counter is advanced before saving. The saved file has the new number in its
+            // name, as the report does, and Save persists the increment so the next report gets a
+            // new one.
+            st.ReferenceNo = num;
 
             IssaugomFaila(path + num.ToString("00000"));
 

@@ -1698,15 +1698,15 @@ namespace RalneTec
         }
 
         /// <summary>
-        /// Each report saves the inputs to the history folder under the current reference number
-        /// and then advances that number. Consecutive reports therefore never overwrite each
-        /// other's history file.
+        /// Each report advances the reference number and saves the inputs to the history folder
+        /// under the new number, the one the report prints. Consecutive reports therefore never
+        /// overwrite each other's history file.
         /// </summary>
         private void ReportGenerator_Click(object sender, RoutedEventArgs e) {
             var path = AppDomain.CurrentDomain.BaseDirectory;
             const string dir = "CalcHistory/5_";
-            var refno = Settings.Default.ReferenceNo;
-            Settings.Default.ReferenceNo = refno + 1;
+            var refno = Settings.Default.ReferenceNo + 1;
+            Settings.Default.ReferenceNo = refno;
             IssaugomFaila(path + dir + refno.ToString("00000"));
             Settings.Default.Save();
             SetDocument();

@@ -130,11 +130,11 @@ namespace RalneTec
        
         private void ReportGenerator_Click(object sender, RoutedEventArgs e)
         {
-            // Post-increment: refNo keeps the number before the increment and the setting moves on
-            // to the next one. For example, ReferenceNo 42 writes "CalcHistory/6_00042" and leaves
-            // the setting at 43. The "6_" prefix matches the 6 that OldBtn_Click passes to
+            // Pre-increment: refNo is the new number, the one the saved project and the report
+            // show. For example, ReferenceNo 42 writes "CalcHistory/6_00043" and leaves the
+            // setting at 43. The "6_" prefix matches the 6 that OldBtn_Click passes to
             // RetrieveCalc.
-            int refNo = Properties.Settings.Default.ReferenceNo++;
+            int refNo = ++Properties.Settings.Default.ReferenceNo;
             IssaugomFaila(AppDomain.CurrentDomain.BaseDirectory + "CalcHistory/6_" + refNo.ToString("00000"));
             // Saved after the history file is written, so the next report keeps counting from the
             // new number even after a restart.

@@ -2660,10 +2660,10 @@ namespace RalneTec
             var path = AppDomain.CurrentDomain.BaseDirectory;
             var repCalcHistPath = "CalcHistory/7_";
 
-            // Post-increment: this history file uses the current number, and the setting keeps the
-            // next one. The setting is saved before the report is built, so the number is consumed
+            // Pre-increment: this history file uses the new number, the same one that is stored and
+            // printed. The setting is saved before the report is built, so the number is consumed
             // even if building the report fails.
-            int repNo = Properties.Settings.Default.ReferenceNo++;
+            int repNo = ++Properties.Settings.Default.ReferenceNo;
             IssaugomFaila(path + repCalcHistPath + repNo.ToString("00000"));
             Properties.Settings.Default.Save();
 
