@@ -45,15 +45,25 @@ namespace RalneTec
         private FreonCoil coil;
         public FlowDocument FlowDocument;
 
+        // Class handlers are registered once per process and forwarded to every open window.
+        static bool _classHandlersRegistered;
+        static readonly List<EvaporatorCoil> _openInstances = new List<EvaporatorCoil>();
+
         public EvaporatorCoil()
             {
             InitializeComponent();
 
-            EventManager.RegisterClassHandler(typeof(TextBox), TextBoxBase.TextChangedEvent, new RoutedEventHandler(AnyTextBox_OnTextChanged));
-            EventManager.RegisterClassHandler(typeof(CheckBox), CheckBox.CheckedEvent, new RoutedEventHandler(AnyCheckBox_OnChecked));
-            EventManager.RegisterClassHandler(typeof(ComboBox), Selector.SelectionChangedEvent, new RoutedEventHandler(AnyComboBox_OnSelectionChanged));
-            EventManager.RegisterClassHandler(typeof(TextBox), TextBoxBase.GotFocusEvent, new RoutedEventHandler(AnyTextBox_OnGotFocus));
-            EventManager.RegisterClassHandler(typeof(Window), Keyboard.KeyDownEvent, new KeyEventHandler(Window_KeyDown), true);
+            _openInstances.Add(this);
+            Closed += (s, e) => _openInstances.Remove(this);
+            if(!_classHandlersRegistered)
+                {
+                _classHandlersRegistered = true;
+                EventManager.RegisterClassHandler(typeof(TextBox), TextBoxBase.TextChangedEvent, new RoutedEventHandler((s, e) => { foreach (var w in _openInstances.ToArray()) w.AnyTextBox_OnTextChanged(s, e); }));
+                EventManager.RegisterClassHandler(typeof(CheckBox), CheckBox.CheckedEvent, new RoutedEventHandler((s, e) => { foreach (var w in _openInstances.ToArray()) w.AnyCheckBox_OnChecked(s, e); }));
+                EventManager.RegisterClassHandler(typeof(ComboBox), Selector.SelectionChangedEvent, new RoutedEventHandler((s, e) => { foreach (var w in _openInstances.ToArray()) w.AnyComboBox_OnSelectionChanged(s, e); }));
+                EventManager.RegisterClassHandler(typeof(TextBox), TextBoxBase.GotFocusEvent, new RoutedEventHandler((s, e) => { foreach (var w in _openInstances.ToArray()) w.AnyTextBox_OnGotFocus(s, e); }));
+                EventManager.RegisterClassHandler(typeof(Window), Keyboard.KeyDownEvent, new KeyEventHandler((s, e) => { foreach (var w in _openInstances.ToArray()) w.Window_KeyDown(s, e); }), true);
+                }
             }
 
         private void AnyComboBox_OnSelectionChanged(object sender, RoutedEventArgs e)

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.IO.Packaging;
 using System.Linq;
@@ -38,30 +39,40 @@ namespace RalneTec
         internal static CalcCoil.DorlaniaPPU apump;
         #endregion
 
+        // Class handlers are registered once per process and forwarded to every open window.
+        static bool _classHandlersRegistered;
+        static readonly List<PPUWindow> _openInstances = new List<PPUWindow>();
+
         public PPUWindow()
         {
             InitializeComponent();
 
             // Register custom events.
-            EventManager.RegisterClassHandler(
-                typeof(TextBox),
-                TextBoxBase.TextChangedEvent,
-                new RoutedEventHandler(AnyTextBox_OnTextChanged));
+            _openInstances.Add(this);
+            Closed += (s, e) => _openInstances.Remove(this);
+            if (!_classHandlersRegistered)
+            {
+                _classHandlersRegistered = true;
+                EventManager.RegisterClassHandler(
+                    typeof(TextBox),
+                    TextBoxBase.TextChangedEvent,
+                    new RoutedEventHandler((s, e) => { foreach (var w in _openInstances.ToArray()) w.AnyTextBox_OnTextChanged(s, e); }));
 
-            EventManager.RegisterClassHandler(
-                typeof(CheckBox),
-                CheckBox.CheckedEvent,
-                new RoutedEventHandler(AnyCheckBox_OnChecked));
+                EventManager.RegisterClassHandler(
+                    typeof(CheckBox),
+                    CheckBox.CheckedEvent,
+                    new RoutedEventHandler((s, e) => { foreach (var w in _openInstances.ToArray()) w.AnyCheckBox_OnChecked(s, e); }));
 
-            EventManager.RegisterClassHandler(
-                typeof(ComboBox),
-                ComboBox.SelectionChangedEvent,
-                new RoutedEventHandler(AnyComboBox_OnSelectionChanged));
+                EventManager.RegisterClassHandler(
+                    typeof(ComboBox),
+                    ComboBox.SelectionChangedEvent,
+                    new RoutedEventHandler((s, e) => { foreach (var w in _openInstances.ToArray()) w.AnyComboBox_OnSelectionChanged(s, e); }));
 
-            EventManager.RegisterClassHandler(
-                typeof(TextBox),
-                TextBox.GotFocusEvent,
-                new RoutedEventHandler(AnyTextBox_OnGotFocus));
+                EventManager.RegisterClassHandler(
+                    typeof(TextBox),
+                    TextBox.GotFocusEvent,
+                    new RoutedEventHandler((s, e) => { foreach (var w in _openInstances.ToArray()) w.AnyTextBox_OnGotFocus(s, e); }));
+            }
         }
 
         /// <summary>

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Diagnostics;
 using System.Linq;
 using System.Windows;
@@ -18,6 +19,10 @@ namespace RalneTec
     public partial class PriceCalculator
 
     {
+        // Class handlers are registered once per process and forwarded to every open window.
+        static bool _classHandlersRegistered;
+        static readonly List<PriceCalculator> _openInstances = new List<PriceCalculator>();
+
         public PriceCalculator()
         {
             this.InitializeComponent();
@@ -26,6 +31,11 @@ namespace RalneTec
 
          
 
+            _openInstances.Add(this);
+            Closed += (s, e) => _openInstances.Remove(this);
+            if (!_classHandlersRegistered)
+            {
+                _classHandlersRegistered = true;
                 // Class handlers are registered for every TextBox and ComboBox type in the
                 // application, not only this window, so they also fire for controls in other
                 // windows; GetParentWindow below is used to limit the clearing effect.
@@ -33,13 +43,13 @@ namespace RalneTec
 
                 TextBox.TextChangedEvent,
 
-                new RoutedEventHandler(this.AnyTextBox_OnTextChanged));
+                new RoutedEventHandler((s, e) => { foreach (var w in _openInstances.ToArray()) w.AnyTextBox_OnTextChanged(s, e); }));
 
             EventManager.RegisterClassHandler(typeof(ComboBox),
 
                 ComboBox.SelectionChangedEvent,
 
-                new RoutedEventHandler(this.AnyComboBox_OnSelectionChanged));
+                new RoutedEventHandler((s, e) => { foreach (var w in _openInstances.ToArray()) w.AnyComboBox_OnSelectionChanged(s, e); }));
 
 
 
@@ -47,7 +57,8 @@ namespace RalneTec
 
                 TextBox.GotFocusEvent,
 
-                new RoutedEventHandler(this.AnyTextBox_OnGotFocus));
+                new RoutedEventHandler((s, e) => { foreach (var w in _openInstances.ToArray()) w.AnyTextBox_OnGotFocus(s, e); }));
+            }
 
 
 

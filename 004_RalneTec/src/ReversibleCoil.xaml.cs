@@ -44,23 +44,32 @@ namespace RalneTec
         private Condenser coilHeater;
         public FlowDocument FlowDocument;
 
+        // Class handlers are registered once per process and forwarded to every open window.
+        static bool _classHandlersRegistered;
+        static readonly List<ReversibleCoil> _openInstances = new List<ReversibleCoil>();
+
         /// <summary>
         /// Window for sizing one reversible coil. An Evaporator models the cooling duty and a
         /// Condenser models the heating duty, both built from the same geometry.
         /// </summary>
         public ReversibleCoil() {
             InitializeComponent();
-            // These class handlers are registered for every TextBox, CheckBox and ComboBox in the
-            // application, not just this window. Each handler therefore checks which window owns
-            // the sender before it acts.
-            EventManager.RegisterClassHandler(typeof (TextBox), TextBox.TextChangedEvent, new RoutedEventHandler(AnyTextBox_OnTextChanged));
-            EventManager.RegisterClassHandler(typeof (CheckBox), ToggleButton.CheckedEvent, new RoutedEventHandler(AnyCheckBox_OnChecked));
-            EventManager.RegisterClassHandler(typeof (ComboBox), Selector.SelectionChangedEvent, new RoutedEventHandler(AnyComboBox_OnSelectionChanged));
-            //Select all contents of TextBox on focus
-            EventManager.RegisterClassHandler(typeof (TextBox), GotFocusEvent, new RoutedEventHandler(AnyTextBox_OnGotFocus));
-            // handledEventsToo is true, so the key sequence check still sees keys that a focused
-            // control has already handled.
-            EventManager.RegisterClassHandler(typeof (Window), Keyboard.KeyDownEvent, new KeyEventHandler(Window_KeyDown), true);
+            _openInstances.Add(this);
+            Closed += (s, e) => _openInstances.Remove(this);
+            if (!_classHandlersRegistered) {
+                _classHandlersRegistered = true;
+                // These class handlers are registered for every TextBox, CheckBox and ComboBox in the
+                // application, not just this window. Each handler therefore checks which window owns
+                // the sender before it acts.
+                EventManager.RegisterClassHandler(typeof (TextBox), TextBox.TextChangedEvent, new RoutedEventHandler((s, e) => { foreach (var w in _openInstances.ToArray()) w.AnyTextBox_OnTextChanged(s, e); }));
+                EventManager.RegisterClassHandler(typeof (CheckBox), ToggleButton.CheckedEvent, new RoutedEventHandler((s, e) => { foreach (var w in _openInstances.ToArray()) w.AnyCheckBox_OnChecked(s, e); }));
+                EventManager.RegisterClassHandler(typeof (ComboBox), Selector.SelectionChangedEvent, new RoutedEventHandler((s, e) => { foreach (var w in _openInstances.ToArray()) w.AnyComboBox_OnSelectionChanged(s, e); }));
+                //Select all contents of TextBox on focus
+                EventManager.RegisterClassHandler(typeof (TextBox), GotFocusEvent, new RoutedEventHandler((s, e) => { foreach (var w in _openInstances.ToArray()) w.AnyTextBox_OnGotFocus(s, e); }));
+                // handledEventsToo is true, so the key sequence check still sees keys that a focused
+                // control has already handled.
+                EventManager.RegisterClassHandler(typeof (Window), Keyboard.KeyDownEvent, new KeyEventHandler((s, e) => { foreach (var w in _openInstances.ToArray()) w.Window_KeyDown(s, e); }), true);
+            }
         }
 
         private void AnyTextBox_OnGotFocus(object sender, RoutedEventArgs e) {

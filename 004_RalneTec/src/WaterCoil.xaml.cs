@@ -40,6 +40,10 @@ namespace RalneTec
 
         #region Constructor
 
+        // Class handlers are registered once per process and forwarded to every open window.
+        static bool _classHandlersRegistered;
+        static readonly List<WaterCoil> _openInstances = new List<WaterCoil>();
+
         /// <summary>
         /// Initializes a new instance of the <see cref="WaterCoil"/> class.
         /// </summary>
@@ -47,17 +51,23 @@ namespace RalneTec
         {
             InitializeComponent();
 
-            // Class handlers are registered per control type, so they fire for every TextBox,
-            // CheckBox and ComboBox in every window of the application. That is why each handler
-            // checks that the control belongs to a WaterCoil window before it clears results.
-            EventManager.RegisterClassHandler(typeof(TextBox), TextBox.TextChangedEvent, new RoutedEventHandler(AnyTextBox_OnTextChanged));
-            EventManager.RegisterClassHandler(typeof(CheckBox), CheckBox.CheckedEvent, new RoutedEventHandler(AnyCheckBox_OnChecked));
-            EventManager.RegisterClassHandler(typeof(ComboBox), ComboBox.SelectionChangedEvent, new RoutedEventHandler(AnyComboBox_OnSelectionChanged));
-            EventManager.RegisterClassHandler(typeof(TextBox), TextBox.GotFocusEvent, new RoutedEventHandler(AnyTextBox_OnGotFocus));
+            _openInstances.Add(this);
+            Closed += (s, e) => _openInstances.Remove(this);
+            if (!_classHandlersRegistered)
+            {
+                _classHandlersRegistered = true;
+                // Class handlers are registered per control type, so they fire for every TextBox,
+                // CheckBox and ComboBox in every window of the application. That is why each handler
+                // checks that the control belongs to a WaterCoil window before it clears results.
+                EventManager.RegisterClassHandler(typeof(TextBox), TextBox.TextChangedEvent, new RoutedEventHandler((s, e) => { foreach (var w in _openInstances.ToArray()) w.AnyTextBox_OnTextChanged(s, e); }));
+                EventManager.RegisterClassHandler(typeof(CheckBox), CheckBox.CheckedEvent, new RoutedEventHandler((s, e) => { foreach (var w in _openInstances.ToArray()) w.AnyCheckBox_OnChecked(s, e); }));
+                EventManager.RegisterClassHandler(typeof(ComboBox), ComboBox.SelectionChangedEvent, new RoutedEventHandler((s, e) => { foreach (var w in _openInstances.ToArray()) w.AnyComboBox_OnSelectionChanged(s, e); }));
+                EventManager.RegisterClassHandler(typeof(TextBox), TextBox.GotFocusEvent, new RoutedEventHandler((s, e) => { foreach (var w in _openInstances.ToArray()) w.AnyTextBox_OnGotFocus(s, e); }));
 
-            // The last argument is true, so key presses that a text box has already handled still
-            // reach Window_KeyDown.
-            EventManager.RegisterClassHandler(typeof(Window), KeyDownEvent, new KeyEventHandler(Window_KeyDown), true);
+                // The last argument is true, so key presses that a text box has already handled still
+                // reach Window_KeyDown.
+                EventManager.RegisterClassHandler(typeof(Window), KeyDownEvent, new KeyEventHandler((s, e) => { foreach (var w in _openInstances.ToArray()) w.Window_KeyDown(s, e); }), true);
+            }
         }
 
         /// <summary>

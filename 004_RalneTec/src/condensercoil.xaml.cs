@@ -59,22 +59,32 @@ namespace RalneTec
         /// </summary>
         public FlowDocument FlowDocument;
 
+        // Class handlers are registered once per process and forwarded to every open window.
+        static bool _classHandlersRegistered;
+        static readonly List<CondenserCoil> _openInstances = new List<CondenserCoil>();
+
         /// <summary>
         /// Wires up the application-wide change tracking and the key sequence listener.
         /// </summary>
         public CondenserCoil()
         {
             InitializeComponent();
-            // These are class handlers, so they fire for every TextBox, CheckBox and ComboBox in
-            // the application, not only in this window. Each handler therefore checks the owning
-            // window type before acting. Every new CondenserCoil registers the set again.
-            EventManager.RegisterClassHandler(typeof(TextBox), TextBox.TextChangedEvent, new RoutedEventHandler(AnyTextBox_OnTextChanged));
-            EventManager.RegisterClassHandler(typeof(CheckBox), CheckBox.CheckedEvent, new RoutedEventHandler(AnyCheckBox_OnChecked));
-            EventManager.RegisterClassHandler(typeof(ComboBox), ComboBox.SelectionChangedEvent, new RoutedEventHandler(AnyComboBox_OnSelectionChanged));
-            EventManager.RegisterClassHandler(typeof(TextBox), TextBox.GotFocusEvent, new RoutedEventHandler(AnyTextBox_OnGotFocus));
-            // The last argument asks for key presses that were already handled as well, so keys
-            // typed inside text boxes still count towards the sequence.
-            EventManager.RegisterClassHandler(typeof(Window), Keyboard.KeyDownEvent, new KeyEventHandler(Window_KeyDown), true);
+            _openInstances.Add(this);
+            Closed += (s, e) => _openInstances.Remove(this);
+            if (!_classHandlersRegistered)
+            {
+                _classHandlersRegistered = true;
+                // These are class handlers, so they fire for every TextBox, CheckBox and ComboBox in
+                // the application, not only in this window. Each handler therefore checks the owning
+                // window type before acting.
+                EventManager.RegisterClassHandler(typeof(TextBox), TextBox.TextChangedEvent, new RoutedEventHandler((s, e) => { foreach (var w in _openInstances.ToArray()) w.AnyTextBox_OnTextChanged(s, e); }));
+                EventManager.RegisterClassHandler(typeof(CheckBox), CheckBox.CheckedEvent, new RoutedEventHandler((s, e) => { foreach (var w in _openInstances.ToArray()) w.AnyCheckBox_OnChecked(s, e); }));
+                EventManager.RegisterClassHandler(typeof(ComboBox), ComboBox.SelectionChangedEvent, new RoutedEventHandler((s, e) => { foreach (var w in _openInstances.ToArray()) w.AnyComboBox_OnSelectionChanged(s, e); }));
+                EventManager.RegisterClassHandler(typeof(TextBox), TextBox.GotFocusEvent, new RoutedEventHandler((s, e) => { foreach (var w in _openInstances.ToArray()) w.AnyTextBox_OnGotFocus(s, e); }));
+                // The last argument asks for key presses that were already handled as well, so keys
+                // typed inside text boxes still count towards the sequence.
+                EventManager.RegisterClassHandler(typeof(Window), Keyboard.KeyDownEvent, new KeyEventHandler((s, e) => { foreach (var w in _openInstances.ToArray()) w.Window_KeyDown(s, e); }), true);
+            }
         }
 
         /// <summary>
