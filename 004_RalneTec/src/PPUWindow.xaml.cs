@@ -1341,8 +1341,7 @@ namespace RalneTec
             currentRow.Cells.Add(new TableCell(new Paragraph(new Run(dictionary["repInlet"].ToString()))));
             currentRow.Cells[0].Name = "repInlet";
 
-            string byPass = "pipe thread EN10226 " + pompa.ConnectionSize;
-            currentRow.Cells.Add(new TableCell(new Paragraph(new Run(byPass))));
+            currentRow.Cells.Add(new TableCell(new Paragraph(new Run("pipe thread EN10226 " + pompa.ConnectionSize))));
             currentRow.Cells[1].FontWeight = System.Windows.FontWeights.DemiBold;
 
             currentRow.Cells.Add(new TableCell(new Paragraph(new Run(dictionary["repWeight"].ToString()))));
@@ -1359,8 +1358,7 @@ namespace RalneTec
 
             currentRow.Cells.Add(new TableCell(new Paragraph(new Run(dictionary["repOutlet"].ToString()))));
             currentRow.Cells[0].Name = "repOutlet";
-            string g = "pipe thread EN10226 " + pompa.ConnectionSize;
-            currentRow.Cells.Add(new TableCell(new Paragraph(new Run(g))));
+            currentRow.Cells.Add(new TableCell(new Paragraph(new Run("pipe thread EN10226 " + pompa.ConnectionSize))));
             currentRow.Cells[1].FontWeight = System.Windows.FontWeights.DemiBold;
 
             currentRow.Cells.Add(new TableCell(new Paragraph(new Run(dictionary["repMaxAllPress"].ToString()))));
@@ -1399,7 +1397,7 @@ namespace RalneTec
             currentRow.Cells.Add(new TableCell(new Paragraph(new Run("[°C]"))));
 
             // Separator
-            var period = new Paragraph()
+            var separator1 = new Paragraph()
             {
                 Margin = new Thickness(0, 2, 0, 2),
                 Padding = new Thickness(0),
@@ -1407,7 +1405,7 @@ namespace RalneTec
                 BorderBrush = Brushes.Black,
                 FontSize = 1
             };
-            var period2 = new Paragraph()
+            var separator2 = new Paragraph()
             {
                 Margin = new Thickness(0, 2, 0, 2),
                 Padding = new Thickness(0),
@@ -1415,7 +1413,7 @@ namespace RalneTec
                 BorderBrush = Brushes.Black,
                 FontSize = 1
             };
-            var period3 = new Paragraph()
+            var separator3 = new Paragraph()
             {
                 Margin = new Thickness(0, 2, 0, 2),
                 Padding = new Thickness(0),
@@ -1426,21 +1424,21 @@ namespace RalneTec
 
             // Add the blocks to the document
             FlowDocument.Blocks.Add(sourceTable);
-            FlowDocument.Blocks.Add(period);
+            FlowDocument.Blocks.Add(separator1);
             FlowDocument.Blocks.Add(table);
-            FlowDocument.Blocks.Add(period2);
+            FlowDocument.Blocks.Add(separator2);
             FlowDocument.Blocks.Add(system);
-            FlowDocument.Blocks.Add(period3);
+            FlowDocument.Blocks.Add(separator3);
             FlowDocument.Blocks.Add(table2);
 
             // The paginator wraps the flow document, and the same instance is written to XPS and
             // passed to Report.
-            var fixedDoc = new HeaderedFlowDocumentPaginator(FlowDocument);
+            var paginator = new HeaderedFlowDocumentPaginator(FlowDocument);
 
             // Write the FlowDocument to the XPS Document.
-            xpsDocumentWriter.Write(fixedDoc);
+            xpsDocumentWriter.Write(paginator);
 
-            rp = new Report(xpsDocument, fixedDoc, FlowDocument, this);
+            rp = new Report(xpsDocument, paginator, FlowDocument, this);
         }
         #endregion
 

@@ -57,15 +57,13 @@ namespace RalneTec
             run = (Run)((Paragraph)table.RowGroups[0].Rows[0].Cells[3].Blocks.FirstBlock).Inlines.FirstInline;
             reportReference.Text = run.Text;
 
-            XmlNode root;
-
-            root = xml["root"]["report"]["name"]["remember"];
+            XmlNode rootName = xml["root"]["report"]["name"]["remember"];
             XmlNode rootOffer = xml["root"]["report"]["offer"]["remember"];
             XmlNode rootRef = xml["root"]["report"]["reference"]["remember"];
             XmlNode rootPrice = xml["root"]["report"]["showPrice"];
 
 
-            saveName.IsChecked = root.InnerText == "yes";
+            saveName.IsChecked = rootName.InnerText == "yes";
             saveOffer.IsChecked = rootOffer.InnerText == "yes";
             saveReference.IsChecked = rootRef.InnerText == "yes";
 
@@ -116,7 +114,7 @@ namespace RalneTec
             XmlNode valOffer = xml["root"]["report"]["offer"]["value"];
             XmlNode valRef = xml["root"]["report"]["reference"]["value"];
 
-            XmlNode root = xml["root"]["report"]["name"]["remember"];
+            XmlNode rootName = xml["root"]["report"]["name"]["remember"];
             XmlNode rootOffer = xml["root"]["report"]["offer"]["remember"];
             XmlNode rootRef = xml["root"]["report"]["reference"]["remember"];
             XmlNode rootPrice = xml["root"]["report"]["showPrice"];
@@ -125,12 +123,12 @@ namespace RalneTec
             if (saveName.IsChecked)
             {
                 valName.InnerText = reportName.Text;
-                root.InnerText = "yes";
+                rootName.InnerText = "yes";
             }
             else
             {
                 valName.InnerText = string.Empty;
-                root.InnerText = "no";
+                rootName.InnerText = "no";
             }
 
             if (saveOffer.IsChecked)
@@ -199,8 +197,7 @@ namespace RalneTec
             Report wind = (Report)wnd;
 
 
-            System.Reflection.FieldInfo fieldInfoFlow = typeof(Report).GetField("FlowDocument");
-            FlowDocument doc = (FlowDocument)fieldInfoFlow.GetValue(wind);
+            FlowDocument doc = (FlowDocument)typeof(Report).GetField("FlowDocument").GetValue(wind);
 
             var table = (Table)wind.FlowDocument.Blocks.First();
 

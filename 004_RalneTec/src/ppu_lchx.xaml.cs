@@ -349,9 +349,9 @@ namespace RalneTec
 			Canvas canvas = (Canvas)r.FindName("Clip");
 			var pathsInCanvas = canvas.Children.OfType<Path>();
 
-			foreach (Path path15 in pathsInCanvas)
+			foreach (Path path in pathsInCanvas)
 			{
-				path15.Stroke = Brushes.Black;
+				path.Stroke = Brushes.Black;
 			}
 			return r;
 		}
@@ -540,7 +540,7 @@ namespace RalneTec
 			resultsExpander.IsEnabled = true;
 			resultsExpander.IsExpanded = true;
 
-			if (appu.OperationType == 0)
+			if (appu.OperationType == OperationType.Tiekimas)
 			{
 				valveTypeResult.Text = (string)Application.Current.Resources.MergedDictionaries[2]["ppu3wayValve"];
 			}
@@ -685,7 +685,7 @@ namespace RalneTec
 			/***************************
 			 * SetDocumentPreWindow
 			 * ************************/
-			bool threeway = (pompa.OperationType == 0);
+			bool threeway = pompa.OperationType == OperationType.Tiekimas;
 
 			MemoryStream xpsMemStream = new MemoryStream();
 			Package package = Package.Open(xpsMemStream, FileMode.Create, FileAccess.ReadWrite);

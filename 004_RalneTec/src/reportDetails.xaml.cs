@@ -44,7 +44,7 @@ namespace RalneTec
             String path = AppDomain.CurrentDomain.BaseDirectory + "settings.xml";
             // FileShare.None locks settings.xml while it is read. Another open of the file at the
             // same time fails.
-            FileStream fs = fs = new FileStream(path, FileMode.Open, FileAccess.Read, FileShare.None);
+            FileStream fs = new FileStream(path, FileMode.Open, FileAccess.Read, FileShare.None);
 
             string xml = new StreamReader(fs).ReadToEnd();
             fs.Close();
@@ -96,7 +96,7 @@ namespace RalneTec
         {
             // Iðsaugo reporto reikðmes, atsiþvelgiant á xml settings
             String path = AppDomain.CurrentDomain.BaseDirectory + "settings.xml";
-            FileStream fs = fs = new FileStream(path, FileMode.Open, FileAccess.Read, FileShare.None);
+            FileStream fs = new FileStream(path, FileMode.Open, FileAccess.Read, FileShare.None);
 
             string xml = new StreamReader(fs).ReadToEnd();
             fs.Close();
@@ -182,7 +182,7 @@ namespace RalneTec
             FlowDocument flowDoc = (FlowDocument)typeof(Report).GetField("FlowDocument").GetValue(win);
 
             // Table from Report file
-            Table table = (Table)((Report)win).FlowDocument.Blocks.First();
+            Table table = (Table)win.FlowDocument.Blocks.First();
 
             // Offer
             TableCell reset1 = table.RowGroups[0].Rows[1].Cells[1];
