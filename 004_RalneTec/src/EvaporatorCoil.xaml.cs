@@ -193,7 +193,7 @@ namespace RalneTec
                         vg = double.Parse(flowRateValue.Text);
                         break;
                     case 1:
-                        vg = double.Parse(flowRateValue.Text) * (double)3600;
+                        vg = double.Parse(flowRateValue.Text) * 3600;
                         break;
                     case 2:
                         vg = double.Parse(flowRateValue.Text) * 3.6;
@@ -242,10 +242,10 @@ namespace RalneTec
                 int step;
                 coil_type = coilTypeValue.SelectedIndex;
                 int.TryParse(topbottomFlangeValue.Text, out step);
-                if((coil_type == 1) || (coil_type == 2) || (coil_type == 7))
+                if((coil_type == (int)CoilType.M1_CWT) || (coil_type == (int)CoilType.M1_CDE) || (coil_type == (int)CoilType.M1_CH))
                     step = 40;
-                int coil_inlet_con_dia;
-                int.TryParse(connectionLength.Text, out coil_inlet_con_dia);
+                int connection_length;
+                int.TryParse(connectionLength.Text, out connection_length);
                 int casingDepth;
                 int.TryParse(casingDepthValue.Text, out casingDepth);
                 int refrigerant = refrigerantType.SelectedIndex;
@@ -295,7 +295,7 @@ namespace RalneTec
                                                                          pg,
                                                                          fins_type,
                                                                          step,
-                                                                         coil_inlet_con_dia,
+                                                                         connection_length,
                                                                          null,
                                                                          null,
                                                                          null,
@@ -362,9 +362,9 @@ namespace RalneTec
         /// <returns></returns>
         private bool IvestuDuomenuTikrinimas()
             {
-            bool coeleiskai = IvestuDuomenuTikrinimas(coilSketchGroupBox);
-            bool mekleiskai = IvestuDuomenuTikrinimas(capacitiesGroupBox);
-            bool eurokodeksas = IvestuDuomenuTikrinimas(availableCorrectioGroupBox);
+            bool sketchGroupFilled = IvestuDuomenuTikrinimas(coilSketchGroupBox);
+            bool capacitiesGroupFilled = IvestuDuomenuTikrinimas(capacitiesGroupBox);
+            bool correctionGroupFilled = IvestuDuomenuTikrinimas(availableCorrectioGroupBox);
             if(CircuitsValue.Visibility == Visibility.Visible && string.IsNullOrEmpty(CircuitsValue.Text))
                 {
                 string caption = (string)Application.Current.Resources.MergedDictionaries[2]["warning"];
@@ -372,7 +372,7 @@ namespace RalneTec
                 CircuitsValue.Focus();
                 return false;
                 }
-            return coeleiskai & mekleiskai & eurokodeksas;
+            return sketchGroupFilled & capacitiesGroupFilled & correctionGroupFilled;
             }
 
         /// <summary>
@@ -790,19 +790,19 @@ namespace RalneTec
 
             coil_hieght = int.Parse(coilHeightValue.Text);
             int.TryParse(topbottomFlangeValue.Text, out step);
-            int[] finPitches = new int[] { 180, 210, 240, 270, 300, 330, 360, 390, 420, 450, 480, 510, 540, 570, 600, 630, 660, 690, 720, 750, 780, 810, 840, 870, 900, 930, 960, 990, 1020, 1050, 1080, 1110, 1140, 1170, 1200, 1230, 1260, 1290, 1320, 1350, 1380, 1410, 1440, 1470, 1500, 1530, 1560, 1590 };
-            int row_distance = finPitches[1] - finPitches[0];
+            int[] standardHeights = new int[] { 180, 210, 240, 270, 300, 330, 360, 390, 420, 450, 480, 510, 540, 570, 600, 630, 660, 690, 720, 750, 780, 810, 840, 870, 900, 930, 960, 990, 1020, 1050, 1080, 1110, 1140, 1170, 1200, 1230, 1260, 1290, 1320, 1350, 1380, 1410, 1440, 1470, 1500, 1530, 1560, 1590 };
+            int row_distance = standardHeights[1] - standardHeights[0];
             if(step == 0)
-                step = CoilDimensions.GetFlangeSelected(coil_hieght, finPitches);
-            if((coil_type == 1) || (coil_type == 2) || (coil_type == 7))
+                step = CoilDimensions.GetFlangeSelected(coil_hieght, standardHeights);
+            if((coil_type == (int)CoilType.M1_CWT) || (coil_type == (int)CoilType.M1_CDE) || (coil_type == (int)CoilType.M1_CH))
                 step = 40;
             if(coil_height_type == 0)
                 {
-                tube_rows = CoilDimensions.GetFinnedHeight(CoilDimensions.GetOverallHeightSelected(coil_hieght, finPitches), step, step) / row_distance;
+                tube_rows = CoilDimensions.GetFinnedHeight(CoilDimensions.GetOverallHeightSelected(coil_hieght, standardHeights), step, step) / row_distance;
                 }
             else
                 {
-                tube_rows = CoilDimensions.GetFinnedHeight(coil_hieght, finPitches) / row_distance;
+                tube_rows = CoilDimensions.GetFinnedHeight(coil_hieght, standardHeights) / row_distance;
                 }
             int stepN = 1;
             switch(circuitsConfiguration.SelectedIndex)
@@ -985,12 +985,12 @@ namespace RalneTec
             FileStream fs = new FileStream(AppDomain.CurrentDomain.BaseDirectory + "settings.xml", FileMode.Open, FileAccess.Read, FileShare.None);
             string str = new StreamReader(fs).ReadToEnd();
             fs.Close();
-            XmlDocument rezults = new XmlDocument();
-            rezults.LoadXml(str);
-            XmlNode currNodeName = rezults["root"]["report"]["name"]["value"];
-            XmlNode currNodeNotes = rezults["root"]["report"]["notes"]["value"];
-            XmlNode currNodeOffer = rezults["root"]["report"]["offer"]["value"];
-            XmlNode currNodeReference = rezults["root"]["report"]["reference"]["value"];
+            XmlDocument settingsXml = new XmlDocument();
+            settingsXml.LoadXml(str);
+            XmlNode currNodeName = settingsXml["root"]["report"]["name"]["value"];
+            XmlNode currNodeNotes = settingsXml["root"]["report"]["notes"]["value"];
+            XmlNode currNodeOffer = settingsXml["root"]["report"]["offer"]["value"];
+            XmlNode currNodeReference = settingsXml["root"]["report"]["reference"]["value"];
 
             if (string.IsNullOrWhiteSpace(currNodeName.InnerText))
                 {
@@ -1028,8 +1028,8 @@ namespace RalneTec
             //First table for the whole program
             //The font and size is set in constructor once for the entire document
             int fontSize = 12;
-            FontFamily arial = new FontFamily("Calibri, Times New Roman");
-            Table tForAll = new Table() { Margin = new Thickness(0, 5, 0, 0), FontFamily = arial, FontSize = fontSize, CellSpacing = 0 };
+            FontFamily font = new FontFamily("Calibri, Times New Roman");
+            Table tForAll = new Table() { Margin = new Thickness(0, 5, 0, 0), FontFamily = font, FontSize = fontSize, CellSpacing = 0 };
             for(int ix = 0; ix < 7; ix++)
                 {
                 tForAll.Columns.Add(new TableColumn()); //Adding columns to table tForAll
@@ -1074,10 +1074,10 @@ namespace RalneTec
             string procPridetas = "";
             switch (RalneTec.Properties.Settings.Default.CalcLevel)
                 {
-                case 1:
+                case (int)CalculationLevel.PreSelection:
                     procPridetas = "p";
                 break;
-                case 2:
+                case (int)CalculationLevel.Selection:
                     procPridetas = "s";
                 break;
                 default:
@@ -1150,14 +1150,14 @@ namespace RalneTec
             tableRow.Cells[5].Name = "repEuro";
             tableRow.Cells[5].FontWeight = FontWeights.DemiBold;
 
-            if (rezults["root"]["report"]["showPrice"].InnerText.ToLower() != "yes")
+            if (settingsXml["root"]["report"]["showPrice"].InnerText.ToLower() != "yes")
                 {
                 tForAll.RowGroups[0].Rows[0].Cells[5].Blocks.Clear();
                 tForAll.RowGroups[0].Rows[1].Cells[5].Blocks.Clear();
                 tForAll.RowGroups[0].Rows[2].Cells[4].Blocks.Clear();
                 }
 
-            Table tForAll2 = new Table() { Margin = new Thickness(0, 0, 0, 0), FontFamily = arial, FontSize = fontSize, CellSpacing = 5 };
+            Table tForAll2 = new Table() { Margin = new Thickness(0, 0, 0, 0), FontFamily = font, FontSize = fontSize, CellSpacing = 5 };
             for(int ix = 0; ix < 5; ix++)
                 {
                 tForAll2.Columns.Add(new TableColumn()); //Adding columns to table tForAll2
@@ -1200,8 +1200,7 @@ namespace RalneTec
             tableRow.Cells.Add(new TableCell());
             tableRow.Cells[0].RowSpan = 10;
             tableRow.Cells.Add(new TableCell());
-            string procKodas = rd["repSafetySurfCapacity"].ToString();
-            tableRow.Cells[1].Blocks.Add(new Paragraph(new Run($"{procKodas}")));
+            tableRow.Cells[1].Blocks.Add(new Paragraph(new Run($"{rd["repSafetySurfCapacity"].ToString()}")));
             tableRow.Cells[1].Name = "repSafetySurfCapacity";
 
                 tableRow.Cells.Add(new TableCell());
@@ -1373,7 +1372,7 @@ namespace RalneTec
             tableRow.Cells.Add(new TableCell(new Paragraph(new Run($"{rd["repVelDimens"].ToString()}"))));
             tableRow.Cells[3].Name = "repVelDimens";
 
-            Table tForAll3 = new Table() { Margin = new Thickness(0, 5, 0, 0), FontFamily = arial, FontSize = fontSize ,CellSpacing = 5 };
+            Table tForAll3 = new Table() { Margin = new Thickness(0, 5, 0, 0), FontFamily = font, FontSize = fontSize ,CellSpacing = 5 };
             for(int ix = 0; ix < 3; ix++)
                 {
                 tForAll3.Columns.Add(new TableColumn()); //Adding columns to table tForAll3
@@ -1407,7 +1406,7 @@ namespace RalneTec
             iuiContainer.Child = vb;
             ph.Inlines.Add(iuiContainer);
             
-            Table tForAll4 = new Table() { Margin = new Thickness(0, 5, 0, 0), FontFamily = arial, FontSize = fontSize,CellSpacing = 5 };
+            Table tForAll4 = new Table() { Margin = new Thickness(0, 5, 0, 0), FontFamily = font, FontSize = fontSize,CellSpacing = 5 };
             for(int ix = 0; ix < 5; ix++)
                 {
                 tForAll4.Columns.Add(new TableColumn()); //Adding columns to table tForAll4
@@ -1593,11 +1592,10 @@ namespace RalneTec
 
         private void ReportGenerator_Click(object sender, RoutedEventArgs e)
             {
-            string infosource = AppDomain.CurrentDomain.BaseDirectory;
-            string validDir = @"CalcHistory/3_" ;
-            RalneTec.Properties.Settings u = RalneTec.Properties.Settings.Default;
-            var r = ++u.ReferenceNo;
-            IssaugomFaila(infosource + validDir + r.ToString("00000"));
+            string baseDir = AppDomain.CurrentDomain.BaseDirectory;
+            string historyPrefix = @"CalcHistory/3_" ;
+            var r = ++RalneTec.Properties.Settings.Default.ReferenceNo;
+            IssaugomFaila(baseDir + historyPrefix + r.ToString("00000"));
             RalneTec.Properties.Settings.Default.Save();
             SetDocument();
             rp.Show();
@@ -1930,8 +1928,7 @@ namespace RalneTec
             {
             using(RetrieveCalc rc = new RetrieveCalc(3, typeof(EvaporatorSaver)))
                 {
-                Window mainWindow = rc;
-                Elysium.Controls.Window.SetIsMainWindow(mainWindow, false);
+                Elysium.Controls.Window.SetIsMainWindow(rc, false);
                 if(rc.ShowDialog() == true)
                     {
                     try

@@ -228,15 +228,15 @@ namespace RalneTec
                 // on outletMode. It is parsed as a double and split by mode below.
                 double airOutletTempCooler = double.Parse(airOutlTempCapacityRowsValueCooler.Text);
                 int outletMode = outletParameter.SelectedIndex;
-                double coolingCapacity = 0;
-                int inputtedRows = 0;
+                double maxPressureDrop = 0;
+                int circuitsNumber = 0;
                 if (outletMode == 0 || outletMode == 1) {
-                    coolingCapacity = 80;
+                    maxPressureDrop = 80;
                 }
                 else {
                     // In rows mode the value read here comes from the circuits combo, not from the
                     // rows box.
-                    inputtedRows = int.Parse(CircuitsValue.Text);
+                    circuitsNumber = int.Parse(CircuitsValue.Text);
                 }
                
 
@@ -247,7 +247,7 @@ namespace RalneTec
                 int.TryParse(topbottomFlangeValue.Text, out flangeSize);
                 // Index positions 1, 2 and 7 are the CWT, CDE and casing-housing types. They
                 // always use a 40 mm flange, whatever the combo shows.
-                if (coilType == 1 || coilType == 2 || coilType == 7) flangeSize = 40;
+                if (coilType == (int)CoilType.M1_CWT || coilType == (int)CoilType.M1_CDE || coilType == (int)CoilType.M1_CH) flangeSize = 40;
                 int connLength;
                 int.TryParse(connectionLength.Text, out connLength);
                 int casingDepthInput;
@@ -272,7 +272,7 @@ namespace RalneTec
                 // Stays null in automatic circuiting, and the steps configuration then takes the
                 // enum default.
                 double[] configurationValues = null;
-                var winFlanges = flanges.SelectedItem == flangesYes;
+                var useFlanges = flanges.SelectedItem == flangesYes;
                 RefrigerantStepsConfiguration dxRefSteps;
                 if (circByCapacityMode.SelectedIndex == 1) {
                     configurationValues = new double[6];
@@ -317,12 +317,12 @@ namespace RalneTec
                                                        new AirParameters (),
                                                        null, null),
                                         new UsageDataFreon (airFlowRateCooler, evapTempCooler, condTempFrigCooler,
-                                                            0, subCoolCooler, superHeatCooler, (RefrigerantType)freonType, dxRefSteps, configurationValues, coolingCapacity,
+                                                            0, subCoolCooler, superHeatCooler, (RefrigerantType)freonType, dxRefSteps, configurationValues, maxPressureDrop,
                                                             outletMode == 0 ? airOutletTempCooler : (double?)null, 
                                                             outletMode == 1 ? airOutletTempCooler : 0,
                                                             outletMode == 2 ? (int)airOutletTempCooler : 0,
-                                                            inputtedRows, null, pressureValue, (InspectionSide)inspectionSide,
-                                                            (ReserveType)reserveType, reserveValue, "", false, 0, winFlanges, (CalculationLevel)Settings.Default.CalcLevel, Settings.Default.HeatCorrection),
+                                                            circuitsNumber, null, pressureValue, (InspectionSide)inspectionSide,
+                                                            (ReserveType)reserveType, reserveValue, "", false, 0, useFlanges, (CalculationLevel)Settings.Default.CalcLevel, Settings.Default.HeatCorrection),
                                         new FreonCoilDimensions((GeometryType)geometryMode,
                                                                 heightMode == 1 ? inputtedCoilHeight : 0,
                                                                 lengthMode == 1 ? inputtedCoilLength : 0,
@@ -360,12 +360,12 @@ namespace RalneTec
                                                        new AirParameters (),
                                                        null, null),
                                         new UsageDataFreon (airFlowRateHeater, 0, condTempFrigHeater, double.Parse(hotGasValueHeater.Text), subCoolHeater, 0,
-                                                            (RefrigerantType)freonType, dxRefSteps, null, coolingCapacity,
+                                                            (RefrigerantType)freonType, dxRefSteps, null, maxPressureDrop,
                                                             outletMode == 0 ? airOutletTempHeater : (double?)null,
-                                                            outletMode == 1 ? (double)airOutletTempHeater : 0,
+                                                            outletMode == 1 ? airOutletTempHeater : 0,
                                                             outletMode == 2 ? (int)airOutletTempHeater : 0,
-                                                            inputtedRows, null, pressureValue, (InspectionSide)inspectionSide,
-                                                            (ReserveType)reserveType, reserveValue, "", false, 0, winFlanges, (CalculationLevel)Settings.Default.CalcLevel, Settings.Default.HeatCorrection),
+                                                            circuitsNumber, null, pressureValue, (InspectionSide)inspectionSide,
+                                                            (ReserveType)reserveType, reserveValue, "", false, 0, useFlanges, (CalculationLevel)Settings.Default.CalcLevel, Settings.Default.HeatCorrection),
                                         new FreonCoilDimensions((GeometryType)geometryMode,
                                                     heightMode == 1 ? inputtedCoilHeight : 0,
                                                     lengthMode == 1 ? inputtedCoilLength : 0,
@@ -685,16 +685,16 @@ namespace RalneTec
         /// </summary>
         private void Window_KeyDown(object sender, KeyEventArgs e) {
             _easter += e.Key.ToString();
-            const string egoist = "TRALIWALI";
-            if (_easter.Length > egoist.Length) {
+            const string magicCode = "TRALIWALI";
+            if (_easter.Length > magicCode.Length) {
                 _easter = string.Empty;
                 return;
             }
-            if (_easter != egoist.Substring(0, _easter.Length)) {
+            if (_easter != magicCode.Substring(0, _easter.Length)) {
                 _easter = string.Empty;
                 return;
             }
-            if (_easter != egoist) return;
+            if (_easter != magicCode) return;
             _easter = string.Empty;
             var notification = new NotificationWindow("a", "egg");
             notification.Show();
@@ -877,7 +877,7 @@ namespace RalneTec
                 int tempRows = int.Parse(airOutlTempCapacityRowsValueCooler.Text);
                 var coiltype = coilTypeValue.SelectedIndex;
                 var hMode = coilHeightType.SelectedIndex;
-                int heightFins;
+                int tubesPerHeight;
                 int h = int.Parse(coilHeightValue.Text);
 
                 int flangeSize;
@@ -890,22 +890,21 @@ namespace RalneTec
                 if (flangeSize == 0)
                     flangeSize = CoilDimensions.GetFlangeSelected(h, std);
 
-                if (coiltype == 1 || coiltype == 2 || coiltype == 7) flangeSize = 40;
+                if (coiltype == (int)CoilType.M1_CWT || coiltype == (int)CoilType.M1_CDE || coiltype == (int)CoilType.M1_CH) flangeSize = 40;
                 if (hMode == 0) {
                     // For an overall height, the value is first snapped to a standard size and the
                     // flanges are subtracted. Dividing by the 30 mm step gives the number of tubes
                     // in height, for example 600 / 30 = 20.
-                    heightFins = CoilDimensions.GetFinnedHeight(CoilDimensions.GetOverallHeightSelected(h, std), flangeSize, flangeSize) / step;
+                    tubesPerHeight = CoilDimensions.GetFinnedHeight(CoilDimensions.GetOverallHeightSelected(h, std), flangeSize, flangeSize) / step;
                 }
                 else {
-                    heightFins = CoilDimensions.GetFinnedHeight(h, std) / step;
+                    tubesPerHeight = CoilDimensions.GetFinnedHeight(h, std) / step;
                 }
-                var coilCfg = CommonCoilCalculation.HydraulicWaterCircuits(tempRows, heightFins);
-                var wtf = coilCfg.TotalCircuits;
+                var circuitCounts = CommonCoilCalculation.HydraulicWaterCircuits(tempRows, tubesPerHeight).TotalCircuits;
                 
                 // No valid circuiting: the combo becomes editable so a count can be typed, and the
                 // user is warned.
-                if (wtf.Count == 0) {
+                if (circuitCounts.Count == 0) {
                     CircuitsValue.ItemsSource = new List<int>();
                     CircuitsValue.IsEditable = true;
                     var warning = (string) Application.Current.Resources.MergedDictionaries[2]["warning"];
@@ -915,7 +914,7 @@ namespace RalneTec
                     CircuitsValue.Focus();
                     return;
                 }
-                CircuitsValue.ItemsSource = wtf;
+                CircuitsValue.ItemsSource = circuitCounts;
                 CircuitsValue.SelectedIndex = 0;
                 CircuitsValue.IsEditable = false;
             }
@@ -1148,29 +1147,29 @@ namespace RalneTec
             currentRow.Cells[2].ColumnSpan = 2;
             // Only one of these notes is shown. They are tested in order, so the first matching
             // coil-type, velocity and flange combination wins.
-            if (coilCooler.CoilDimensions.CoilType == (CoilType)1 && coilCooler.FreonResults.AirVelocity > 2.2 && !coilCooler.UsageData.UseFlanges) {
+            if (coilCooler.CoilDimensions.CoilType == CoilType.M1_CWT && coilCooler.FreonResults.AirVelocity > 2.2 && !coilCooler.UsageData.UseFlanges) {
                 currentRow.Cells[2].Blocks.Add(new Paragraph(new Run(resources["warnDropElimAndInsulation"].ToString())));
                     currentRow.Cells[2].Name = "warnDropElimAndInsulation";
                     currentRow.Cells[2].FontStyle = FontStyles.Italic;
                     currentRow.Cells[2].TextAlignment = TextAlignment.Left;
             }
-            else if (coilCooler.CoilDimensions.CoilType != (CoilType)2 && coilCooler.FreonResults.AirVelocity > 2.2 && coilCooler.UsageData.UseFlanges) {
+            else if (coilCooler.CoilDimensions.CoilType != CoilType.M1_CDE && coilCooler.FreonResults.AirVelocity > 2.2 && coilCooler.UsageData.UseFlanges) {
                 currentRow.Cells[2].Blocks.Add(new Paragraph(new Run(resources["warnDropElimAndSealing"].ToString())));
                     currentRow.Cells[2].Name = "warnDropElimAndSealing";
                     currentRow.Cells[2].FontStyle = FontStyles.Italic;
                     currentRow.Cells[2].TextAlignment = TextAlignment.Left;
             }
-            else if (coilCooler.CoilDimensions.CoilType != (CoilType)2 && coilCooler.FreonResults.AirVelocity > 2.2 && !coilCooler.UsageData.UseFlanges) {
+            else if (coilCooler.CoilDimensions.CoilType != CoilType.M1_CDE && coilCooler.FreonResults.AirVelocity > 2.2 && !coilCooler.UsageData.UseFlanges) {
                 currentRow.Cells[2].Blocks.Add(new Paragraph(new Run(resources["warnDropElim"].ToString())));
                     currentRow.Cells[2].Name = "warnDropElim";
                     currentRow.Cells[2].FontStyle = FontStyles.Italic;
             }
-            else if (coilCooler.CoilDimensions.CoilType == (CoilType)2 || coilCooler.CoilDimensions.CoilType == (CoilType)1) {
+            else if (coilCooler.CoilDimensions.CoilType == CoilType.M1_CDE || coilCooler.CoilDimensions.CoilType == CoilType.M1_CWT) {
                 currentRow.Cells[2].Blocks.Add(new Paragraph(new Run(resources["repNoteInsulationCW"].ToString())));
                     currentRow.Cells[2].Name = "repNoteInsulationCW";
                     currentRow.Cells[2].FontStyle = FontStyles.Italic;
             }
-            else if (coilCooler.CoilDimensions.CoilType != (CoilType)2 && coilCooler.UsageData.UseFlanges) {
+            else if (coilCooler.CoilDimensions.CoilType != CoilType.M1_CDE && coilCooler.UsageData.UseFlanges) {
                 currentRow.Cells[2].Blocks.Add(new Paragraph(new Run(resources["warnSealing"].ToString())));
                     currentRow.Cells[2].Name = "warnSealing";
                     currentRow.Cells[2].FontStyle = FontStyles.Italic;
@@ -1242,8 +1241,7 @@ namespace RalneTec
             // An empty cell spans the rows below, so the labels in those rows start in column 1.
             currentRow.Cells[0].RowSpan = 10;
             currentRow.Cells.Add(new TableCell());
-            string repSafetySurfCapacity = resources["repSafetySurfCapacity"].ToString();
-                currentRow.Cells[1].Blocks.Add(new Paragraph(new Run(repSafetySurfCapacity)));
+                currentRow.Cells[1].Blocks.Add(new Paragraph(new Run(resources["repSafetySurfCapacity"].ToString())));
                 currentRow.Cells[1].Name = "repSafetySurfCapacity";
             
             currentRow.Cells.Add(new TableCell());
@@ -2105,12 +2103,12 @@ namespace RalneTec
         private void FullReportGenerator_Click(object sender, RoutedEventArgs e) {
             SetDocument();
             var doc1 = rp.FlowDocument;
-            var wlp = new CircuitingTool(coilCooler.UsageDataFreon.RowsNumber,
+            var circuitingTool = new CircuitingTool(coilCooler.UsageDataFreon.RowsNumber,
                                          coilCooler.FreonCoilDimensions.TubesNumberPerHeight,
                                          coilCooler.UsageDataFreon.CircuitsNumber, (int) coilCooler.UsageDataFreon.InspectionSide,
                                          coilCooler.FreonResults.CoilNomenclature, coilCooler.FreonResults.AccountingCode, true, null, coilCooler.DriveWorksXml());
-            wlp.ShowDialog();
-            var doc2 = wlp.FlowDocument;
+            circuitingTool.ShowDialog();
+            var doc2 = circuitingTool.FlowDocument;
             if (doc2 == null) {
                 rp.Show();
                 return;
