@@ -339,13 +339,13 @@ namespace RalneTec
 			row.Cells.Add(new TableCell());
 			if (isWH)
 			{
-				row.Cells[1].Blocks.Add(new Paragraph(new Run(Math.Round((double)wCoilSupply.InputData.AirParametersIn.Temperature.Value, 1, MidpointRounding.AwayFromZero).ToString())));
+				row.Cells[1].Blocks.Add(new Paragraph(new Run(Math.Round(wCoilSupply.InputData.AirParametersIn.Temperature.Value, 1, MidpointRounding.AwayFromZero).ToString())));
 			}
 			row.Cells[1].TextAlignment = TextAlignment.Right;
 			row.Cells.Add(new TableCell());
 			if (!isWH)
 			{
-				row.Cells[2].Blocks.Add(new Paragraph(new Run(Math.Round((double)wCoilSupply.InputData.AirParametersIn.Temperature.Value, 1, MidpointRounding.AwayFromZero).ToString())));
+				row.Cells[2].Blocks.Add(new Paragraph(new Run(Math.Round(wCoilSupply.InputData.AirParametersIn.Temperature.Value, 1, MidpointRounding.AwayFromZero).ToString())));
 			}
 			row.Cells[2].TextAlignment = TextAlignment.Right;
 			row.Cells.Add(new TableCell(new Paragraph(new Run("[°C]"))));
@@ -356,13 +356,13 @@ namespace RalneTec
 			row.Cells.Add(new TableCell());
 			if (isWH)
 			{
-				row.Cells[1].Blocks.Add(new Paragraph(new Run(Math.Round((double)wCoilSupply.InputData.AirParametersIn.RelHumidity.Value, 1, MidpointRounding.AwayFromZero).ToString())));
+				row.Cells[1].Blocks.Add(new Paragraph(new Run(Math.Round(wCoilSupply.InputData.AirParametersIn.RelHumidity.Value, 1, MidpointRounding.AwayFromZero).ToString())));
 			}
 			row.Cells[1].TextAlignment = TextAlignment.Right;
 			row.Cells.Add(new TableCell());
 			if (!isWH)
 			{
-				row.Cells[2].Blocks.Add(new Paragraph(new Run(Math.Round((double)wCoilSupply.InputData.AirParametersIn.RelHumidity.Value, 1, MidpointRounding.AwayFromZero).ToString())));
+				row.Cells[2].Blocks.Add(new Paragraph(new Run(Math.Round(wCoilSupply.InputData.AirParametersIn.RelHumidity.Value, 1, MidpointRounding.AwayFromZero).ToString())));
 			}
 			row.Cells[2].TextAlignment = TextAlignment.Right;
 			row.Cells.Add(new TableCell(new Paragraph(new Run("[%]"))));
@@ -374,13 +374,13 @@ namespace RalneTec
 			row.Cells.Add(new TableCell());
 			if (isWH)
 			{
-				row.Cells[1].Blocks.Add(new Paragraph(new Run(Math.Round((double)wCoilSupply.InputData.AirParametersOut.Temperature.Value, 1, MidpointRounding.AwayFromZero).ToString())));
+				row.Cells[1].Blocks.Add(new Paragraph(new Run(Math.Round(wCoilSupply.InputData.AirParametersOut.Temperature.Value, 1, MidpointRounding.AwayFromZero).ToString())));
 			}
 			row.Cells[1].TextAlignment = TextAlignment.Right;
 			row.Cells.Add(new TableCell());
 			if (!isWH)
 			{
-				row.Cells[2].Blocks.Add(new Paragraph(new Run(Math.Round((double)wCoilSupply.InputData.AirParametersOut.Temperature.Value, 1, MidpointRounding.AwayFromZero).ToString())));
+				row.Cells[2].Blocks.Add(new Paragraph(new Run(Math.Round(wCoilSupply.InputData.AirParametersOut.Temperature.Value, 1, MidpointRounding.AwayFromZero).ToString())));
 			}
 			row.Cells[2].TextAlignment = TextAlignment.Right;
 			row.Cells.Add(new TableCell(new Paragraph(new Run("[°C]"))));
@@ -391,13 +391,13 @@ namespace RalneTec
 			row.Cells.Add(new TableCell());
 			if (isWH)
 			{
-				row.Cells[1].Blocks.Add(new Paragraph(new Run(Math.Round((double)wCoilSupply.InputData.AirParametersOut.RelHumidity.Value, 1, MidpointRounding.AwayFromZero).ToString())));
+				row.Cells[1].Blocks.Add(new Paragraph(new Run(Math.Round(wCoilSupply.InputData.AirParametersOut.RelHumidity.Value, 1, MidpointRounding.AwayFromZero).ToString())));
 			}
 			row.Cells[1].TextAlignment = TextAlignment.Right;
 			row.Cells.Add(new TableCell());
 			if (!isWH)
 			{
-				row.Cells[2].Blocks.Add(new Paragraph(new Run(Math.Round((double)wCoilSupply.InputData.AirParametersOut.RelHumidity.Value, 1, MidpointRounding.AwayFromZero).ToString())));
+				row.Cells[2].Blocks.Add(new Paragraph(new Run(Math.Round(wCoilSupply.InputData.AirParametersOut.RelHumidity.Value, 1, MidpointRounding.AwayFromZero).ToString())));
 			}
 			row.Cells[2].TextAlignment = TextAlignment.Right;
 			row.Cells.Add(new TableCell(new Paragraph(new Run("[%]"))));
@@ -559,13 +559,13 @@ namespace RalneTec
 			row.Cells.Add(new TableCell());
 			if (isWH)
 			{
-				row.Cells[2].Blocks.Add(new Paragraph(new Run(Math.Round((double)wCoilSupply.InputData.WaterParametersIn.Temperature.Value, 1, MidpointRounding.AwayFromZero).ToString())));
+				row.Cells[2].Blocks.Add(new Paragraph(new Run(Math.Round(wCoilSupply.InputData.WaterParametersIn.Temperature.Value, 1, MidpointRounding.AwayFromZero).ToString())));
 			}
 			row.Cells[2].TextAlignment = TextAlignment.Right;
 			row.Cells.Add(new TableCell());
 			if (!isWH)
 			{
-				row.Cells[3].Blocks.Add(new Paragraph(new Run(Math.Round((double)wCoilSupply.InputData.WaterParametersIn.Temperature.Value, 1, MidpointRounding.AwayFromZero).ToString())));
+				row.Cells[3].Blocks.Add(new Paragraph(new Run(Math.Round(wCoilSupply.InputData.WaterParametersIn.Temperature.Value, 1, MidpointRounding.AwayFromZero).ToString())));
 			}
 			row.Cells[3].TextAlignment = TextAlignment.Right;
 			row.Cells.Add(new TableCell(new Paragraph(new Run("[°C]"))));
@@ -577,13 +577,13 @@ namespace RalneTec
 			row.Cells.Add(new TableCell());
 			if (isWH)
 			{
-				row.Cells[1].Blocks.Add(new Paragraph(new Run(Math.Round((double)wCoilSupply.InputData.WaterParametersOut.Temperature.Value, 1, MidpointRounding.AwayFromZero).ToString())));
+				row.Cells[1].Blocks.Add(new Paragraph(new Run(Math.Round(wCoilSupply.InputData.WaterParametersOut.Temperature.Value, 1, MidpointRounding.AwayFromZero).ToString())));
 			}
 			row.Cells[1].TextAlignment = TextAlignment.Right;
 			row.Cells.Add(new TableCell());
 			if (!isWH)
 			{
-				row.Cells[2].Blocks.Add(new Paragraph(new Run(Math.Round((double)wCoilSupply.InputData.WaterParametersOut.Temperature.Value, 1, MidpointRounding.AwayFromZero).ToString())));
+				row.Cells[2].Blocks.Add(new Paragraph(new Run(Math.Round(wCoilSupply.InputData.WaterParametersOut.Temperature.Value, 1, MidpointRounding.AwayFromZero).ToString())));
 			}
 			row.Cells[2].TextAlignment = TextAlignment.Right;
 			row.Cells.Add(new TableCell(new Paragraph(new Run("[°C]"))));

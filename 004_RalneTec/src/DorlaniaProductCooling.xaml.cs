@@ -35,10 +35,10 @@ namespace RalneTec
                 this.shrResult.Text = fCoilCooler.UsageDataFreon.CoilSHR.ToString("0.00");
                 this.airVolFlowRateResult.Text = fCoilCooler.UsageDataFreon.AirVolFlowrate.ToString("0.0");
 
-                this.airInTempResult.Text = ((double)fCoilCooler.InputData.AirParametersIn.Temperature.Value).ToString("0.0");
-                this.airInRhResult.Text = ((double)fCoilCooler.InputData.AirParametersIn.RelHumidity.Value).ToString("0.0");
-                this.airOutTempResult.Text = ((double)fCoilCooler.InputData.AirParametersOut.Temperature.Value).ToString("0.0");
-                this.airOutRhResult.Text = ((double)fCoilCooler.InputData.AirParametersOut.RelHumidity.Value).ToString("0.0");
+                this.airInTempResult.Text = fCoilCooler.InputData.AirParametersIn.Temperature.Value.ToString("0.0");
+                this.airInRhResult.Text = fCoilCooler.InputData.AirParametersIn.RelHumidity.Value.ToString("0.0");
+                this.airOutTempResult.Text = fCoilCooler.InputData.AirParametersOut.Temperature.Value.ToString("0.0");
+                this.airOutRhResult.Text = fCoilCooler.InputData.AirParametersOut.RelHumidity.Value.ToString("0.0");
                 this.airVelocityResult.Text = fCoilCooler.FreonResults.AirVelocity.ToString("0.0");
                 this.airPdResult.Text = fCoilCooler.FreonResults.CalculatedAirWetPressureDrop.ToString("0.0");
                 this.airCondensResult.Text = fCoilCooler.UsageDataFreon.CondensateFlowRate.ToString("0.0");
@@ -67,10 +67,10 @@ namespace RalneTec
                 this.shrResult.Text = wCoilSupply.UsageDataWater.CoilSHR.ToString("0.00");
                 this.airVolFlowRateResult.Text = wCoilSupply.UsageDataWater.AirVolFlowrate.ToString("0.0");
 
-                this.airInTempResult.Text = ((double)wCoilSupply.InputData.AirParametersIn.Temperature.Value).ToString("0.0");
-                this.airInRhResult.Text = ((double)wCoilSupply.InputData.AirParametersIn.RelHumidity.Value).ToString("0.0");
-                this.airOutTempResult.Text = ((double)wCoilSupply.InputData.AirParametersOut.Temperature.Value).ToString("0.0");
-                this.airOutRhResult.Text = ((double)wCoilSupply.InputData.AirParametersOut.RelHumidity.Value).ToString("0.0");
+                this.airInTempResult.Text = wCoilSupply.InputData.AirParametersIn.Temperature.Value.ToString("0.0");
+                this.airInRhResult.Text = wCoilSupply.InputData.AirParametersIn.RelHumidity.Value.ToString("0.0");
+                this.airOutTempResult.Text = wCoilSupply.InputData.AirParametersOut.Temperature.Value.ToString("0.0");
+                this.airOutRhResult.Text = wCoilSupply.InputData.AirParametersOut.RelHumidity.Value.ToString("0.0");
                 this.airVelocityResult.Text = wCoilSupply.WaterResults.AirVelocity.ToString("0.0");
                 this.airPdResult.Text = wCoilSupply.WaterResults.CalculatedAirWetPressureDrop.ToString("0.0");
                 this.airCondensResult.Text = wCoilSupply.UsageDataWater.CondensateFlowRate.ToString("0.0");
@@ -119,8 +119,8 @@ namespace RalneTec
                 }
                 this.fluidResult.Text = glikolis;
 
-                this.fluidInTempResult.Text = ((double)wCoilSupply.InputData.WaterParametersIn.Temperature.Value).ToString("0.0");
-                this.fluidOutTempResult.Text = ((double)wCoilSupply.InputData.WaterParametersOut.Temperature.Value).ToString("0.0");
+                this.fluidInTempResult.Text = wCoilSupply.InputData.WaterParametersIn.Temperature.Value.ToString("0.0");
+                this.fluidOutTempResult.Text = wCoilSupply.InputData.WaterParametersOut.Temperature.Value.ToString("0.0");
 
                 // This is the same resource dictionary position as in the freon branch, read here
                 // with the water key.

@@ -26,10 +26,10 @@ namespace RalneTec
             safetyCapacityResult.Text = coilSupply.UsageDataWater.CalculatedReserveCapacity.ToString("0.0");
             shrResult.Text = coilSupply.UsageDataWater.CoilSHR.ToString("0.00");
             airVolFlowRateResult.Text = coilSupply.UsageDataWater.AirVolFlowrate.ToString("0.0");
-            airInTempResult.Text = ((double)coilSupply.InputData.AirParametersIn.Temperature.Value).ToString("0.0");
-            airInRhResult.Text = ((double)coilSupply.InputData.AirParametersIn.RelHumidity.Value).ToString("0.0");
-            airOutTempResult.Text = ((double)coilSupply.InputData.AirParametersOut.Temperature.Value).ToString("0.0");
-            airOutRhResult.Text = ((double)coilSupply.InputData.AirParametersOut.RelHumidity.Value).ToString("0.0");
+            airInTempResult.Text = coilSupply.InputData.AirParametersIn.Temperature.Value.ToString("0.0");
+            airInRhResult.Text = coilSupply.InputData.AirParametersIn.RelHumidity.Value.ToString("0.0");
+            airOutTempResult.Text = coilSupply.InputData.AirParametersOut.Temperature.Value.ToString("0.0");
+            airOutRhResult.Text = coilSupply.InputData.AirParametersOut.RelHumidity.Value.ToString("0.0");
             airVelocityResult.Text = coilSupply.WaterResults.AirVelocity.ToString("0.0");
             airPdResult.Text = coilSupply.WaterResults.CalculatedAirWetPressureDrop.ToString("0.0");
             airCondensResult.Text = coilSupply.UsageDataWater.CondensateFlowRate.ToString("0.0");
@@ -67,8 +67,8 @@ namespace RalneTec
                 FluidText = "Freezium -60°C";
             }
             fluidResult.Text = FluidText;
-            fluidInTempResult.Text = ((double)coilSupply.InputData.WaterParametersIn.Temperature.Value).ToString("0.0");
-            FluidOutTempResult.Text = ((double)coilSupply.InputData.WaterParametersOut.Temperature.Value).ToString("0.0");
+            fluidInTempResult.Text = coilSupply.InputData.WaterParametersIn.Temperature.Value.ToString("0.0");
+            FluidOutTempResult.Text = coilSupply.InputData.WaterParametersOut.Temperature.Value.ToString("0.0");
             // The fluid flow rate is shown with no decimals, unlike the other values here.
             fluidFlowRateResult.Text = coilSupply.UsageDataWater.FluidVolFlowrate.ToString("0");
             fluidPdResult.Text = coilSupply.WaterResults.CalculatedWaterPressureDrop.ToString("0.0");
@@ -79,10 +79,10 @@ namespace RalneTec
             safetyCapacityResultCooler.Text = coilExhaust.UsageDataWater.CalculatedReserveCapacity.ToString("0.0");
             shrResultCooler.Text = coilExhaust.UsageDataWater.CoilSHR.ToString("0.00");
             airVolFlowRateResultCooler.Text = coilExhaust.UsageDataWater.AirVolFlowrate.ToString("0.0");
-            airInTempResultCooler.Text = ((double)coilExhaust.InputData.AirParametersIn.Temperature.Value).ToString("0.0");
-            airInRhResultCooler.Text = ((double)coilExhaust.InputData.AirParametersIn.RelHumidity.Value).ToString("0.0");
-            airOutTempResultCooler.Text = ((double)coilExhaust.InputData.AirParametersOut.Temperature.Value).ToString("0.0");
-            airOutRhResultCooler.Text = ((double)coilExhaust.InputData.AirParametersOut.RelHumidity.Value).ToString("0.0");
+            airInTempResultCooler.Text = coilExhaust.InputData.AirParametersIn.Temperature.Value.ToString("0.0");
+            airInRhResultCooler.Text = coilExhaust.InputData.AirParametersIn.RelHumidity.Value.ToString("0.0");
+            airOutTempResultCooler.Text = coilExhaust.InputData.AirParametersOut.Temperature.Value.ToString("0.0");
+            airOutRhResultCooler.Text = coilExhaust.InputData.AirParametersOut.RelHumidity.Value.ToString("0.0");
             airVelocityResultCooler.Text = coilExhaust.WaterResults.AirVelocity.ToString("0.0");
             airPdResultCooler.Text = coilExhaust.WaterResults.CalculatedAirWetPressureDrop.ToString("0.0");
             airCondensResultCooler.Text = coilExhaust.UsageDataWater.CondensateFlowRate.ToString("0.0");
@@ -90,8 +90,8 @@ namespace RalneTec
             // The loop uses one fluid, so the exhaust label reuses the text built for the supply
             // side instead of reading the exhaust coil's own glycol ratios.
             fluidResultCooler.Text = FluidText;
-            fluidInTempResultCooler.Text = ((double)coilExhaust.InputData.WaterParametersIn.Temperature.Value).ToString("0.0");
-            FluidOutTempResultCooler.Text = ((double)coilExhaust.InputData.WaterParametersOut.Temperature.Value).ToString("0.0");
+            fluidInTempResultCooler.Text = coilExhaust.InputData.WaterParametersIn.Temperature.Value.ToString("0.0");
+            FluidOutTempResultCooler.Text = coilExhaust.InputData.WaterParametersOut.Temperature.Value.ToString("0.0");
             fluidFlowRateResultCooler.Text = coilExhaust.UsageDataWater.FluidVolFlowrate.ToString("0");
             fluidPdResultCooler.Text = coilExhaust.WaterResults.CalculatedWaterPressureDrop.ToString("0.0");
             fluidVelocityResultCooler.Text = coilExhaust.WaterResults.FluidVelocity.ToString("0.0");

@@ -413,12 +413,12 @@ namespace RalneTec
             // set before the report is built or the cast throws.
             tableRow.Cells[1].Blocks.Add(new
                     Paragraph(new Run(
-                        Math.Round((double)coilSupply.InputData.AirParametersIn.Temperature.Value, 1, MidpointRounding.AwayFromZero).ToString())));
+                        Math.Round(coilSupply.InputData.AirParametersIn.Temperature.Value, 1, MidpointRounding.AwayFromZero).ToString())));
             tableRow.Cells[1].TextAlignment = TextAlignment.Right;
             tableRow.Cells.Add(new TableCell());
             tableRow.Cells[2].Blocks.Add(new
                     Paragraph(new Run(
-                        Math.Round((double)coilExhaust.InputData.AirParametersIn.Temperature.Value, 1, MidpointRounding.AwayFromZero).ToString())));
+                        Math.Round(coilExhaust.InputData.AirParametersIn.Temperature.Value, 1, MidpointRounding.AwayFromZero).ToString())));
             tableRow.Cells[2].TextAlignment = TextAlignment.Right;
 
             tableRow.Cells.Add(new TableCell(new Paragraph(new Run("[°C]"))));
@@ -433,12 +433,12 @@ namespace RalneTec
             tableRow.Cells.Add(new TableCell());
             tableRow.Cells[1].Blocks.Add(new
                     Paragraph(new Run(
-                     Math.Round((double)coilSupply.InputData.AirParametersIn.RelHumidity.Value, 1, MidpointRounding.AwayFromZero).ToString())));
+                     Math.Round(coilSupply.InputData.AirParametersIn.RelHumidity.Value, 1, MidpointRounding.AwayFromZero).ToString())));
             tableRow.Cells[1].TextAlignment = TextAlignment.Right;
             tableRow.Cells.Add(new TableCell());
             tableRow.Cells[2].Blocks.Add(new
                     Paragraph(new Run(
-                        Math.Round((double)coilExhaust.InputData.AirParametersIn.RelHumidity.Value, 1, MidpointRounding.AwayFromZero).ToString())));
+                        Math.Round(coilExhaust.InputData.AirParametersIn.RelHumidity.Value, 1, MidpointRounding.AwayFromZero).ToString())));
             tableRow.Cells[2].TextAlignment = TextAlignment.Right;
 
             tableRow.Cells.Add(new TableCell(new Paragraph(new Run("[%]"))));
@@ -454,12 +454,12 @@ namespace RalneTec
             tableRow.Cells.Add(new TableCell());
             tableRow.Cells[1].Blocks.Add(new
                     Paragraph(new Run(
-                        Math.Round((double)coilSupply.InputData.AirParametersOut.Temperature.Value, 1, MidpointRounding.AwayFromZero).ToString())));
+                        Math.Round(coilSupply.InputData.AirParametersOut.Temperature.Value, 1, MidpointRounding.AwayFromZero).ToString())));
             tableRow.Cells[1].TextAlignment = TextAlignment.Right;
             tableRow.Cells.Add(new TableCell());
             tableRow.Cells[2].Blocks.Add(new
                     Paragraph(new Run(
-                        Math.Round((double)coilExhaust.InputData.AirParametersOut.Temperature.Value, 1, MidpointRounding.AwayFromZero).ToString())));
+                        Math.Round(coilExhaust.InputData.AirParametersOut.Temperature.Value, 1, MidpointRounding.AwayFromZero).ToString())));
             tableRow.Cells[2].TextAlignment = TextAlignment.Right;
 
             tableRow.Cells.Add(new TableCell(new Paragraph(new Run("[°C]"))));
@@ -474,12 +474,12 @@ namespace RalneTec
             tableRow.Cells.Add(new TableCell());
             tableRow.Cells[1].Blocks.Add(new
                     Paragraph(new Run(
-                       Math.Round((double)coilSupply.InputData.AirParametersOut.RelHumidity.Value, 1, MidpointRounding.AwayFromZero).ToString())));
+                       Math.Round(coilSupply.InputData.AirParametersOut.RelHumidity.Value, 1, MidpointRounding.AwayFromZero).ToString())));
             tableRow.Cells[1].TextAlignment = TextAlignment.Right;
             tableRow.Cells.Add(new TableCell());
             tableRow.Cells[2].Blocks.Add(new
                     Paragraph(new Run(
-                        Math.Round((double)coilExhaust.InputData.AirParametersOut.RelHumidity.Value, 1, MidpointRounding.AwayFromZero).ToString())));
+                        Math.Round(coilExhaust.InputData.AirParametersOut.RelHumidity.Value, 1, MidpointRounding.AwayFromZero).ToString())));
             tableRow.Cells[2].TextAlignment = TextAlignment.Right;
 
             tableRow.Cells.Add(new TableCell(new Paragraph(new Run("[%]"))));
@@ -652,12 +652,12 @@ namespace RalneTec
             tableRow.Cells.Add(new TableCell());
             tableRow.Cells[2].Blocks.Add(new
                      Paragraph(new Run(
-                        Math.Round((double)coilSupply.InputData.WaterParametersIn.Temperature.Value, 1, MidpointRounding.AwayFromZero).ToString())));
+                        Math.Round(coilSupply.InputData.WaterParametersIn.Temperature.Value, 1, MidpointRounding.AwayFromZero).ToString())));
             tableRow.Cells[2].TextAlignment = TextAlignment.Right;
             tableRow.Cells.Add(new TableCell());
             tableRow.Cells[3].Blocks.Add(new
                      Paragraph(new Run(
-                        Math.Round((double)coilExhaust.InputData.WaterParametersIn.Temperature.Value, 1, MidpointRounding.AwayFromZero).ToString())));
+                        Math.Round(coilExhaust.InputData.WaterParametersIn.Temperature.Value, 1, MidpointRounding.AwayFromZero).ToString())));
             tableRow.Cells[3].TextAlignment = TextAlignment.Right;
 
             tableRow.Cells.Add(new TableCell(new Paragraph(new Run("[°C]"))));
@@ -673,12 +673,12 @@ namespace RalneTec
             tableRow.Cells.Add(new TableCell());
             tableRow.Cells[1].Blocks.Add(new
                      Paragraph(new Run(
-                        Math.Round((double)coilSupply.InputData.WaterParametersOut.Temperature.Value, 1, MidpointRounding.AwayFromZero).ToString())));
+                        Math.Round(coilSupply.InputData.WaterParametersOut.Temperature.Value, 1, MidpointRounding.AwayFromZero).ToString())));
             tableRow.Cells[1].TextAlignment = TextAlignment.Right;
             tableRow.Cells.Add(new TableCell());
             tableRow.Cells[2].Blocks.Add(new
                      Paragraph(new Run(
-                        Math.Round((double)coilExhaust.InputData.WaterParametersOut.Temperature.Value, 1, MidpointRounding.AwayFromZero).ToString())));
+                        Math.Round(coilExhaust.InputData.WaterParametersOut.Temperature.Value, 1, MidpointRounding.AwayFromZero).ToString())));
             tableRow.Cells[2].TextAlignment = TextAlignment.Right;
 
             tableRow.Cells.Add(new TableCell(new Paragraph(new Run("[°C]"))));

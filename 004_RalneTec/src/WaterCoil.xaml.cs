@@ -314,7 +314,7 @@ namespace RalneTec
                 // Indices 1, 2 and 7 are the M1 variants with tray, drop eliminator and casing.
                 // These always use a 40 mm flange, the same rule applied in
                 // CoilTypeValue_SelectionChanged and AvailableCircuitCalc.
-                if (coilTypeSelected == 1 || coilTypeSelected == 2 || coilTypeSelected == 7)
+                if (coilTypeSelected == (int)CoilType.M1_CWT || coilTypeSelected == (int)CoilType.M1_CDE || coilTypeSelected == (int)CoilType.M1_CH)
                 {
                     top_and_bottom_Flange = 40;
                 }
@@ -347,7 +347,7 @@ namespace RalneTec
                 // below 0 °C, except for HyCool (index 5).
                 if (waterInletTemp < 0 || waterOutletTempFlow < 0 && waterOutTempFlowIndex == 0)
                 {
-                    if (glycolRatioTotal == 0 && fluidTypeSelected != 5)
+                    if (glycolRatioTotal == 0 && fluidTypeSelected != (int)GlycolType.HyCool30)
                     {
                         var messageDialog = new MessageDialog((string)Application.Current.Resources.MergedDictionaries[2]["error"], (string)Application.Current.Resources.MergedDictionaries[2]["lowWaterTemp"], Left, Top, ActualWidth, ActualHeight, WindowState) { Owner = this };
                         Mouse.OverrideCursor = Cursors.Arrow;
@@ -379,10 +379,10 @@ namespace RalneTec
                 }
 
                 var airParametersIn = new AirParameters(airInletRelHum, airInletTemp);
-                var airParametersOut = new AirParameters((double?)null, (double?)null);
+                var airParametersOut = new AirParameters(null, null);
 
                 var waterParametersIn = new WaterParameters(waterInletTemp);
-                var waterParametersOut = new WaterParameters((double?)null);
+                var waterParametersOut = new WaterParameters(null);
 
                 var inputData = new InputData(airParametersIn, airParametersOut, waterParametersIn, waterParametersOut);
                 // The value in the outlet box is routed by mode. In temperature mode it is a
@@ -445,10 +445,10 @@ namespace RalneTec
             safetyCapacityResult.Text = coil.UsageDataWater.CalculatedReserveCapacity.ToString("0.0");
             shrResult.Text = coil.UsageDataWater.CoilSHR.ToString("0.00");
             airVolFlowRateResult.Text = coil.UsageDataWater.AirVolFlowrate.ToString("0.0");
-            airInTempResult.Text = ((double)coil.InputData.AirParametersIn.Temperature.Value).ToString("0.0");
-            airInRhResult.Text = ((double)coil.InputData.AirParametersIn.RelHumidity.Value).ToString("0.0");
-            airOutTempResult.Text = ((double)coil.InputData.AirParametersOut.Temperature.Value).ToString("0.0");
-            airOutRhResult.Text = ((double)coil.InputData.AirParametersOut.RelHumidity.Value).ToString("0.0");
+            airInTempResult.Text = coil.InputData.AirParametersIn.Temperature.Value.ToString("0.0");
+            airInRhResult.Text = coil.InputData.AirParametersIn.RelHumidity.Value.ToString("0.0");
+            airOutTempResult.Text = coil.InputData.AirParametersOut.Temperature.Value.ToString("0.0");
+            airOutRhResult.Text = coil.InputData.AirParametersOut.RelHumidity.Value.ToString("0.0");
             airVelocityResult.Text = coil.WaterResults.AirVelocity.ToString("0.0");
             airPdResult.Text = coil.WaterResults.CalculatedAirWetPressureDrop.ToString("0.0");
             airCondensResult.Text = coil.UsageDataWater.CondensateFlowRate.ToString("0.0");
@@ -494,8 +494,8 @@ namespace RalneTec
 
             fluidResult.Text = fluidType;
 
-            fluidInTempResult.Text = ((double)coil.InputData.WaterParametersIn.Temperature.Value).ToString("0.0");
-            FluidOutTempResult.Text = ((double)coil.InputData.WaterParametersOut.Temperature.Value).ToString("0.0");
+            fluidInTempResult.Text = coil.InputData.WaterParametersIn.Temperature.Value.ToString("0.0");
+            FluidOutTempResult.Text = coil.InputData.WaterParametersOut.Temperature.Value.ToString("0.0");
             fluidFlowRateResult.Text = coil.UsageDataWater.FluidVolFlowrate.ToString("0");
             fluidPdResult.Text = coil.WaterResults.CalculatedWaterPressureDrop.ToString("0.0");
             fluidVelocityResult.Text = coil.WaterResults.FluidVelocity.ToString("0.0");
@@ -554,7 +554,7 @@ namespace RalneTec
         {
             if (string.IsNullOrWhiteSpace(tb.Text) && tb.IsEnabled && tb.IsVisible)
             {
-                tb.Background = (Brush)Brushes.Red;
+                tb.Background = Brushes.Red;
 
                 // Once the result is false it stays false, and later boxes are still coloured or
                 // cleared.
@@ -725,7 +725,7 @@ namespace RalneTec
 
             foreach (var d in clip.Children.OfType<System.Windows.Shapes.Path>())
             {
-                d.Stroke = (Brush)Brushes.Black;
+                d.Stroke = Brushes.Black;
             }
 
             if (!coil.UsageData.UseFlanges)
@@ -1047,15 +1047,15 @@ namespace RalneTec
 
             var coiltype = coilTypeValue.SelectedIndex;
             var coilHeightIndex = coilHeightType.SelectedIndex;
-            int rowFinLength;
+            int tubesPerHeight;
 
             // How many row's finLength
             var coilHeight = int.Parse(coilHeightValue.Text);
             // Heights run from 180 to 1590 mm in 30 mm steps, so rowSize is 30. The finned height
             // is divided by it with integer division. For example, 600 / 30 = 20 and 610 / 30 =
             // 20.
-            var flanges = new[] { 180, 210, 240, 270, 300, 330, 360, 390, 420, 450, 480, 510, 540, 570, 600, 630, 660, 690, 720, 750, 780, 810, 840, 870, 900, 930, 960, 990, 1020, 1050, 1080, 1110, 1140, 1170, 1200, 1230, 1260, 1290, 1320, 1350, 1380, 1410, 1440, 1470, 1500, 1530, 1560, 1590 };
-            var rowSize = flanges[1] - flanges[0];
+            var finnedHeights = new[] { 180, 210, 240, 270, 300, 330, 360, 390, 420, 450, 480, 510, 540, 570, 600, 630, 660, 690, 720, 750, 780, 810, 840, 870, 900, 930, 960, 990, 1020, 1050, 1080, 1110, 1140, 1170, 1200, 1230, 1260, 1290, 1320, 1350, 1380, 1410, 1440, 1470, 1500, 1530, 1560, 1590 };
+            var rowSize = finnedHeights[1] - finnedHeights[0];
 
             int coilTopFlange;
             int.TryParse(topbottomFlangeValue.Text, out coilTopFlange);
@@ -1064,10 +1064,10 @@ namespace RalneTec
             // is then derived from the height.
             if (coilTopFlange == 0)
             {
-                coilTopFlange = CoilDimensions.GetFlangeSelected(coilHeight, flanges);
+                coilTopFlange = CoilDimensions.GetFlangeSelected(coilHeight, finnedHeights);
             }
 
-            if (coiltype == 1 || coiltype == 2 || coiltype == 7)
+            if (coiltype == (int)CoilType.M1_CWT || coiltype == (int)CoilType.M1_CDE || coiltype == (int)CoilType.M1_CH)
             {
                 coilTopFlange = 40;
             }
@@ -1075,16 +1075,16 @@ namespace RalneTec
             if (coilHeightIndex == 0)
             {
                 // Jei selected OverallHeight
-                rowFinLength = (CoilDimensions.GetFinnedHeight(CoilDimensions.GetOverallHeightSelected(coilHeight, flanges),
+                tubesPerHeight = (CoilDimensions.GetFinnedHeight(CoilDimensions.GetOverallHeightSelected(coilHeight, finnedHeights),
                     coilTopFlange, coilTopFlange)) / rowSize;
             }
             else
             {
                 // Jei finHeight
-                rowFinLength = (CoilDimensions.GetFinnedHeight(coilHeight, flanges)) / rowSize;
+                tubesPerHeight = (CoilDimensions.GetFinnedHeight(coilHeight, finnedHeights)) / rowSize;
             }
 
-            List<int> availableCircuits = CommonCoilCalculation.HydraulicWaterCircuits(rowNo, rowFinLength).TotalCircuits;
+            List<int> availableCircuits = CommonCoilCalculation.HydraulicWaterCircuits(rowNo, tubesPerHeight).TotalCircuits;
 
             // With no valid circuit combination, the box becomes editable so a count can be typed
             // by hand, and the user is warned.
@@ -1410,8 +1410,7 @@ namespace RalneTec
             currentRow.Cells[2].Name = "repReference";
 
             // value
-            var codeZip = coil.WaterResults.AccountingCode;
-            currentRow.Cells.Add(new TableCell(new Paragraph(new Run(codeZip))));
+            currentRow.Cells.Add(new TableCell(new Paragraph(new Run(coil.WaterResults.AccountingCode))));
 
             // reportPrice
             currentRow.Cells.Add(new TableCell(new Paragraph(new Run(dict["repPrice"].ToString()))));
@@ -1667,9 +1666,7 @@ namespace RalneTec
 
             currentRow.Cells.Add(new TableCell());
 
-            string rcsc = dict["repSafetySurfCapacity"].ToString();
-
-            currentRow.Cells[1].Blocks.Add(new Paragraph(new Run(rcsc)));
+            currentRow.Cells[1].Blocks.Add(new Paragraph(new Run(dict["repSafetySurfCapacity"].ToString())));
             currentRow.Cells[1].Name = "repSafetySurfCapacity";
 
             currentRow.Cells.Add(new TableCell());
@@ -1767,7 +1764,7 @@ namespace RalneTec
             {
                 currentRow.Cells[1].Blocks.Add(
                     new Paragraph(new Run(
-                                      Math.Round((double)coil.InputData.AirParametersIn.Temperature.Value, 1, MidpointRounding.AwayFromZero)
+                                      Math.Round(coil.InputData.AirParametersIn.Temperature.Value, 1, MidpointRounding.AwayFromZero)
                                           .ToString())));
             }
 
@@ -1779,7 +1776,7 @@ namespace RalneTec
             {
                 currentRow.Cells[2].Blocks.Add(
                     new Paragraph(new Run(
-                                      Math.Round((double)coil.InputData.AirParametersIn.Temperature.Value, 1, MidpointRounding.AwayFromZero)
+                                      Math.Round(coil.InputData.AirParametersIn.Temperature.Value, 1, MidpointRounding.AwayFromZero)
                                           .ToString())));
             }
 
@@ -1800,7 +1797,7 @@ namespace RalneTec
             {
                 currentRow.Cells[1].Blocks.Add(
                     new Paragraph(new Run(
-                                      Math.Round((double)coil.InputData.AirParametersIn.RelHumidity.Value, 1, MidpointRounding.AwayFromZero)
+                                      Math.Round(coil.InputData.AirParametersIn.RelHumidity.Value, 1, MidpointRounding.AwayFromZero)
                                           .ToString())));
             }
 
@@ -1812,7 +1809,7 @@ namespace RalneTec
             {
                 currentRow.Cells[2].Blocks.Add(
                     new Paragraph(new Run(
-                        Math.Round((double)coil.InputData.AirParametersIn.RelHumidity.Value, 1, MidpointRounding.AwayFromZero)
+                        Math.Round(coil.InputData.AirParametersIn.RelHumidity.Value, 1, MidpointRounding.AwayFromZero)
                             .ToString())));
             }
 
@@ -1834,7 +1831,7 @@ namespace RalneTec
             if (isHeater)
             {
                 currentRow.Cells[1].Blocks.Add(
-                    new Paragraph(new Run(Math.Round((double)coil.InputData.AirParametersOut.Temperature.Value, 1, MidpointRounding.AwayFromZero)
+                    new Paragraph(new Run(Math.Round(coil.InputData.AirParametersOut.Temperature.Value, 1, MidpointRounding.AwayFromZero)
                                               .ToString())));
             }
 
@@ -1845,7 +1842,7 @@ namespace RalneTec
             if (isHeater == false)
             {
                 currentRow.Cells[2].Blocks.Add(
-                    new Paragraph(new Run(Math.Round((double)coil.InputData.AirParametersOut.Temperature.Value, 1, MidpointRounding.AwayFromZero).ToString())));
+                    new Paragraph(new Run(Math.Round(coil.InputData.AirParametersOut.Temperature.Value, 1, MidpointRounding.AwayFromZero).ToString())));
             }
 
             currentRow.Cells[2].TextAlignment = TextAlignment.Right;
@@ -1865,7 +1862,7 @@ namespace RalneTec
             {
                 currentRow.Cells[1].Blocks.Add(
                     new Paragraph(new Run(
-                                      Math.Round((double)coil.InputData.AirParametersOut.RelHumidity.Value, 1, MidpointRounding.AwayFromZero)
+                                      Math.Round(coil.InputData.AirParametersOut.RelHumidity.Value, 1, MidpointRounding.AwayFromZero)
                                           .ToString())));
             }
 
@@ -1877,7 +1874,7 @@ namespace RalneTec
             {
                 currentRow.Cells[2].Blocks.Add(
                     new Paragraph(new Run(
-                        Math.Round((double)coil.InputData.AirParametersOut.RelHumidity.Value, 1, MidpointRounding.AwayFromZero)
+                        Math.Round(coil.InputData.AirParametersOut.RelHumidity.Value, 1, MidpointRounding.AwayFromZero)
                             .ToString())));
             }
 
@@ -1999,61 +1996,61 @@ namespace RalneTec
 
             currentRow.Cells.Add(new TableCell());
 
-            var repWaterWater = "";
+            var fluidName = "";
             string glycolRatio = "";
 
             if (fluidTypeValue.SelectedIndex == 0)
             {
-                repWaterWater = dict["repWater"].ToString();
+                fluidName = dict["repWater"].ToString();
                 currentRow.Cells[1].Name = "repWater";
                 glycolRatio = 100.ToString();
             }
             else if (fluidTypeValue.SelectedIndex == 1)
             {
-                repWaterWater = dict["repWaterEGVol"].ToString();
+                fluidName = dict["repWaterEGVol"].ToString();
                 currentRow.Cells[1].Name = "repWaterEGVol";
                 glycolRatio = Math.Round(coil.UsageDataWater.GlycolVolRatio, 1, MidpointRounding.AwayFromZero).ToString();
             }
             else if (fluidTypeValue.SelectedIndex == 2)
             {
-                repWaterWater = dict["repWaterEGMass"].ToString();
+                fluidName = dict["repWaterEGMass"].ToString();
                 currentRow.Cells[1].Name = "repWaterEGMass";
                 glycolRatio = Math.Round(coil.UsageDataWater.GlycolMassRatio, 1, MidpointRounding.AwayFromZero).ToString();
             }
             else if (fluidTypeValue.SelectedIndex == 3)
             {
-                repWaterWater = dict["repWaterPGVol"].ToString();
+                fluidName = dict["repWaterPGVol"].ToString();
                 currentRow.Cells[1].Name = "repWaterPGVol";
                 glycolRatio = Math.Round(coil.UsageDataWater.GlycolVolRatio, 1, MidpointRounding.AwayFromZero).ToString();
             }
             else if (fluidTypeValue.SelectedIndex == 4)
             {
-                repWaterWater = dict["repWaterPGMass"].ToString();
+                fluidName = dict["repWaterPGMass"].ToString();
                 currentRow.Cells[1].Name = "repWaterPGMass";
                 glycolRatio = Math.Round(coil.UsageDataWater.GlycolMassRatio, 1, MidpointRounding.AwayFromZero).ToString();
             }
             else if (fluidTypeValue.SelectedIndex == 5)
             {
-                repWaterWater = "HyCool 30";
+                fluidName = "HyCool 30";
                 glycolRatio = Math.Round(coil.UsageDataWater.GlycolMassRatio, 1, MidpointRounding.AwayFromZero).ToString();
             }
             else if (fluidTypeValue.SelectedIndex == 6)
             {
-                repWaterWater = "Freezium -60°C";
+                fluidName = "Freezium -60°C";
                 glycolRatio = Math.Round(coil.UsageDataWater.GlycolMassRatio, 1, MidpointRounding.AwayFromZero).ToString();
             }
             else if (fluidTypeValue.SelectedIndex == 7)
             {
-                repWaterWater = "Water\u00A0+\u00A0ethanol\u00A0by\u00A0volume";
+                fluidName = "Water\u00A0+\u00A0ethanol\u00A0by\u00A0volume";
                 glycolRatio = Math.Round(coil.UsageDataWater.GlycolVolRatio, 1, MidpointRounding.AwayFromZero).ToString();
             }
             else if (fluidTypeValue.SelectedIndex == 8)
             {
-                repWaterWater = "Water\u00A0+\u00A0ethanol\u00A0by\u00A0mass";
+                fluidName = "Water\u00A0+\u00A0ethanol\u00A0by\u00A0mass";
                 glycolRatio = Math.Round(coil.UsageDataWater.GlycolMassRatio, 1, MidpointRounding.AwayFromZero).ToString();
             }
 
-            currentRow.Cells[1].Blocks.Add(new Paragraph(new Run((repWaterWater))));
+            currentRow.Cells[1].Blocks.Add(new Paragraph(new Run((fluidName))));
 
             currentRow.Cells.Add(new TableCell());
 
@@ -2095,7 +2092,7 @@ namespace RalneTec
             if (isHeater)
             {
                 currentRow.Cells[2].Blocks.Add(
-                    new Paragraph(new Run(Math.Round((double)coil.InputData.WaterParametersIn.Temperature.Value,
+                    new Paragraph(new Run(Math.Round(coil.InputData.WaterParametersIn.Temperature.Value,
                                                      1, MidpointRounding.AwayFromZero).ToString())));
             }
 
@@ -2106,7 +2103,7 @@ namespace RalneTec
             if (isHeater == false)
             {
                 currentRow.Cells[3].Blocks.Add(
-                    new Paragraph(new Run(Math.Round((double)coil.InputData.WaterParametersIn.Temperature.Value,
+                    new Paragraph(new Run(Math.Round(coil.InputData.WaterParametersIn.Temperature.Value,
                                                      1, MidpointRounding.AwayFromZero).ToString())));
             }
 
@@ -2128,7 +2125,7 @@ namespace RalneTec
             if (isHeater)
             {
                 currentRow.Cells[1].Blocks.Add(
-                    new Paragraph(new Run(Math.Round((double)coil.InputData.WaterParametersOut.Temperature.Value,
+                    new Paragraph(new Run(Math.Round(coil.InputData.WaterParametersOut.Temperature.Value,
                                                      1, MidpointRounding.AwayFromZero).ToString())));
             }
 
@@ -2139,7 +2136,7 @@ namespace RalneTec
             if (isHeater == false)
             {
                 currentRow.Cells[2].Blocks.Add(
-                    new Paragraph(new Run(Math.Round((double)coil.InputData.WaterParametersOut.Temperature.Value,
+                    new Paragraph(new Run(Math.Round(coil.InputData.WaterParametersOut.Temperature.Value,
                                                      1, MidpointRounding.AwayFromZero).ToString())));
             }
 
@@ -2963,7 +2960,7 @@ namespace RalneTec
 
         private void PpuReportGenerator_Click(object sender, RoutedEventArgs e)
         {
-            new PPUWindow(coil.UsageDataWater.FluidVolFlowrate, (double)coil.InputData.WaterParametersIn.Temperature.Value, (double)coil.InputData.WaterParametersOut.Temperature.Value, fluidTypeValue.SelectedIndex, double.Parse(glycol.Text), coil.WaterResults.CalculatedWaterPressureDrop).ShowDialog();
+            new PPUWindow(coil.UsageDataWater.FluidVolFlowrate, coil.InputData.WaterParametersIn.Temperature.Value, coil.InputData.WaterParametersOut.Temperature.Value, fluidTypeValue.SelectedIndex, double.Parse(glycol.Text), coil.WaterResults.CalculatedWaterPressureDrop).ShowDialog();
         }
 
         private void NewBtn_Click(object sender, RoutedEventArgs e)

@@ -256,7 +256,7 @@ namespace RalneTec
                 int coilLengthDim = coilLengthType.SelectedIndex;
                 // Column 1 of the fin pitch table holds the numeric pitch for the selected list
                 // index, so the list and the table must keep the same order.
-                double finPitch = (double)Constants.FinPitches[finPitchValue.SelectedIndex, 1];
+                double finPitch = Constants.FinPitches[finPitchValue.SelectedIndex, 1];
 
                 // Valve opening and glycol temperature stay 0 for a condenser. PD and _PD carry
                 // the pressure-drop limit and the velocity limit; only one of them is filled.
@@ -337,7 +337,7 @@ namespace RalneTec
                 // Indexes 1, 2 and 7 are CD-M1 CWT, CD-M1 CDE and the casing housing type. These
                 // always use a 40 mm flange whatever the list shows; AvailableCircuitCalc applies
                 // the same rule.
-                if (coilType == 1 || coilType == 2 || coilType == 7)
+                if (coilType == (int)CoilType.M1_CWT || coilType == (int)CoilType.M1_CDE || coilType == (int)CoilType.M1_CH)
                     flange = 40;
                 int connectionLength;
                 Int32.TryParse(this.connectionLength.Text, out connectionLength);
@@ -465,10 +465,10 @@ namespace RalneTec
             airVolFlowRateResult.Text = this.coil.UsageDataFreon.AirVolFlowrate.ToString("0.0");
             // The Value accesses assume the calculation filled these nullable values; the outlet
             // ones are empty before Calculate.
-            airInTempResult.Text = ((double)this.coil.InputData.AirParametersIn.Temperature.Value).ToString("0.0");
-            airInRhResult.Text = ((double)this.coil.InputData.AirParametersIn.RelHumidity.Value).ToString("0.0");
-            airOutTempResult.Text = ((double)this.coil.InputData.AirParametersOut.Temperature.Value).ToString("0.0");
-            airOutRhResult.Text = ((double)this.coil.InputData.AirParametersOut.RelHumidity.Value).ToString("0.0");
+            airInTempResult.Text = this.coil.InputData.AirParametersIn.Temperature.Value.ToString("0.0");
+            airInRhResult.Text = this.coil.InputData.AirParametersIn.RelHumidity.Value.ToString("0.0");
+            airOutTempResult.Text = this.coil.InputData.AirParametersOut.Temperature.Value.ToString("0.0");
+            airOutRhResult.Text = this.coil.InputData.AirParametersOut.RelHumidity.Value.ToString("0.0");
             airVelocityResult.Text = this.coil.FreonResults.AirVelocity.ToString("0.0");
             airPdResult.Text = this.coil.FreonResults.CalculatedAirWetPressureDrop.ToString("0.0");
             airCondensResult.Text = this.coil.UsageDataFreon.CondensateFlowRate.ToString("0.0");
@@ -1044,7 +1044,7 @@ namespace RalneTec
                 flange = CoilDimensions.GetFlangeSelected(coilHeight, heightCombos);
             }
 
-            if (coilType == 1 || coilType == 2 || coilType == 7)
+            if (coilType == (int)CoilType.M1_CWT || coilType == (int)CoilType.M1_CDE || coilType == (int)CoilType.M1_CH)
                 flange = 40;
 
             // Tubes per height = finned height / 30. Example: 600 mm finned gives 20 tubes. For
@@ -1301,9 +1301,9 @@ namespace RalneTec
         /// </summary>
         private void SetDocument()
         {
-            FileStream fWriter = new FileStream(AppDomain.CurrentDomain.BaseDirectory + "settings.xml", FileMode.Open, FileAccess.Read, FileShare.None);
-            string data = new StreamReader(fWriter).ReadToEnd();
-            fWriter.Close();
+            FileStream fs = new FileStream(AppDomain.CurrentDomain.BaseDirectory + "settings.xml", FileMode.Open, FileAccess.Read, FileShare.None);
+            string data = new StreamReader(fs).ReadToEnd();
+            fs.Close();
 
             XmlDocument doc = new System.Xml.XmlDocument();
             doc.LoadXml(data);
@@ -1318,7 +1318,7 @@ namespace RalneTec
                 reportName.InnerText = Environment.UserName;
             }
 
-            string refrigerantString;
+            string cellText;
 
             ResourceDictionary res = Application.Current.Resources.MergedDictionaries[2];
 
@@ -1513,8 +1513,8 @@ namespace RalneTec
             // capacity column.
             row.Cells[0].RowSpan = 10;
             row.Cells.Add(new TableCell());
-            refrigerantString = res["repSafetySurfCapacity"].ToString();
-            row.Cells[1].Blocks.Add(new Paragraph(new Run(refrigerantString)));
+            cellText = res["repSafetySurfCapacity"].ToString();
+            row.Cells[1].Blocks.Add(new Paragraph(new Run(cellText)));
             row.Cells[1].Name = "repSafetySurfCapacity";
             row.Cells.Add(new TableCell());
             row.Cells[2].Blocks.Add(new Paragraph(new Run(Math.Round(this.coil.UsageDataFreon.CalculatedReserveSurface, 1, MidpointRounding.AwayFromZero).ToString() + " / " + Math.Round(this.coil.UsageDataFreon.CalculatedReserveCapacity, 1, MidpointRounding.AwayFromZero).ToString())));
@@ -1549,7 +1549,7 @@ namespace RalneTec
             row.Cells.Add(new TableCell(new Paragraph(new Run(res["repInletTemp"].ToString()))));
             row.Cells[0].Name = "repInletTemp";
             row.Cells.Add(new TableCell());
-            row.Cells[1].Blocks.Add(new Paragraph(new Run(Math.Round((double)this.coil.InputData.AirParametersIn.Temperature.Value, 1, MidpointRounding.AwayFromZero).ToString())));
+            row.Cells[1].Blocks.Add(new Paragraph(new Run(Math.Round(this.coil.InputData.AirParametersIn.Temperature.Value, 1, MidpointRounding.AwayFromZero).ToString())));
             row.Cells[1].TextAlignment = TextAlignment.Right;
             row.Cells.Add(new TableCell());
             row.Cells[2].TextAlignment = TextAlignment.Right;
@@ -1559,7 +1559,7 @@ namespace RalneTec
             row.Cells.Add(new TableCell(new Paragraph(new Run(res["repInletRh"].ToString()))));
             row.Cells[0].Name = "repInletRh";
             row.Cells.Add(new TableCell());
-            row.Cells[1].Blocks.Add(new Paragraph(new Run(Math.Round((double)this.coil.InputData.AirParametersIn.RelHumidity.Value, 1, MidpointRounding.AwayFromZero).ToString())));
+            row.Cells[1].Blocks.Add(new Paragraph(new Run(Math.Round(this.coil.InputData.AirParametersIn.RelHumidity.Value, 1, MidpointRounding.AwayFromZero).ToString())));
             row.Cells[1].TextAlignment = TextAlignment.Right;
             row.Cells.Add(new TableCell());
             row.Cells[2].TextAlignment = TextAlignment.Right;
@@ -1570,7 +1570,7 @@ namespace RalneTec
             row.Cells.Add(new TableCell(new Paragraph(new Run(res["repOutletTemp"].ToString()))));
             row.Cells[0].Name = "repOutletTemp";
             row.Cells.Add(new TableCell());
-            row.Cells[1].Blocks.Add(new Paragraph(new Run(Math.Round((double)this.coil.InputData.AirParametersOut.Temperature.Value, 1, MidpointRounding.AwayFromZero).ToString())));
+            row.Cells[1].Blocks.Add(new Paragraph(new Run(Math.Round(this.coil.InputData.AirParametersOut.Temperature.Value, 1, MidpointRounding.AwayFromZero).ToString())));
             row.Cells[1].TextAlignment = TextAlignment.Right;
             row.Cells.Add(new TableCell());
             row.Cells[2].TextAlignment = TextAlignment.Right;
@@ -1580,7 +1580,7 @@ namespace RalneTec
             row.Cells.Add(new TableCell(new Paragraph(new Run(res["repOutletRh"].ToString()))));
             row.Cells[0].Name = "repOutletRh";
             row.Cells.Add(new TableCell());
-            row.Cells[1].Blocks.Add(new Paragraph(new Run(Math.Round((double)this.coil.InputData.AirParametersOut.RelHumidity.Value, 1, MidpointRounding.AwayFromZero).ToString())));
+            row.Cells[1].Blocks.Add(new Paragraph(new Run(Math.Round(this.coil.InputData.AirParametersOut.RelHumidity.Value, 1, MidpointRounding.AwayFromZero).ToString())));
             row.Cells[1].TextAlignment = TextAlignment.Right;
             row.Cells.Add(new TableCell());
             row.Cells[2].TextAlignment = TextAlignment.Right;
@@ -1750,8 +1750,8 @@ namespace RalneTec
             row = subtable1.RowGroups[0].Rows[subtable1.RowGroups[0].Rows.Count - 1];
             row.Cells.Add(new TableCell(new Paragraph(new Run(res["repInlet"].ToString()))));
             row.Cells[0].Name = "repInlet";
-            refrigerantString = "plain end " + this.coil.FreonCoilDimensions.InletConnection;
-            row.Cells.Add(new TableCell(new Paragraph(new Run(refrigerantString))));
+            cellText = "plain end " + this.coil.FreonCoilDimensions.InletConnection;
+            row.Cells.Add(new TableCell(new Paragraph(new Run(cellText))));
             row.Cells[1].FontWeight = FontWeights.DemiBold;
             row.Cells.Add(new TableCell(new Paragraph(new Run(res["repWeight"].ToString()))));
             row.Cells[2].Name = "repWeight";
@@ -1765,8 +1765,8 @@ namespace RalneTec
             row = subtable1.RowGroups[0].Rows[subtable1.RowGroups[0].Rows.Count - 1];
             row.Cells.Add(new TableCell(new Paragraph(new Run(res["repOutlet"].ToString()))));
             row.Cells[0].Name = "repOutlet";
-            refrigerantString = "plain end " + this.coil.FreonCoilDimensions.OutletConnection;
-            row.Cells.Add(new TableCell(new Paragraph(new Run(refrigerantString))));
+            cellText = "plain end " + this.coil.FreonCoilDimensions.OutletConnection;
+            row.Cells.Add(new TableCell(new Paragraph(new Run(cellText))));
             row.Cells[1].FontWeight = FontWeights.DemiBold;
             row.Cells.Add(new TableCell(new Paragraph(new Run(res["repFreonMass"].ToString()))));
             row.Cells[2].Name = "repFreonMass";
@@ -2259,7 +2259,7 @@ namespace RalneTec
 
                 using (Stream reader = File.OpenRead(failas))
                 {
-                    savedObject = (Object)desirializer.ReadObject(reader);
+                    savedObject = desirializer.ReadObject(reader);
                 }
                 CondenserSaver cs = savedObject as CondenserSaver;
                 // Selectors are set before their value boxes because their handlers reset ranges
