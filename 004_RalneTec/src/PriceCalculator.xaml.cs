@@ -340,7 +340,7 @@ namespace RalneTec
                     {
                         return;
                     }
-                    var ceck = new WaterHeater();                    
+                    var heater = new WaterHeater();                    
                     var airParams1 = new AirParameters(rh, tOut);
                     var airParams2 = new AirParameters();
                     var inletWaterParams = new WaterParameters(tIn);
@@ -361,19 +361,19 @@ namespace RalneTec
                         coilLengthTypeI == 1 ? coilLength : 0, coilHeightTypeI == 0 ? coilHeight : 0, 
                         coilLengthTypeI == 0 ? coilLength : 0, foilType, connectionSize, (CalcCoil.States.CoilType)coilTypeNr,
                         connectionLengthV, casingDepthMM, topbottomFlange);
-                    ceck.SetInputData(inputData, usageDataWater, coilDimensions);
+                    heater.SetInputData(inputData, usageDataWater, coilDimensions);
 
 
 
                     // Price is only calculated when SetInputData reports error code 0; otherwise
                     // the outputs stay blank from the earlier clearing.
-                    if (ceck.ErrorInfo.ErrorCode == 0)
+                    if (heater.ErrorInfo.ErrorCode == 0)
                     {
                         string coilCode = "";
                         double primeCost = 0;
                         double time = 0;
 
-                        ceck.ExtPriceCalculation(ref coilCode, ref primeCost, ref time);
+                        heater.ExtPriceCalculation(ref coilCode, ref primeCost, ref time);
 
                         Properties.Settings.Default.PrimeCost = primeCost;
 
@@ -412,7 +412,7 @@ namespace RalneTec
 
                 else  if (coilVariantValue.SelectedIndex == 1 || coilVariantValue.SelectedIndex == 2)
                 {
-                    var ceck = new Condenser();
+                    var condenser = new Condenser();
 
                     var airParams1 = new AirParameters(rh, tOut);
                     var airParams2 = new AirParameters();
@@ -431,17 +431,17 @@ namespace RalneTec
                         coilLengthTypeI == 1 ? coilLength : 0, coilHeightTypeI == 0 ? coilHeight : 0,
                         coilLengthTypeI == 0 ? coilLength : 0, finPitchN, foilType, topbottomFlange, 
                         connectionLengthV, null, null, null, null, (CalcCoil.States.CoilType)coilTypeNr, casingDepthMM);
-                    ceck.SetInputData(inputData, usageData, coilDimensions);
+                    condenser.SetInputData(inputData, usageData, coilDimensions);
 
 
 
 
-                    if (ceck.ErrorInfo.ErrorCode == 0)
+                    if (condenser.ErrorInfo.ErrorCode == 0)
                     {
                         var coilCode = "";
                         double primeCost = 0; double time = 0;
 
-                        ceck.ExtPriceCalculationCond(stepIn, stepOut, ref coilCode, ref primeCost, ref time);
+                        condenser.ExtPriceCalculationCond(stepIn, stepOut, ref coilCode, ref primeCost, ref time);
                        
 
                         Properties.Settings.Default.PrimeCost = primeCost;
@@ -631,7 +631,7 @@ namespace RalneTec
 
             // Coil type indexes 1 and 2 (CWT and CDE) always use a flange of 40, whatever was
             // chosen or derived.
-            if (coilType== 1 || coilType==2)
+            if (coilType== (int)CoilType.M1_CWT || coilType==(int)CoilType.M1_CDE)
             { 
             flange = 40;
             }

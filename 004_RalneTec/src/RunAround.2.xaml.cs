@@ -167,8 +167,7 @@ namespace RalneTec
         /// </summary>
         private void Schema(string s1, string s2)
         {
-            var vb1 = CoilRes.Resources.GetResource(s1);
-            var xmlNode = new XmlTextReader(vb1);
+            var xmlNode = new XmlTextReader(CoilRes.Resources.GetResource(s1));
             Viewbox toshow = (Viewbox)System.Windows.Markup.XamlReader.Load(xmlNode);
             sketch.Child = toshow;
             // The flag is set as soon as a sketch is shown; it is set again after the exhaust
@@ -215,8 +214,7 @@ namespace RalneTec
 
             // The exhaust sketch repeats the supply steps with its own coil, so both sketches use
             // the same label names.
-            var vb = CoilRes.Resources.GetResource(s2);
-            xmlNode = new XmlTextReader(vb);
+            xmlNode = new XmlTextReader(CoilRes.Resources.GetResource(s2));
             Viewbox toshow2 = (Viewbox)System.Windows.Markup.XamlReader.Load(xmlNode);
             sketch2.Child = toshow2;
             _paskaiciuota = true;
@@ -275,8 +273,7 @@ namespace RalneTec
 
             try
             {
-                var vb = CoilRes.Resources.GetResource(s[0]);
-                var xmlNode = new XmlTextReader(vb);
+                var xmlNode = new XmlTextReader(CoilRes.Resources.GetResource(s[0]));
                 Viewbox toshow = (Viewbox)System.Windows.Markup.XamlReader.Load(xmlNode);
                 sketch.Child = toshow;
 
@@ -316,8 +313,7 @@ namespace RalneTec
 
             try
             {
-                var vb2 = CoilRes.Resources.GetResource(s[1]);
-                var xmlNode = new XmlTextReader(vb2);
+                var xmlNode = new XmlTextReader(CoilRes.Resources.GetResource(s[1]));
                 Viewbox toshow2 = (Viewbox)System.Windows.Markup.XamlReader.Load(xmlNode);
                 sketch2.Child = toshow2;
 

@@ -301,7 +301,7 @@ namespace RalneTec
             int rows;
             int finnedHeight;
             int height;
-            int heightMix = coilHeightType.SelectedIndex;
+            int heightMode = coilHeightType.SelectedIndex;
             int flange = 0;
             // Standard overall heights run from 180 to 1590 in 30 mm steps, so the increment below
             // is 30.
@@ -324,7 +324,7 @@ namespace RalneTec
                 // Index 0 treats the entered height as overall height. The finned height is then
                 // the overall height minus the top and bottom flanges. Other indexes pass the
                 // height and the list straight to the finned-height lookup.
-                if (heightMix == 0)
+                if (heightMode == 0)
                 {
                     finnedHeight = CoilDimensions.GetFinnedHeight(CoilDimensions.GetOverallHeightSelected(height, heightListAvailable), flange, flange);
                     // Integer division turns the finned height into a count of 30 mm steps. For
@@ -377,7 +377,7 @@ namespace RalneTec
                     flange = CoilDimensions.GetFlangeSelected(height, heightList);
                 }
 
-                if (heightMix == 0)
+                if (heightMode == 0)
                 {
                     finnedHeight = CoilDimensions.GetFinnedHeight(CoilDimensions.GetOverallHeightSelected(height, heightList), flange, flange);
                     finnedHeight = finnedHeight / heightIncrement;

@@ -170,7 +170,7 @@ namespace RalneTec
                     mark = "s";
                     break;
             }
-            // The reference number is zero-padded to five digits, e.g. 42 with the prophetic level
+            // The reference number is zero-padded to five digits, e.g. 42 with the pre-selection level
             // becomes "p00042".
             tableRow.Cells.Add(new TableCell(new Paragraph(new Run(mark + RalneTec.Properties.Settings.Default.ReferenceNo.ToString("00000")))));
 
@@ -327,8 +327,7 @@ namespace RalneTec
                 ))
             {
                 tableRow.Cells.Add(new TableCell());
-                string text = resourceRapport["repSafetySurfCapacity"].ToString();
-                tableRow.Cells[1].Blocks.Add(new Paragraph(new Run(text)));
+                tableRow.Cells[1].Blocks.Add(new Paragraph(new Run(resourceRapport["repSafetySurfCapacity"].ToString())));
                 tableRow.Cells[1].Name = "repSafetySurfCapacity";
 
                 tableRow.Cells.Add(new TableCell());
@@ -409,8 +408,8 @@ namespace RalneTec
             tableRow.Cells.Add(new TableCell(new Paragraph(new Run(resourceRapport["repInletTemp"].ToString()))));
             tableRow.Cells[0].Name = "repInletTemp";
             tableRow.Cells.Add(new TableCell());
-            // Temperature and humidity values are nullable and are cast directly, so they must be
-            // set before the report is built or the cast throws.
+            // Temperature and humidity values are nullable and are read through Value, so they must
+            // be set before the report is built or Value throws.
             tableRow.Cells[1].Blocks.Add(new
                     Paragraph(new Run(
                         Math.Round(coilSupply.InputData.AirParametersIn.Temperature.Value, 1, MidpointRounding.AwayFromZero).ToString())));

@@ -30,8 +30,7 @@ namespace RalneTec
         {
             // The drawing is loaded from a component resource path each time the tooltip loads and
             // becomes the tooltip content.
-            string uriPath = "AlmeTix;component/Resources/inspectionsides.xaml";
-            Uri uri = new Uri(uriPath, UriKind.Relative);
+            Uri uri = new Uri("AlmeTix;component/Resources/inspectionsides.xaml", UriKind.Relative);
             StreamResourceInfo streamInfo = Application.GetResourceStream(uri);
             XmlTextReader reader = new XmlTextReader(streamInfo.Stream);
             Viewbox v = (Viewbox)XamlReader.Load(reader);
@@ -145,22 +144,22 @@ namespace RalneTec
 
         private void FactoryReportGenerator_Click(object sender, RoutedEventArgs e)
         {
-            RefrigerantStepsConfiguration upperCoilCfg;
+            RefrigerantStepsConfiguration headerConfig;
             // Two headers map to the two-step top-and-bottom configuration. Any other count maps
             // to one step with one header. The exhaust coil below follows the same rule.
             if (coilSupply.WaterCoilDimensions.HeaderCount == 2)
-                upperCoilCfg = RefrigerantStepsConfiguration.TwoStepsWithTopAndBottomHeaders;
+                headerConfig = RefrigerantStepsConfiguration.TwoStepsWithTopAndBottomHeaders;
             else
-                upperCoilCfg = RefrigerantStepsConfiguration.OneStepWithOneHeader;
-            FactoryReport fr = new FactoryReport(coilSupply.WaterResults.CoilNomenclature, upperCoilCfg, coilSupply.WaterCoilDimensions.ConnectionLength, "");
+                headerConfig = RefrigerantStepsConfiguration.OneStepWithOneHeader;
+            FactoryReport fr = new FactoryReport(coilSupply.WaterResults.CoilNomenclature, headerConfig, coilSupply.WaterCoilDimensions.ConnectionLength, "");
             fr.MakeReport(this);
 
 
             if (coilExhaust.WaterCoilDimensions.HeaderCount == 2)
-                upperCoilCfg = RefrigerantStepsConfiguration.TwoStepsWithTopAndBottomHeaders;
+                headerConfig = RefrigerantStepsConfiguration.TwoStepsWithTopAndBottomHeaders;
             else
-                upperCoilCfg = RefrigerantStepsConfiguration.OneStepWithOneHeader;
-            FactoryReport fr2 = new FactoryReport(coilExhaust.WaterResults.CoilNomenclature, upperCoilCfg, coilExhaust.WaterCoilDimensions.ConnectionLength, "");
+                headerConfig = RefrigerantStepsConfiguration.OneStepWithOneHeader;
+            FactoryReport fr2 = new FactoryReport(coilExhaust.WaterResults.CoilNomenclature, headerConfig, coilExhaust.WaterCoilDimensions.ConnectionLength, "");
             fr2.MakeReport(this);
         }
 
@@ -205,17 +204,17 @@ namespace RalneTec
         }
         private void OpenBtn_Click(object sender, RoutedEventArgs e)
         {
-            var saveFileDialog = new OpenFileDialog
+            var openFileDialog = new OpenFileDialog
             {
                 Filter = "AlmeTix Files|*.acoil",
                 Title = "Open AlmeTix project"
             };
-            if (saveFileDialog.ShowDialog() == true)
-                if (saveFileDialog.FileName != "")
+            if (openFileDialog.ShowDialog() == true)
+                if (openFileDialog.FileName != "")
                 {
                     // StartWindow reads the file and opens the matching window type. This window
                     // then closes instead of loading the file itself.
-                    StartWindow.ReadWindowsType(saveFileDialog.FileName);
+                    StartWindow.ReadWindowsType(openFileDialog.FileName);
                     this.Close();
                 }
         }
@@ -459,10 +458,10 @@ namespace RalneTec
         /// </summary>
         private void Calculate_PreviewMouseLeftButtonDown(object sender, System.Windows.Input.MouseButtonEventArgs e)
         {
-            var key = System.Windows.Input.Keyboard.FocusedElement;
-            if (key is System.Windows.Controls.TextBox)
+            var focusedElement = System.Windows.Input.Keyboard.FocusedElement;
+            if (focusedElement is System.Windows.Controls.TextBox)
             {
-                key.RaiseEvent(new RoutedEventArgs(UIElement.LostFocusEvent));
+                focusedElement.RaiseEvent(new RoutedEventArgs(UIElement.LostFocusEvent));
             }
         }
 
@@ -485,7 +484,7 @@ namespace RalneTec
             }
             else
             {   
-                var win = new CircuitingTool(coilSupply.UsageDataWater.RowsNumber, coilSupply.WaterCoilDimensions.TubesNumberPerHeight,
+                new CircuitingTool(coilSupply.UsageDataWater.RowsNumber, coilSupply.WaterCoilDimensions.TubesNumberPerHeight,
                     coilSupply.UsageDataWater.CircuitsNumber, (int)coilSupply.UsageDataWater.InspectionSide, coilSupply.WaterResults.CoilNomenclature,coilSupply.WaterResults.AccountingCode, false, coilSupply.WaterCoilDimensions.ManifoldDimensions, coilSupply.DriveWorksXml()).ShowDialog();
             }
         }
@@ -505,7 +504,7 @@ namespace RalneTec
             }
             else
             {   
-                var win = new CircuitingTool(coilExhaust.UsageDataWater.RowsNumber, coilExhaust.WaterCoilDimensions.TubesNumberPerHeight,
+                new CircuitingTool(coilExhaust.UsageDataWater.RowsNumber, coilExhaust.WaterCoilDimensions.TubesNumberPerHeight,
                     coilExhaust.UsageDataWater.CircuitsNumber, (int)coilExhaust.UsageDataWater.InspectionSide, coilExhaust.WaterResults.CoilNomenclature,coilExhaust.WaterResults.AccountingCode, false, coilExhaust.WaterCoilDimensions.ManifoldDimensions, coilExhaust.DriveWorksXml()).ShowDialog();
             }
         }

@@ -10,6 +10,7 @@ using CalcCoil;
 using CalcCoil.Coils.Water;
 using CalcCoil.Dimensions;
 using CalcCoil.States;
+using CalcCoil.Validation;
 using CoilRes;
 
 namespace RalneTec
@@ -117,8 +118,7 @@ namespace RalneTec
         /// </summary>
         private static void AnyTextBox_OnGotFocus(object sender,RoutedEventArgs e)
         {
-            TextBox textbox = (TextBox)sender;
-            textbox.SelectAll();
+            ((TextBox)sender).SelectAll();
         }
 
         /// <summary>
@@ -286,12 +286,12 @@ namespace RalneTec
 
                 // The second column of the FinPitches row for the chosen entry is passed on as the
                 // fin pitch.
-                double finPitchSupplyMatrixIndex = Constants.FinPitches[this.finPitchValueSupply.SelectedIndex, 1];
-                double finPitchExhaustMatrixIndex = Constants.FinPitches[this.finPitchValueExhaust.SelectedIndex, 1];
+                double finPitchSupply = Constants.FinPitches[this.finPitchValueSupply.SelectedIndex, 1];
+                double finPitchExhaust = Constants.FinPitches[this.finPitchValueExhaust.SelectedIndex, 1];
 
                 // FlowRate reiksmes gali tureti jau su reiksme nesusietus listbox indeksus
                 // ir reikia permesti sias reiksmes i vidine aplikacijos duomenu grupe
-                double dimensionTypeSelected = 0, dimensionTypeSelectedOption = 0;
+                double airFlowSupply = 0, airFlowExhaust = 0;
                 // The flow-rate fields are entered in the unit picked in flowRateDimensions and
                 // are brought to a common unit here: index 0 is taken as is, index 1 is multiplied
                 // by 3600 and index 2 by 3.6. For example 1.5 typed under index 1 becomes 5400,
@@ -300,16 +300,16 @@ namespace RalneTec
                 switch (flowRateDimensions.SelectedIndex)
                 {
                     case 0:
-                        dimensionTypeSelected = double.Parse(flowRateValueSupply.Text);
-                        dimensionTypeSelectedOption = double.Parse(flowRateValueExhaust.Text);
+                        airFlowSupply = double.Parse(flowRateValueSupply.Text);
+                        airFlowExhaust = double.Parse(flowRateValueExhaust.Text);
                         break;
                     case 1:
-                        dimensionTypeSelected = double.Parse(flowRateValueSupply.Text)*3600;
-                        dimensionTypeSelectedOption = double.Parse(flowRateValueExhaust.Text) * 3600;
+                        airFlowSupply = double.Parse(flowRateValueSupply.Text)*3600;
+                        airFlowExhaust = double.Parse(flowRateValueExhaust.Text) * 3600;
                         break;
                     case 2:
-                        dimensionTypeSelected = double.Parse(flowRateValueSupply.Text)*3.6;
-                        dimensionTypeSelectedOption = double.Parse(flowRateValueExhaust.Text) * 3.6;
+                        airFlowSupply = double.Parse(flowRateValueSupply.Text)*3.6;
+                        airFlowExhaust = double.Parse(flowRateValueExhaust.Text) * 3.6;
                         break;
                 }
 
@@ -322,14 +322,13 @@ namespace RalneTec
                 double calcOptval = 0;
                 // The outlet temperature or capacity value is read only for outlet options 0 and
                 // 1. Option 2 reads rows and circuits below instead.
-                if (calculateOption == 0 || calculateOption == 1)
+                if (calculateOption == (int)OutletParameterText.OutletAir || calculateOption == (int)OutletParameterText.OutletWater)
                 {
                     calcOptval = double.Parse(airOutlTempCapacityRowsValueSupply.Text);
                 }
 
                 double waterInputTemp = 0;
-                int waterInputTempSelected = waterInTemp.SelectedIndex;
-                if (waterInputTempSelected == 1)
+                if (waterInTemp.SelectedIndex == 1)
                 {
                     waterInputTemp = double.Parse(waterInletTempValueSupply.Text);
                 }
@@ -362,7 +361,7 @@ namespace RalneTec
                 // surenka duomenis is antros matricos
                 PdValueSupply = int.Parse(pdValueSupply.Text);
                 PdValueExhaust = int.Parse(pdValueExhaust.Text);
-                if (calculateOption == 2)
+                if (calculateOption == (int)OutletParameterText.RowCircuit)
                 {
                     // surenka galutini oro temperatura nuo antros ir trecios veiksmo eilusciu
                     outletCapacitySupply = int.Parse(airOutlTempCapacityRowsValueSupply.Text);
@@ -444,7 +443,7 @@ namespace RalneTec
 
                 // inputData objekto konstruktoriaus penktas parametras, UsageData objektas
                 UsageDataWater usageDataSupply = new UsageDataWater(
-                    dimensionTypeSelected, waterInputTemp, PdValueSupply, massFlowPercent,
+                    airFlowSupply, waterInputTemp, PdValueSupply, massFlowPercent,
                     minSpeed, outletCapacitySupply,
                     minCircuitsSupply, atmPressure, 250000, 
                     waterInTemp.SelectedIndex == 1 ? (double?)waterInputTemp : null, waterFlowRateSelectedOption == 1 ? waterFlowOutputTemp : 0,
@@ -458,7 +457,7 @@ namespace RalneTec
                 // uses. Index 1 fills the first height and length slots and index 0 fills the
                 // second ones.
                 WaterCoilDimensions waterCoilDimensionsSupply = new WaterCoilDimensions((GeometryType)geometryTypeSelectedSupply,
-                    finPitchSupplyMatrixIndex,
+                    finPitchSupply,
                     heightSelected == 1 ? coilSupplyHeight : 0,
                     lengthSelected == 1 ? coilSupplyWidth : 0,
                     heightSelected == 0 ? coilSupplyHeight : 0,
@@ -484,7 +483,7 @@ namespace RalneTec
                     waterParametersExhaust, waterParametersExhaustOption);
 
                 UsageDataWater usageDataExhaust = new UsageDataWater(
-                    dimensionTypeSelectedOption, waterInputTemp, PdValueExhaust, massFlowPercent,
+                    airFlowExhaust, waterInputTemp, PdValueExhaust, massFlowPercent,
                     minSpeed, outletCapacityExhaust,
                     minCircuitsExhaust, atmPressure, 250000,
                     waterInTemp.SelectedIndex == 1 ? (double?)waterInputTemp : null, waterFlowRateSelectedOption == 1 ? waterFlowOutputTemp : 0,
@@ -494,7 +493,7 @@ namespace RalneTec
                     IsCheckVibration: false, ReturnFlowTempSensor.NEW_WATER);
                 // class instance
                 WaterCoilDimensions waterCoilDimensionsExhaust = new WaterCoilDimensions((GeometryType)geometryTypeSelectedExhaust,
-                    finPitchExhaustMatrixIndex,
+                    finPitchExhaust,
                     heightSelected == 1 ? coilExhaustHeight : 0,
                     lengthSelected == 1 ? coilExhaustWidth : 0,
                     heightSelected == 0 ? coilExhaustHeight : 0,
