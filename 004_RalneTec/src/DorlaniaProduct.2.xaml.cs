@@ -118,10 +118,10 @@ namespace RalneTec
                 CoilType coilType = (CoilType)(int)reader["coiltype"];
 
                 // If the coil type does not allow a choice of inspection side, side 0 is forced.
-                // IS_right is read after this so it always sees the forced value.
-                if (!CoilTypeValue_SelectionChanged(coilType))
+                // inspectionSide is read after this so it always sees the forced value.
+                if (!InspectionSideAllowed(coilType))
                     inspectSide.SelectedIndex = 0;
-                int IS_right = inspectSide.SelectedIndex;
+                int inspectionSide = inspectSide.SelectedIndex;
 
                 // Water below zero is accepted only when a glycol ratio is given. The outlet value
                 // counts as a temperature only when iTWOUT is 0; otherwise that field holds a flow
@@ -176,7 +176,7 @@ namespace RalneTec
                 // For these two groups the name also carries a suffix that depends on the
                 // inspection side.
                 if (tabGroup == "DCF" || tabGroup == "DCW")
-                    productName += (IS_right == 0) ? "-IS1" : "-IS2";
+                    productName += (inspectionSide == 0) ? "-IS1" : "-IS2";
 
 
                 if (isDX)
@@ -251,7 +251,7 @@ namespace RalneTec
                                                                   circuits.Sum(),
                                                                   circuits,
                                                                   pAtm,
-                                                                  (InspectionSide)IS_right,
+                                                                  (InspectionSide)inspectionSide,
                                                                   ReserveType.Off,
                                                                   0,
                                                                   productName,
@@ -339,7 +339,7 @@ namespace RalneTec
                                                                       circuits.Sum(),
                                                                       circuits,
                                                                       pAtm,
-                                                                      (InspectionSide)IS_right,
+                                                                      (InspectionSide)inspectionSide,
                                                                       ReserveType.Off,
                                                                       0,
                                                                       "",
@@ -399,7 +399,7 @@ namespace RalneTec
                                                                   (GlycolType)iGlycType,
                                                                   rGlyc,
                                                                   Convert.ToBoolean(reader["freezsen"]),
-                                                                  (InspectionSide)IS_right,
+                                                                  (InspectionSide)inspectionSide,
                                                                   ReserveType.Off,
                                                                   0,
                                                                   productName,
@@ -486,7 +486,7 @@ namespace RalneTec
                         (GlycolType)iGlycType,
                         rGlyc,
                         Convert.ToBoolean(reader["freezsen"]),
-                        (InspectionSide)IS_right,
+                        (InspectionSide)inspectionSide,
                         ReserveType.Off,
                         0,
                         productName,

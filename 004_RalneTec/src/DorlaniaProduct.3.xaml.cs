@@ -165,9 +165,9 @@ namespace RalneTec
 
             if ( txt != null )
             {
-                var newTextBlock = new Run(newText);
+                var run = new Run(newText);
                 txt.Inlines.Clear();
-                txt.Inlines.Add(newTextBlock);
+                txt.Inlines.Add(run);
             }
         }
 

@@ -273,8 +273,7 @@ namespace RalneTec
 			// cooling values are cells 1 and 2 instead of 2 and 3.
 			row.Cells[0].RowSpan = 10;
 			row.Cells.Add(new TableCell());
-			string str3 = dParams["repSafetySurfCapacity"].ToString();
-			row.Cells[1].Blocks.Add(new Paragraph(new Run(str3)));
+			row.Cells[1].Blocks.Add(new Paragraph(new Run(dParams["repSafetySurfCapacity"].ToString())));
 			row.Cells[1].Name = "repSafetySurfCapacity";
 			row.Cells.Add(new TableCell());
 			if (isWH)
@@ -474,8 +473,8 @@ namespace RalneTec
 			row.Cells.Add(new TableCell(new Paragraph(new Run(dParams["repFluid"].ToString()))));
 			row.Cells[0].Name = "repFluid";
 			row.Cells[0].FontWeight = FontWeights.DemiBold;
-			string str5 = string.Empty;
-			string str6 = string.Empty;
+			string fluidName = string.Empty;
+			string glycolConc = string.Empty;
 			row.Cells.Add(new TableCell());
 			// The fluid list index decides both the label and which ratio is shown. Index 0 is
 			// plain water at 100 %. Indices 1, 3 and 7 use the volume ratio, and 2, 4, 5, 6 and 8
@@ -483,67 +482,67 @@ namespace RalneTec
 			// in the UI must match these numbers.
 			if (fluidTypeValue.SelectedIndex == 0)
 			{
-				str5 = dParams["repWater"].ToString();
+				fluidName = dParams["repWater"].ToString();
 				row.Cells[1].Name = "repWater";
-				str6 = "100";
+				glycolConc = "100";
 			}
 			else if (fluidTypeValue.SelectedIndex == 1)
 			{
-				str5 = dParams["repWaterEGVol"].ToString();
+				fluidName = dParams["repWaterEGVol"].ToString();
 				row.Cells[1].Name = "repWaterEGVol";
-				str6 = Math.Round(wCoilSupply.UsageDataWater.GlycolVolRatio, 1, MidpointRounding.AwayFromZero).ToString();
+				glycolConc = Math.Round(wCoilSupply.UsageDataWater.GlycolVolRatio, 1, MidpointRounding.AwayFromZero).ToString();
 			}
 			else if (fluidTypeValue.SelectedIndex == 2)
 			{
-				str5 = dParams["repWaterEGMass"].ToString();
+				fluidName = dParams["repWaterEGMass"].ToString();
 				row.Cells[1].Name = "repWaterEGMass";
-				str6 = Math.Round(wCoilSupply.UsageDataWater.GlycolMassRatio, 1, MidpointRounding.AwayFromZero).ToString();
+				glycolConc = Math.Round(wCoilSupply.UsageDataWater.GlycolMassRatio, 1, MidpointRounding.AwayFromZero).ToString();
 			}
 			else if (fluidTypeValue.SelectedIndex == 3)
 			{
-				str5 = dParams["repWaterPGVol"].ToString();
+				fluidName = dParams["repWaterPGVol"].ToString();
 				row.Cells[1].Name = "repWaterPGVol";
-				str6 = Math.Round(wCoilSupply.UsageDataWater.GlycolVolRatio, 1, MidpointRounding.AwayFromZero).ToString();
+				glycolConc = Math.Round(wCoilSupply.UsageDataWater.GlycolVolRatio, 1, MidpointRounding.AwayFromZero).ToString();
 			}
 			else if (fluidTypeValue.SelectedIndex == 4)
 			{
-				str5 = dParams["repWaterPGMass"].ToString();
+				fluidName = dParams["repWaterPGMass"].ToString();
 				row.Cells[1].Name = "repWaterPGMass";
-				str6 = Math.Round(wCoilSupply.UsageDataWater.GlycolMassRatio, 1, MidpointRounding.AwayFromZero).ToString();
+				glycolConc = Math.Round(wCoilSupply.UsageDataWater.GlycolMassRatio, 1, MidpointRounding.AwayFromZero).ToString();
 			}
 			else if (fluidTypeValue.SelectedIndex == 5)
 			{
 				// These fluid names are fixed text and the cell gets no Name. Unlike the rep*
 				// cells, they do not come from the resource dictionary.
-				str5 = "HyCool 30";
-				str6 = Math.Round(wCoilSupply.UsageDataWater.GlycolMassRatio, 1, MidpointRounding.AwayFromZero).ToString();
+				fluidName = "HyCool 30";
+				glycolConc = Math.Round(wCoilSupply.UsageDataWater.GlycolMassRatio, 1, MidpointRounding.AwayFromZero).ToString();
 			}
 			else if (fluidTypeValue.SelectedIndex == 6)
 			{
-				str5 = "Freezium -60°C";
-				str6 = Math.Round(wCoilSupply.UsageDataWater.GlycolMassRatio, 1, MidpointRounding.AwayFromZero).ToString();
+				fluidName = "Freezium -60°C";
+				glycolConc = Math.Round(wCoilSupply.UsageDataWater.GlycolMassRatio, 1, MidpointRounding.AwayFromZero).ToString();
 			}
 			else if (fluidTypeValue.SelectedIndex == 7)
 			{
-				str5 = "Water\u00a0+\u00a0ethanol\u00a0by\u00a0volume";
-				str6 = Math.Round(wCoilSupply.UsageDataWater.GlycolVolRatio, 1, MidpointRounding.AwayFromZero).ToString();
+				fluidName = "Water\u00a0+\u00a0ethanol\u00a0by\u00a0volume";
+				glycolConc = Math.Round(wCoilSupply.UsageDataWater.GlycolVolRatio, 1, MidpointRounding.AwayFromZero).ToString();
 			}
 			else if (fluidTypeValue.SelectedIndex == 8)
 			{
-				str5 = "Water\u00a0+\u00a0ethanol\u00a0by\u00a0mass";
-				str6 = Math.Round(wCoilSupply.UsageDataWater.GlycolMassRatio, 1, MidpointRounding.AwayFromZero).ToString();
+				fluidName = "Water\u00a0+\u00a0ethanol\u00a0by\u00a0mass";
+				glycolConc = Math.Round(wCoilSupply.UsageDataWater.GlycolMassRatio, 1, MidpointRounding.AwayFromZero).ToString();
 			}
-			row.Cells[1].Blocks.Add(new Paragraph(new Run(str5)));
+			row.Cells[1].Blocks.Add(new Paragraph(new Run(fluidName)));
 			row.Cells.Add(new TableCell());
 			if (isWH)
 			{
-				row.Cells[2].Blocks.Add(new Paragraph(new Run(str6)));
+				row.Cells[2].Blocks.Add(new Paragraph(new Run(glycolConc)));
 			}
 			row.Cells[2].TextAlignment = TextAlignment.Right;
 			row.Cells.Add(new TableCell());
 			if (!isWH)
 			{
-				row.Cells[3].Blocks.Add(new Paragraph(new Run(str6)));
+				row.Cells[3].Blocks.Add(new Paragraph(new Run(glycolConc)));
 			}
 			row.Cells[3].TextAlignment = TextAlignment.Right;
 			row.Cells.Add(new TableCell(new Paragraph(new Run("[%]"))));
@@ -716,8 +715,7 @@ namespace RalneTec
 			row.Cells[0].Name = "repInlet";
 			// Both connections are always labelled with the EN 10226 pipe thread, followed by the
 			// connection text from CoilDimensions.
-			string str7 = "pipe thread EN10226 " + wCoilSupply.CoilDimensions.InletConnection;
-			row.Cells.Add(new TableCell(new Paragraph(new Run(str7))));
+			row.Cells.Add(new TableCell(new Paragraph(new Run("pipe thread EN10226 " + wCoilSupply.CoilDimensions.InletConnection))));
 			row.Cells[1].FontWeight = FontWeights.DemiBold;
 			row.Cells.Add(new TableCell(new Paragraph(new Run(dParams["repWeight"].ToString()))));
 			row.Cells[2].Name = "repWeight";
@@ -730,8 +728,7 @@ namespace RalneTec
 			row = tabTech.RowGroups[0].Rows[tabTech.RowGroups[0].Rows.Count - 1];
 			row.Cells.Add(new TableCell(new Paragraph(new Run(dParams["repOutlet"].ToString()))));
 			row.Cells[0].Name = "repOutlet";
-			string str8 = "pipe thread EN10226 " + wCoilSupply.CoilDimensions.OutletConnection;
-			row.Cells.Add(new TableCell(new Paragraph(new Run(str8))));
+			row.Cells.Add(new TableCell(new Paragraph(new Run("pipe thread EN10226 " + wCoilSupply.CoilDimensions.OutletConnection))));
 			row.Cells[1].FontWeight = FontWeights.DemiBold;
 			row.Cells.Add(new TableCell(new Paragraph(new Run(dParams["repIntVolume"].ToString()))));
 			row.Cells[2].Name = "repIntVolume";

@@ -319,8 +319,7 @@ namespace RalneTec
             // is cooling, one column to the right of their index.
             currentRow.Cells[0].RowSpan = 10;
             currentRow.Cells.Add(new TableCell());
-            string test2 = (dict["repSafetySurfCapacity"].ToString());
-            currentRow.Cells[1].Blocks.Add(new Paragraph(new Run(test2)));
+            currentRow.Cells[1].Blocks.Add(new Paragraph(new Run(dict["repSafetySurfCapacity"].ToString())));
             currentRow.Cells[1].Name = "repSafetySurfCapacity";
             currentRow.Cells.Add(new TableCell());
             // Both values are reserves, printed as surface / capacity in percent.
@@ -659,9 +658,7 @@ namespace RalneTec
             currentRow.Cells.Add(new TableCell(new Paragraph(new Run(dict["repOutlet"].ToString()))));
             currentRow.Cells[0].Name = "repOutlet";
             //Filling with info
-            string textTmp2;
-            textTmp2 = "plain end " + fCoilCooler.FreonCoilDimensions.OutletConnection;
-            currentRow.Cells.Add(new TableCell(new Paragraph(new Run(textTmp2))));
+            currentRow.Cells.Add(new TableCell(new Paragraph(new Run("plain end " + fCoilCooler.FreonCoilDimensions.OutletConnection))));
             currentRow.Cells[1].FontWeight = FontWeights.DemiBold;
             currentRow.Cells.Add(new TableCell(new Paragraph(new Run(dict["repFreonMass"].ToString()))));
             currentRow.Cells[2].Name = "repFreonMass";

@@ -43,11 +43,11 @@ namespace RalneTec
             FileStream fileStream = new FileStream(AppDomain.CurrentDomain.BaseDirectory + "settings.xml", FileMode.Open, FileAccess.Read, FileShare.None);
             // The whole file is read into a string, so the stream can be closed before any XML
             // parsing starts.
-            string newDoc = new StreamReader(fileStream).ReadToEnd();
+            string settingsXml = new StreamReader(fileStream).ReadToEnd();
             fileStream.Close();
 
             XmlDocument doc = new XmlDocument();
-            doc.LoadXml(newDoc);
+            doc.LoadXml(settingsXml);
 
             // Only owner and offer are printed below; the notes and reference values are read but
             // not placed in the report.
@@ -194,9 +194,9 @@ namespace RalneTec
 
             string typeOfReference = string.Empty;
 
-            // The selection number is prefixed "p" for Production and "s" for Consultation; any
+            // The selection number is prefixed "p" for pre-selection and "s" for selection; any
             // other level gets no prefix. ReferenceNo is zero-padded to five digits, so 42 in
-            // Production prints as "p00042". Numbers above 99999 print in full.
+            // pre-selection prints as "p00042". Numbers above 99999 print in full.
             switch ((CalcCoil.States.CalculationLevel)Properties.Settings.Default.CalcLevel)
             {
                 case CalculationLevel.PreSelection:
@@ -320,7 +320,7 @@ namespace RalneTec
                 row.Cells.Add(new TableCell(new Paragraph(new Run(resourceStrings["repType"].ToString()))));
                 row.Cells[0].Name = "repType";
 
-                row.Cells.Add(new TableCell(new Paragraph(new Run((wCoilSupply as CalcCoil.GenericCoil).UsageData.ProductName))));
+                row.Cells.Add(new TableCell(new Paragraph(new Run(wCoilSupply.UsageData.ProductName))));
             }
             else
             {
@@ -366,8 +366,7 @@ namespace RalneTec
 
             row.Cells.Add(new TableCell());
 
-            string textRepSafetySurfCap = resourceStrings["repSafetySurfCapacity"].ToString();
-            row.Cells[1].Blocks.Add(new Paragraph(new Run(textRepSafetySurfCap)));
+            row.Cells[1].Blocks.Add(new Paragraph(new Run(resourceStrings["repSafetySurfCapacity"].ToString())));
             row.Cells[1].Name = "repSafetySurfCapacity";
 
             row.Cells.Add(new TableCell());
@@ -721,14 +720,14 @@ namespace RalneTec
                 TextAlignment = TextAlignment.Center,
             };
 
-            InlineUIContainer LogoContainer = new InlineUIContainer();
+            InlineUIContainer sketchContainer = new InlineUIContainer();
             // The sketch is built from the heating coil's sketch code. It is capped at 675 × 380
             // so the Viewbox scales down to fit the page instead of overflowing.
             Viewbox coilView = KoiloKodasOutside(wCoilExhaust.WaterCoilDimensions.SketchCode);
             coilView.MaxWidth = 675;
             coilView.MaxHeight = 380;
-            LogoContainer.Child = coilView;
-            paraCoil.Inlines.Add(LogoContainer);
+            sketchContainer.Child = coilView;
+            paraCoil.Inlines.Add(sketchContainer);
                                     
             Table nomenclatureTable2 = new Table
             {

@@ -34,10 +34,10 @@ namespace RalneTec
     {
         private void InspSideToolTipLoaded(object sender, RoutedEventArgs e)
         {
-            var width = new Uri("AlmeTix;component/Resources/inspectionsides.xaml", UriKind.Relative);
+            var inspectionSidesUri = new Uri("AlmeTix;component/Resources/inspectionsides.xaml", UriKind.Relative);
             // The XAML resource is parsed again each time the tooltip loads, so every tooltip gets
             // its own Viewbox.
-            Viewbox viewbox = (Viewbox) XamlReader.Load(XmlReader.Create(Application.GetResourceStream(width).Stream));
+            Viewbox viewbox = (Viewbox) XamlReader.Load(XmlReader.Create(Application.GetResourceStream(inspectionSidesUri).Stream));
             inspSide.Child = viewbox;
         }
 
@@ -248,13 +248,13 @@ namespace RalneTec
         private void ReportGenerator_Click(object sender, RoutedEventArgs e)
         {
             string path = AppDomain.CurrentDomain.BaseDirectory + @"CalcHistory/";
-            string HURRAY = "0_";
-            Settings onsonso = RalneTec.Properties.Settings.Default;
+            string historyFilePrefix = "0_";
+            Settings settings = RalneTec.Properties.Settings.Default;
             // The prefix increment gives the new number to this report, its history file and the
             // saved project. For example, with ReferenceNo 42 the history file is "0_00043" and
             // the setting becomes 43.
-            var number = ++onsonso.ReferenceNo;
-            IssaugomFaila(path + HURRAY + number.ToString("00000"));
+            var number = ++settings.ReferenceNo;
+            IssaugomFaila(path + historyFilePrefix + number.ToString("00000"));
             // Saving persists the increment, so the next report gets a new number even after a
             // restart.
             RalneTec.Properties.Settings.Default.Save();
@@ -359,7 +359,7 @@ namespace RalneTec
         {
             // These arguments are positional, so their order must match the DorlaniaProductSaver
             // constructor.
-            DorlaniaProductSaver ieksDorlania = new DorlaniaProductSaver(productGroup.SelectedIndex,
+            DorlaniaProductSaver saver = new DorlaniaProductSaver(productGroup.SelectedIndex,
                 DorlaniaProductsList.SelectedIndex, flowRateDimensions.SelectedIndex, flowRateValue.Text,
                 flowRateValueHeating.Text,
                 #region Vamzbėjimo be Lygiagretus režimo įvedimai
@@ -379,7 +379,7 @@ namespace RalneTec
             // completely.
             using (Stream stream = File.Create(filename))
             {
-                serializer.WriteObject(stream, ieksDorlania);
+                serializer.WriteObject(stream, saver);
             }
         }
 
@@ -481,28 +481,28 @@ namespace RalneTec
 
             if (!IsProduct)
                 return;
-            string RegionSearchString = "3DM_";
+            string packageName = "3DM_";
             // Only these five groups have 3D packages. Any other group, including "VERSO DX",
             // stops at the final else.
             if (isDCF)
             {
-                RegionSearchString += "DCF";
+                packageName += "DCF";
             }
             else if (isDCW)
             {
-                RegionSearchString += "DCW";
+                packageName += "DCW";
             }
             else if (isDH)
             {
-                RegionSearchString += "DH";
+                packageName += "DH";
             }
             else if (isDHCW)
             {
-                RegionSearchString += "DHCW";
+                packageName += "DHCW";
             }
             else if (isSVK)
             {
-                RegionSearchString += "SVK";
+                packageName += "SVK";
             }
             else
             {
@@ -510,12 +510,12 @@ namespace RalneTec
             }
             // Example: for DCW this builds {"1":"3DM_DCW.rfa","2":"3DM_DCW.txt"}.
             var json =
-                $"{{\"1\":\"{RegionSearchString}.rfa\",\"2\":\"{RegionSearchString}.txt\"}}";
+                $"{{\"1\":\"{packageName}.rfa\",\"2\":\"{packageName}.txt\"}}";
             // This checks only that some network interface is up, not that the server can be
             // reached.
             if (NetworkInterface.GetIsNetworkAvailable())
             {
-                var saveFileDialog = new SaveFileDialog{AddExtension = true, DefaultExt = "zip", OverwritePrompt = true, FileName = RegionSearchString, Filter = "Zip Archive | *.zip" };
+                var saveFileDialog = new SaveFileDialog{AddExtension = true, DefaultExt = "zip", OverwritePrompt = true, FileName = packageName, Filter = "Zip Archive | *.zip" };
                  if(saveFileDialog.ShowDialog()==true)
                     await Downloader(saveFileDialog.FileName, json, "3D", "test.zip");
             }
@@ -642,7 +642,7 @@ namespace RalneTec
         }
 
         /// <returns>Apatines 2 tipai, kai yra 2 pusi vienoj eilėj</returns>
-        private bool CoilTypeValue_SelectionChanged(CoilType coilType)
+        private bool InspectionSideAllowed(CoilType coilType)
         {
             bool okay = true;
             // When the two-side inspection item is selected, these four coil types are reported as

@@ -42,7 +42,7 @@ namespace RalneTec
             // XmlNode's string indexer returns null for a missing child element, so any absent
             // element on these paths ends in a NullReferenceException when InnerText is read.
             XmlNode name = xml["root"]["report"]["name"]["value"];
-            XmlNode email = xml["root"]["report"]["notes"]["value"];
+            XmlNode notes = xml["root"]["report"]["notes"]["value"];
             XmlNode offer = xml["root"]["report"]["offer"]["value"];
             XmlNode reference = xml["root"]["report"]["reference"]["value"];
 
@@ -169,7 +169,7 @@ namespace RalneTec
             headerRows.Cells.Add(new TableCell(new Paragraph(new Run(langSet["repSelectionNo"].ToString()))));
             headerRows.Cells[2].Name = "repSelectionNo";
             string refType = string.Empty;
-            // Only the Premium and Solution levels get a letter prefix. Every other level leaves
+            // Only the pre-selection and selection levels get a letter prefix. Every other level leaves
             // refType empty, and the reference shows digits only.
             switch (Settings.Default.CalcLevel)
             {
@@ -325,8 +325,7 @@ namespace RalneTec
             // in column 3 (Cooling).
             headerRows.Cells[0].RowSpan = 10;
             headerRows.Cells.Add(new TableCell());
-            string repSafetySurfCapacity = langSet["repSafetySurfCapacity"].ToString();
-            headerRows.Cells[1].Blocks.Add(new Paragraph(new Run(repSafetySurfCapacity)));
+            headerRows.Cells[1].Blocks.Add(new Paragraph(new Run(langSet["repSafetySurfCapacity"].ToString())));
             headerRows.Cells[1].Name = "repSafetySurfCapacity";
             headerRows.Cells.Add(new TableCell());
             headerRows.Cells.Add(new TableCell());
@@ -621,8 +620,7 @@ namespace RalneTec
             headerRows = details.RowGroups[0].Rows[details.RowGroups[0].Rows.Count - 1];
             headerRows.Cells.Add(new TableCell(new Paragraph(new Run(langSet["repOutlet"].ToString()))));
             headerRows.Cells[0].Name = "repOutlet";
-            string s2 = "plain end " + fCoilCooler.FreonCoilDimensions.OutletConnection;
-            headerRows.Cells.Add(new TableCell(new Paragraph(new Run(s2))));
+            headerRows.Cells.Add(new TableCell(new Paragraph(new Run("plain end " + fCoilCooler.FreonCoilDimensions.OutletConnection))));
             headerRows.Cells[1].FontWeight = FontWeights.DemiBold;
             headerRows.Cells.Add(new TableCell(new Paragraph(new Run(langSet["repFreonMass"].ToString()))));
             headerRows.Cells[2].Name = "repFreonMass";

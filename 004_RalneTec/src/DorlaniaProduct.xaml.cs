@@ -438,8 +438,8 @@ namespace RalneTec
             // The flag is cleared first so the following steps run once per change and later edits
             // are ignored until the next calculation.
             this._paskaiciuota = false;
-            string easter = SketchCode();
-            SchemaClear(easter);
+            string sketchCode = SketchCode();
+            SchemaClear(sketchCode);
             resultsExpander.IsExpanded = false;
             // The expander is also disabled so the stale results cannot be reopened until a new
             // calculation enables it.
