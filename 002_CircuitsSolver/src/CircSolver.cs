@@ -111,8 +111,7 @@ namespace CircuitsSolver
             TubesPerHeight = tubesPerHeight;
             TotalCircuits = circuitsNumber;
             InspectionSide = inspSide;
-            HydraulicWaterCircuits inf = CommonCoilCalculation.HydraulicWaterCircuits(rowsNumber, tubesPerHeight);
-            TubesPerCircuit = CommonCoilCalculation.TubesPerCircuits(inf, TotalCircuits, RowsNumber);
+            TubesPerCircuit = CommonCoilCalculation.TubesPerCircuits(CommonCoilCalculation.HydraulicWaterCircuits(rowsNumber, tubesPerHeight), TotalCircuits, RowsNumber);
             // More than one entry in TubesPerCircuit means several circuits share a collector,
             // which limits where circuits may end.
             hasCollector = TubesPerCircuit.Count() > 1;

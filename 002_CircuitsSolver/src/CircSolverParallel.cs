@@ -31,8 +31,7 @@ namespace CircuitsSolver
             TubesPerHeight = tubesPerHeight;
             TotalCircuits = circuitsNumber;
             InspectionSide = inspSide;
-            HydraulicWaterCircuits temp = CommonCoilCalculation.HydraulicWaterCircuits(rowsNumber, tubesPerHeight);
-            TubesPerCircuit = CommonCoilCalculation.TubesPerCircuits(temp, TotalCircuits, RowsNumber);
+            TubesPerCircuit = CommonCoilCalculation.TubesPerCircuits(CommonCoilCalculation.HydraulicWaterCircuits(rowsNumber, tubesPerHeight), TotalCircuits, RowsNumber);
             // A collector exists only when the coil has more than one circuit.
             hasCollector = (TubesPerCircuit.Count() > 1);
             switch (InspectionSide)

@@ -66,28 +66,27 @@ namespace RalneTec
             var table = (Table) w.FlowDocument.Blocks.First();
             // Row 1, cells 1 and 3 hold the coil ID and coil code values; clearing first keeps
             // repeated Apply from stacking paragraphs.
-            var cell33 = table.RowGroups[0].Rows[1].Cells[1];
-            cell33.Blocks.Clear();
-            cell33.Blocks.Add(new Paragraph(new Run(this.coilID.Text)));
-            var cell35 = table.RowGroups[0].Rows[1].Cells[3];
-            cell35.Blocks.Clear();
-            cell35.Blocks.Add(new Paragraph(new Run(this.coilCode.Text)));
+            var coilIdCell = table.RowGroups[0].Rows[1].Cells[1];
+            coilIdCell.Blocks.Clear();
+            coilIdCell.Blocks.Add(new Paragraph(new Run(this.coilID.Text)));
+            var coilCodeCell = table.RowGroups[0].Rows[1].Cells[3];
+            coilCodeCell.Blocks.Clear();
+            coilCodeCell.Blocks.Add(new Paragraph(new Run(this.coilCode.Text)));
 
             // Picks the fourth Table block in the document, if any; a report with three or fewer
             // tables leaves only the first header updated.
             var table2 = (Table)w.FlowDocument.Blocks.Where(b => b is Table).Skip(3).FirstOrDefault();
             if (table2 != null)
             {
-                var cell23 = table2.RowGroups[0].Rows[1].Cells[1];
-                cell23.Blocks.Clear();
-                cell23.Blocks.Add(new Paragraph(new Run(this.coilID.Text)));
-                var cell25 = table2.RowGroups[0].Rows[1].Cells[3];
-                cell25.Blocks.Clear();
-                cell25.Blocks.Add(new Paragraph(new Run(this.coilCode.Text)));
+                var page2CoilIdCell = table2.RowGroups[0].Rows[1].Cells[1];
+                page2CoilIdCell.Blocks.Clear();
+                page2CoilIdCell.Blocks.Add(new Paragraph(new Run(this.coilID.Text)));
+                var page2CoilCodeCell = table2.RowGroups[0].Rows[1].Cells[3];
+                page2CoilCodeCell.Blocks.Clear();
+                page2CoilCodeCell.Blocks.Add(new Paragraph(new Run(this.coilCode.Text)));
             }
 
-            var paginator = new HeaderedFlowDocumentPaginator(fd);
-            myWriter.Write(paginator);
+            myWriter.Write(new HeaderedFlowDocumentPaginator(fd));
             w.docViewer.Document = myXpsDocument.GetFixedDocumentSequence();
 
         }

@@ -252,11 +252,11 @@ namespace RalneTec
 
             // Distance from a point 10 px right of the start to the end; with the 10 px side and
             // rectLength it forms a triangle whose angle at the start the law of cosines gives.
-            double sixeenthRectLength = Math.Sqrt(
+            double offsetToEndLength = Math.Sqrt(
                 Math.Pow(bEllPoint.X + bEl.Width * 0.5 - aEllPoint.X - aEl.Width * 0.5 - 10, 2) +
                 Math.Pow(bEllPoint.Y + bEl.Height * 0.5 - aEllPoint.Y - aEl.Height * 0.5, 2));
 
-            double quarterRectLength = 10;
+            double offsetLength = 10;
 
             var rct = new Rectangle
             {
@@ -288,11 +288,11 @@ namespace RalneTec
             {
                 // Acos only yields 0 to 180, so the vertical comparison picks between the angle
                 // and 360 minus it. Rounding to 5 places keeps the cosine within [-1, 1].
-                angle = (180 / Math.PI) * Math.Acos(Math.Round(((quarterRectLength * quarterRectLength) + (rectLength * rectLength) - (sixeenthRectLength * sixeenthRectLength)) / (2 * 10 * rectLength), 5, MidpointRounding.AwayFromZero));
+                angle = (180 / Math.PI) * Math.Acos(Math.Round(((offsetLength * offsetLength) + (rectLength * rectLength) - (offsetToEndLength * offsetToEndLength)) / (2 * 10 * rectLength), 5, MidpointRounding.AwayFromZero));
             }
             else
             {
-                angle = 360 - (180 / Math.PI) * Math.Acos(Math.Round(((quarterRectLength * quarterRectLength) + (rectLength * rectLength) - (sixeenthRectLength * sixeenthRectLength)) / (2 * 10 * rectLength), 5, MidpointRounding.AwayFromZero));
+                angle = 360 - (180 / Math.PI) * Math.Acos(Math.Round(((offsetLength * offsetLength) + (rectLength * rectLength) - (offsetToEndLength * offsetToEndLength)) / (2 * 10 * rectLength), 5, MidpointRounding.AwayFromZero));
             }
 
             #region HairpinInfo
@@ -314,8 +314,7 @@ namespace RalneTec
 
             // The rotation centre (4,4) is the rounded left end of the 8-high bar, which sits at
             // the start hole's centre.
-            var myRotateTransform = new RotateTransform(angle, 4, 4);
-            rct.RenderTransform = myRotateTransform;
+            rct.RenderTransform = new RotateTransform(angle, 4, 4);
 
             double rectTop = aEllPoint.Y + aEl.Height * 0.5 - 4;
             double rectLeft = aEllPoint.X + aEl.Width * 0.5 - 4;

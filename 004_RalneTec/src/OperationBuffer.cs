@@ -68,23 +68,23 @@ namespace RalneTec
             var hole = circuitCanvas.Children.OfType<TubeHole>().Where(t => t.Xpos == operacija.PositionX && t.Ypos == operacija.PositionY).First();
             if (operacija.NewState.State == holesState.alreadyConnected)
             {
-                int hairpinCount = 0;
-                CircuitingCanvas.RemoveRectangle(circuitCanvas, hole, ref hairpinCount);
-                // RemoveRectangle reports the piece kind through hairpinCount. Values outside 1 to
+                int hairpinInfo = 0;
+                CircuitingCanvas.RemoveRectangle(circuitCanvas, hole, ref hairpinInfo);
+                // RemoveRectangle reports the piece kind through hairpinInfo. Values outside 1 to
                 // 4 change no total.
-                if (hairpinCount == 1)
+                if (hairpinInfo == 1)
                 {
                     app.LongHairpines--;
                 }
-                else if (hairpinCount == 2)
+                else if (hairpinInfo == 2)
                 {
                     app.ShortHairpines--;
                 }
-                else if (hairpinCount == 3)
+                else if (hairpinInfo == 3)
                 {
                     app.LongBends--;
                 }
-                else if (hairpinCount == 4)
+                else if (hairpinInfo == 4)
                 {
                     app.ShortBends--;
                 }
@@ -150,21 +150,21 @@ namespace RalneTec
 
             if (hole.holeState == holesState.alreadyConnected)
             {
-                int hairpinCount = 0;
-                CircuitingCanvas.DrawRectangle(circuitCanvas, hole, ref hairpinCount);
-                if (hairpinCount == 1)
+                int hairpinInfo = 0;
+                CircuitingCanvas.DrawRectangle(circuitCanvas, hole, ref hairpinInfo);
+                if (hairpinInfo == 1)
                 {
                     app.LongHairpines++;
                 }
-                else if (hairpinCount == 2)
+                else if (hairpinInfo == 2)
                 {
                     app.ShortHairpines++;
                 }
-                else if (hairpinCount == 3)
+                else if (hairpinInfo == 3)
                 {
                     app.LongBends++;
                 }
-                else if (hairpinCount == 4)
+                else if (hairpinInfo == 4)
                 {
                     app.ShortBends++;
                 }
@@ -179,8 +179,8 @@ namespace RalneTec
                 {
                     // Same count as in Undo but including this connection, so TubeNo - 1.
                     // CompletedCircuits is raised only further down, after this division.
-                    var chuj = app.TubesPerCircuits.Take(app.CompletedCircuits).Sum() - app.CompletedCircuits + Math.Max(operacija.NewState.TubeNo - 1, 0);
-                    app.CounterFlowRate = app.totalCounterRate / chuj;
+                    var connections = app.TubesPerCircuits.Take(app.CompletedCircuits).Sum() - app.CompletedCircuits + Math.Max(operacija.NewState.TubeNo - 1, 0);
+                    app.CounterFlowRate = app.totalCounterRate / connections;
                 }
                 if (operacija.NewState.TubeNo == app.TubesPerCircuit)
                 {

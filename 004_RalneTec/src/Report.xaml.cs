@@ -33,9 +33,7 @@ namespace RalneTec
         public Report(XpsDocument xpsDocument, DocumentPaginator paginator, FlowDocument fd, System.Windows.Window window)
         {
             InitializeComponent();
-            FixedDocumentSequence fds = xpsDocument.GetFixedDocumentSequence();
-
-            docViewer.Document = fds;
+            docViewer.Document = xpsDocument.GetFixedDocumentSequence();
             FlowDocument = fd;
             this.Paginator = paginator;
             wnd = window;
@@ -92,8 +90,7 @@ namespace RalneTec
                 catch (IOException e1)
                 {
                     string title = (string)Application.Current.Resources.MergedDictionaries[2]["error"];
-                    string content = e1.Message;
-                    MessageDialog md = new MessageDialog(title, content, this.Left, this.Top, this.ActualWidth, this.ActualHeight, this.WindowState);
+                    MessageDialog md = new MessageDialog(title, e1.Message, this.Left, this.Top, this.ActualWidth, this.ActualHeight, this.WindowState);
                     md.Owner = this;
 
                     // The cursor is forced to an arrow while the message is up and then handed
@@ -139,8 +136,7 @@ namespace RalneTec
             // The settings file is opened with FileShare.None, so it cannot be read while another
             // handle to it is open.
             FileStream fs = new FileStream(AppDomain.CurrentDomain.BaseDirectory + "settings.xml", FileMode.Open, System.IO.FileAccess.Read, FileShare.None);
-            StreamReader sr = new System.IO.StreamReader(fs);
-            string xStr = sr.ReadToEnd();
+            string xStr = new System.IO.StreamReader(fs).ReadToEnd();
             fs.Close();
 
             XmlDocument xmlTxt = new XmlDocument();
@@ -412,10 +408,8 @@ namespace RalneTec
 
             // The report is paginated again from the updated FlowDocument, so any text edits made
             // there since opening are carried into the new pages.
-            var paginator = new RalneTec.Classes_etc.HeaderedFlowDocumentPaginator(FlowDocument);
-
-            writer.Write(paginator);
-            this.docViewer.Document = source.GetFixedDocumentSequence() as FixedDocumentSequence;
+            writer.Write(new RalneTec.Classes_etc.HeaderedFlowDocumentPaginator(FlowDocument));
+            this.docViewer.Document = source.GetFixedDocumentSequence();
         }
 
         /// <summary>

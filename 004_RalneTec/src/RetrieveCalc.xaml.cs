@@ -27,12 +27,12 @@ namespace RalneTec
             var deserializer = new DataContractSerializer(type);
             ProjectSaver projSaver;
 
-            string projectReferenceNumber = selectionIndex.ToString();
+            string fileNamePrefix = selectionIndex.ToString();
             int i = 1;
 
             // Prefix match: index 1 also picks up files starting with 10, 11 and so on. The folder
             // must exist or this throws.
-            string[] files = Directory.GetFiles(AppDomain.CurrentDomain.BaseDirectory + "CalcHistory/", projectReferenceNumber + "*");
+            string[] files = Directory.GetFiles(AppDomain.CurrentDomain.BaseDirectory + "CalcHistory/", fileNamePrefix + "*");
             Array.Reverse(files);
             foreach (var fileName in files)
             {

@@ -33,9 +33,7 @@ namespace RalneTec
         /// </summary>
         public double convert()
         {
-            double Base;
-            Base = toBaseUnit(this.FromUnit, this.FromValue);
-            return fromBaseUnit(this.ToUnit, Base);
+            return fromBaseUnit(this.ToUnit, toBaseUnit(this.FromUnit, this.FromValue));
         }
 
 

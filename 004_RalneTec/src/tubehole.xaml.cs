@@ -309,25 +309,25 @@ namespace RalneTec
             }
         }
 
-        void MakeInlet(TubeHole rightClickedTubeHole, CircuitingTool ct)
+        void MakeInlet(TubeHole clickedTubeHole, CircuitingTool ct)
         {
             HoleSaveStruct holeSave = new HoleSaveStruct()
             {
 
                 NewState = new HoleProperty(holesState.inlet, ct.CompletedCircuits + 1, 1), //newstate
-                PrevState = new HoleProperty(rightClickedTubeHole.holeState, rightClickedTubeHole.CircuitNumber, rightClickedTubeHole.PointNumber),
-                PositionX = rightClickedTubeHole.Xpos,
-                PositionY = rightClickedTubeHole.Ypos
+                PrevState = new HoleProperty(clickedTubeHole.holeState, clickedTubeHole.CircuitNumber, clickedTubeHole.PointNumber),
+                PositionX = clickedTubeHole.Xpos,
+                PositionY = clickedTubeHole.Ypos
             };
             ct.buferis.NaujaOperacija(holeSave);
-            rightClickedTubeHole.PointNumber = 1;
+            clickedTubeHole.PointNumber = 1;
             // A reused hole may still hold the score of an undone link; an inlet scores nothing.
-            rightClickedTubeHole.CounterRate = 0;
+            clickedTubeHole.CounterRate = 0;
             // The running total resets only at the first inlet, so the rate spans all circuits,
             // matching the denominator that sums completed circuits.
             ct.totalCounterRate = (ct.CompletedCircuits) == 0 ? 0 : ct.totalCounterRate;
-            rightClickedTubeHole.CircuitNumber = (ct.CompletedCircuits) + 1;
-            rightClickedTubeHole.holeState = holesState.inlet;
+            clickedTubeHole.CircuitNumber = (ct.CompletedCircuits) + 1;
+            clickedTubeHole.holeState = holesState.inlet;
             ct.TubesRemaining--;
         }
 
@@ -335,41 +335,41 @@ namespace RalneTec
         /// Returns whether the clicked hole may follow previousTubeHole. On success it sets the
         /// clicked hole's CounterRate. hasCollector is true when there is more than one circuit.
         /// </summary>
-        private bool LeidziamasEjimas(int inspSide, int tubesPerCicuit, int rowsNumber, int tubesPerHeight, TubeHole previousTubeHole, TubeHole rightClickedTubeHole, bool hasCollector, TubeHole[] holesCollection)
+        private bool LeidziamasEjimas(int inspSide, int tubesPerCicuit, int rowsNumber, int tubesPerHeight, TubeHole previousTubeHole, TubeHole clickedTubeHole, bool hasCollector, TubeHole[] holesCollection)
         {
 
             // Only eight offsets count as neighbours: 1 (x-2), 2 (x-1, y-1), 3 (y-2), 4 (x+1,
             // y-1), 5 (x+2), 6 (x+1, y+1), 7 (y+2), 8 (x-1, y+1). Anything else is refused.
             int direktion = 0;
-            if ((rightClickedTubeHole.Xpos == previousTubeHole.Xpos - 2) && (rightClickedTubeHole.Ypos == previousTubeHole.Ypos))
+            if ((clickedTubeHole.Xpos == previousTubeHole.Xpos - 2) && (clickedTubeHole.Ypos == previousTubeHole.Ypos))
             {
                 direktion = 1;
             }
-            else if ((rightClickedTubeHole.Xpos == previousTubeHole.Xpos - 1) && (rightClickedTubeHole.Ypos == previousTubeHole.Ypos - 1))
+            else if ((clickedTubeHole.Xpos == previousTubeHole.Xpos - 1) && (clickedTubeHole.Ypos == previousTubeHole.Ypos - 1))
             {
                 direktion = 2;
             }
-            else if ((rightClickedTubeHole.Xpos == previousTubeHole.Xpos) && (rightClickedTubeHole.Ypos == previousTubeHole.Ypos - 2))
+            else if ((clickedTubeHole.Xpos == previousTubeHole.Xpos) && (clickedTubeHole.Ypos == previousTubeHole.Ypos - 2))
             {
                 direktion = 3;
             }
-            else if ((rightClickedTubeHole.Xpos == previousTubeHole.Xpos + 1) && (rightClickedTubeHole.Ypos == previousTubeHole.Ypos - 1))
+            else if ((clickedTubeHole.Xpos == previousTubeHole.Xpos + 1) && (clickedTubeHole.Ypos == previousTubeHole.Ypos - 1))
             {
                 direktion = 4;
             }
-            else if ((rightClickedTubeHole.Xpos == previousTubeHole.Xpos + 2) && (rightClickedTubeHole.Ypos == previousTubeHole.Ypos))
+            else if ((clickedTubeHole.Xpos == previousTubeHole.Xpos + 2) && (clickedTubeHole.Ypos == previousTubeHole.Ypos))
             {
                 direktion = 5;
             }
-            else if ((rightClickedTubeHole.Xpos == previousTubeHole.Xpos + 1) && (rightClickedTubeHole.Ypos == previousTubeHole.Ypos + 1))
+            else if ((clickedTubeHole.Xpos == previousTubeHole.Xpos + 1) && (clickedTubeHole.Ypos == previousTubeHole.Ypos + 1))
             {
                 direktion = 6;
             }
-            else if ((rightClickedTubeHole.Xpos == previousTubeHole.Xpos) && (rightClickedTubeHole.Ypos == previousTubeHole.Ypos + 2))
+            else if ((clickedTubeHole.Xpos == previousTubeHole.Xpos) && (clickedTubeHole.Ypos == previousTubeHole.Ypos + 2))
             {
                 direktion = 7;
             }
-            else if ((rightClickedTubeHole.Xpos == previousTubeHole.Xpos - 1) && (rightClickedTubeHole.Ypos == previousTubeHole.Ypos + 1))
+            else if ((clickedTubeHole.Xpos == previousTubeHole.Xpos - 1) && (clickedTubeHole.Ypos == previousTubeHole.Ypos + 1))
             {
                 direktion = 8;
             }
@@ -381,8 +381,8 @@ namespace RalneTec
 
             // y runs from 1 to 2*tubesPerHeight. These flag edge rows, where the y±1 lookups below
             // would find no hole.
-            bool vTop = rightClickedTubeHole.Ypos == 1;
-            bool vBot = rightClickedTubeHole.Ypos == 2 * tubesPerHeight;
+            bool vTop = clickedTubeHole.Ypos == 1;
+            bool vBot = clickedTubeHole.Ypos == 2 * tubesPerHeight;
 
 
 
@@ -393,14 +393,14 @@ namespace RalneTec
             {
                 if (inspSide == 0)
                 {
-                    if (rightClickedTubeHole.Xpos != 1 && rightClickedTubeHole.Xpos != 2)
+                    if (clickedTubeHole.Xpos != 1 && clickedTubeHole.Xpos != 2)
                     {
                         return false;
                     }
-                    if (rightClickedTubeHole.Xpos == 2 && !vBot && !vTop)
+                    if (clickedTubeHole.Xpos == 2 && !vBot && !vTop)
                     {
-                        TubeHole topTube = holesCollection.Where(h => h.Xpos == 1 && h.Ypos == rightClickedTubeHole.Ypos + 1).FirstOrDefault();
-                        TubeHole botTube = holesCollection.Where(h => h.Xpos == 1 && h.Ypos == rightClickedTubeHole.Ypos - 1).FirstOrDefault();
+                        TubeHole topTube = holesCollection.Where(h => h.Xpos == 1 && h.Ypos == clickedTubeHole.Ypos + 1).FirstOrDefault();
+                        TubeHole botTube = holesCollection.Where(h => h.Xpos == 1 && h.Ypos == clickedTubeHole.Ypos - 1).FirstOrDefault();
                         // FirstOrDefault yields null for an empty spot. The edge test above keeps
                         // y±1 on the grid, so this relies on every grid position holding a hole.
                         if (topTube.holeState != holesState.notYetConnected && botTube.holeState != holesState.notYetConnected)
@@ -415,14 +415,14 @@ namespace RalneTec
                 }
                 else if (inspSide == 1)
                 {
-                    if (rightClickedTubeHole.Xpos != rowsNumber && rightClickedTubeHole.Xpos != rowsNumber - 1)
+                    if (clickedTubeHole.Xpos != rowsNumber && clickedTubeHole.Xpos != rowsNumber - 1)
                     {
                         return false;
                     }
-                    if (rightClickedTubeHole.Xpos == rowsNumber - 1 && !vTop && !vBot)
+                    if (clickedTubeHole.Xpos == rowsNumber - 1 && !vTop && !vBot)
                     {
-                        TubeHole topTube = holesCollection.Where(h => h.Xpos == rowsNumber && h.Ypos == rightClickedTubeHole.Ypos + 1).FirstOrDefault();
-                        TubeHole botTube = holesCollection.Where(h => h.Xpos == rowsNumber && h.Ypos == rightClickedTubeHole.Ypos - 1).FirstOrDefault();
+                        TubeHole topTube = holesCollection.Where(h => h.Xpos == rowsNumber && h.Ypos == clickedTubeHole.Ypos + 1).FirstOrDefault();
+                        TubeHole botTube = holesCollection.Where(h => h.Xpos == rowsNumber && h.Ypos == clickedTubeHole.Ypos - 1).FirstOrDefault();
                         if (topTube.holeState != holesState.notYetConnected && botTube.holeState != holesState.notYetConnected)
                         {
                             if (topTube.CircuitNumber == botTube.CircuitNumber && topTube.PointNumber % 2 == 0)
@@ -434,7 +434,7 @@ namespace RalneTec
                 }
                 else if (inspSide == 2)
                 {
-                    if (rightClickedTubeHole.Ypos != 2 * tubesPerHeight && rightClickedTubeHole.Ypos != 2 * tubesPerHeight - 1)
+                    if (clickedTubeHole.Ypos != 2 * tubesPerHeight && clickedTubeHole.Ypos != 2 * tubesPerHeight - 1)
                     {
                         return false;
                     }
@@ -448,16 +448,16 @@ namespace RalneTec
             // exists.
             if (direktion == 3 & hasCollector && rowsNumber > 1)
             {
-                if (rightClickedTubeHole.Xpos == 1 && inspSide == 0)
+                if (clickedTubeHole.Xpos == 1 && inspSide == 0)
                 {
-                    if (holesCollection.Where(h => h.Xpos == 2 && h.Ypos == rightClickedTubeHole.Ypos + 1).FirstOrDefault().holeState == holesState.outlet)
+                    if (holesCollection.Where(h => h.Xpos == 2 && h.Ypos == clickedTubeHole.Ypos + 1).FirstOrDefault().holeState == holesState.outlet)
                     {
                         return false;
                     }
                 }
-                else if (rightClickedTubeHole.Xpos == rowsNumber && inspSide == 1)
+                else if (clickedTubeHole.Xpos == rowsNumber && inspSide == 1)
                 {
-                    if (holesCollection.Where(h => h.Xpos == rowsNumber - 1 && h.Ypos == rightClickedTubeHole.Ypos + 1).FirstOrDefault().holeState == holesState.outlet)
+                    if (holesCollection.Where(h => h.Xpos == rowsNumber - 1 && h.Ypos == clickedTubeHole.Ypos + 1).FirstOrDefault().holeState == holesState.outlet)
                     {
                         return false;
                     }
@@ -475,10 +475,10 @@ namespace RalneTec
                 if (direktion == 1)
                 {
                     // Ypos > 1 and !vBot keep both y±1 lookups on the grid.
-                    if (rightClickedTubeHole.Ypos > 1 && !vBot)
+                    if (clickedTubeHole.Ypos > 1 && !vBot)
                     {
-                        TubeHole topTube = holesCollection.Where(h => h.Xpos == rightClickedTubeHole.Xpos + 1 && h.Ypos == rightClickedTubeHole.Ypos + 1).FirstOrDefault();
-                        TubeHole botTube = holesCollection.Where(h => h.Xpos == rightClickedTubeHole.Xpos + 1 && h.Ypos == rightClickedTubeHole.Ypos - 1).FirstOrDefault();
+                        TubeHole topTube = holesCollection.Where(h => h.Xpos == clickedTubeHole.Xpos + 1 && h.Ypos == clickedTubeHole.Ypos + 1).FirstOrDefault();
+                        TubeHole botTube = holesCollection.Where(h => h.Xpos == clickedTubeHole.Xpos + 1 && h.Ypos == clickedTubeHole.Ypos - 1).FirstOrDefault();
                         if (topTube.holeState != holesState.notYetConnected && botTube.holeState != holesState.notYetConnected)
                         {
                             if (topTube.CircuitNumber == botTube.CircuitNumber && topTube.PointNumber % 2 == previousTubeHole.PointNumber % 2)
@@ -492,10 +492,10 @@ namespace RalneTec
                 {
                     // The x bounds keep x±1 on the grid. y+1 lies between the previous and clicked
                     // holes, so it exists.
-                    if (rightClickedTubeHole.Xpos > 1 && rightClickedTubeHole.Xpos < rowsNumber)
+                    if (clickedTubeHole.Xpos > 1 && clickedTubeHole.Xpos < rowsNumber)
                     {
-                        TubeHole topTube = holesCollection.Where(h => h.Xpos == rightClickedTubeHole.Xpos - 1 && h.Ypos == rightClickedTubeHole.Ypos + 1).FirstOrDefault();
-                        TubeHole botTube = holesCollection.Where(h => h.Xpos == rightClickedTubeHole.Xpos + 1 && h.Ypos == rightClickedTubeHole.Ypos + 1).FirstOrDefault();
+                        TubeHole topTube = holesCollection.Where(h => h.Xpos == clickedTubeHole.Xpos - 1 && h.Ypos == clickedTubeHole.Ypos + 1).FirstOrDefault();
+                        TubeHole botTube = holesCollection.Where(h => h.Xpos == clickedTubeHole.Xpos + 1 && h.Ypos == clickedTubeHole.Ypos + 1).FirstOrDefault();
                         if (topTube.holeState != holesState.notYetConnected && botTube.holeState != holesState.notYetConnected)
                         {
                             if (topTube.CircuitNumber == botTube.CircuitNumber)
@@ -510,10 +510,10 @@ namespace RalneTec
                 }
                 else if (direktion == 5)
                 {
-                    if (rightClickedTubeHole.Ypos > 1 && !vBot)
+                    if (clickedTubeHole.Ypos > 1 && !vBot)
                     {
-                        TubeHole topTube = holesCollection.Where(h => h.Xpos == rightClickedTubeHole.Xpos - 1 && h.Ypos == rightClickedTubeHole.Ypos + 1).FirstOrDefault();
-                        TubeHole botTube = holesCollection.Where(h => h.Xpos == rightClickedTubeHole.Xpos - 1 && h.Ypos == rightClickedTubeHole.Ypos - 1).FirstOrDefault();
+                        TubeHole topTube = holesCollection.Where(h => h.Xpos == clickedTubeHole.Xpos - 1 && h.Ypos == clickedTubeHole.Ypos + 1).FirstOrDefault();
+                        TubeHole botTube = holesCollection.Where(h => h.Xpos == clickedTubeHole.Xpos - 1 && h.Ypos == clickedTubeHole.Ypos - 1).FirstOrDefault();
                         if (topTube.holeState != holesState.notYetConnected && botTube.holeState != holesState.notYetConnected)
                         {
                             if (topTube.CircuitNumber == botTube.CircuitNumber && topTube.PointNumber % 2 == previousTubeHole.PointNumber % 2)
@@ -536,23 +536,23 @@ namespace RalneTec
             {
                 if (direktion == 1)
                 {
-                    rightClickedTubeHole.CounterRate = 100;
+                    clickedTubeHole.CounterRate = 100;
                 }
                 else if (direktion == 2)
                 {
-                    rightClickedTubeHole.CounterRate = 66.66666;
+                    clickedTubeHole.CounterRate = 66.66666;
                 }
                 else if (direktion == 3)
                 {
-                    rightClickedTubeHole.CounterRate = 0;
+                    clickedTubeHole.CounterRate = 0;
                 }
                 else if (direktion == 4)
                 {
-                    rightClickedTubeHole.CounterRate = -66.66666;
+                    clickedTubeHole.CounterRate = -66.66666;
                 }
                 else if (direktion == 5)
                 {
-                    rightClickedTubeHole.CounterRate = -100;
+                    clickedTubeHole.CounterRate = -100;
                 }
                 else if (direktion == 6)
                 {
@@ -571,23 +571,23 @@ namespace RalneTec
             {
                 if (direktion == 1)
                 {
-                    rightClickedTubeHole.CounterRate = -100;
+                    clickedTubeHole.CounterRate = -100;
                 }
                 else if (direktion == 2)
                 {
-                    rightClickedTubeHole.CounterRate = -66.66666;
+                    clickedTubeHole.CounterRate = -66.66666;
                 }
                 else if (direktion == 3)
                 {
-                    rightClickedTubeHole.CounterRate = 0;
+                    clickedTubeHole.CounterRate = 0;
                 }
                 else if (direktion == 4)
                 {
-                    rightClickedTubeHole.CounterRate = 66.66666;
+                    clickedTubeHole.CounterRate = 66.66666;
                 }
                 else if (direktion == 5)
                 {
-                    rightClickedTubeHole.CounterRate = 100;
+                    clickedTubeHole.CounterRate = 100;
                 }
                 else if (direktion == 6)
                 {
@@ -606,7 +606,7 @@ namespace RalneTec
             {
                 if (direktion == 1)
                 {
-                    rightClickedTubeHole.CounterRate = 0;
+                    clickedTubeHole.CounterRate = 0;
                 }
                 else if (direktion == 2)
                 {
@@ -622,19 +622,19 @@ namespace RalneTec
                 }
                 else if (direktion == 5)
                 {
-                    rightClickedTubeHole.CounterRate = 0;
+                    clickedTubeHole.CounterRate = 0;
                 }
                 else if (direktion == 6)
                 {
-                    rightClickedTubeHole.CounterRate = 66.66666;
+                    clickedTubeHole.CounterRate = 66.66666;
                 }
                 else if (direktion == 7)
                 {
-                    rightClickedTubeHole.CounterRate = 100;
+                    clickedTubeHole.CounterRate = 100;
                 }
                 else if (direktion == 8)
                 {
-                    rightClickedTubeHole.CounterRate = 66.66666;
+                    clickedTubeHole.CounterRate = 66.66666;
                 }
             }
 

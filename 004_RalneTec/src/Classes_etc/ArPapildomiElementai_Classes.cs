@@ -271,23 +271,17 @@ namespace RalneTec.Classes_etc
         {
             if (korpusoTipas == "CWT" || korpusoTipas == "CDE")
             {
-                string pv;
-                pv = "?buhkodas";
-                Vonele = new elementas("Vonelė", "Ner.Pl 1.5x1250x2500 AISI304 matinis", Medziaga.Nerudijantis_plienas_AISI_304, Matmuo.m2, 0, pv, "");
+                Vonele = new elementas("Vonelė", "Ner.Pl 1.5x1250x2500 AISI304 matinis", Medziaga.Nerudijantis_plienas_AISI_304, Matmuo.m2, 0, "?buhkodas", "");
             }
 
             if (korpusoTipas == "CDE")
             {
-                string pv;
-                pv = "?buhkodas";
-                LasuGaudytuvas = new elementas("Lašų gaudytuvas", "", Medziaga.Plastikas, Matmuo.m, 0, pv, "");
+                LasuGaudytuvas = new elementas("Lašų gaudytuvas", "", Medziaga.Plastikas, Matmuo.m, 0, "?buhkodas", "");
             }
 
             if (freezSensor)
             {
-                string pv;
-                pv = "?buhkodas";
-                FreezSensorAtvamzdys = new elementas("Priežušaliminio jutiklio atvamzdis", "", Medziaga.Varis_žalvaris, Matmuo.vnt, 1, pv, "");
+                FreezSensorAtvamzdys = new elementas("Priežušaliminio jutiklio atvamzdis", "", Medziaga.Varis_žalvaris, Matmuo.vnt, 1, "?buhkodas", "");
             }
 
             elementList = new elementas[] { Vonele, LasuGaudytuvas, FreezSensorAtvamzdys };

@@ -161,14 +161,14 @@ namespace RalneTec.Classes_etc
 			{
                 distributors = distribs.Split('_');
                 int distributorsSum = 0;
-				int circuitsLeft = 0;
+				int distributorCircuits = 0;
                 for (int i = 0; i < distributors.Length; i++)
                 {
                     stepoKVelyk = (int)Char.GetNumericValue(distributors[i][0]);
                     distributorsSum += stepoKVelyk;
                     // Each distributor adds its repeat digit times its third '-' field as
                     // circuits. For example "2x-a-6" adds 2 steps and 12 circuits.
-                    circuitsLeft += stepoKVelyk * int.Parse(distributors[i].Split('-')[2]);
+                    distributorCircuits += stepoKVelyk * int.Parse(distributors[i].Split('-')[2]);
                 }
                 // Distributor repeats must add up to the number of steps, and their circuits must
                 // add up to the circuit total, or the report is refused.
@@ -177,7 +177,7 @@ namespace RalneTec.Classes_etc
                     errorMessage = "Nesutampa stepu skaicius nurodytas nomenklaturoje ir paskirstytoje";
                     return;
 				}
-                if (konturuSkaicius.Sum() != circuitsLeft)
+                if (konturuSkaicius.Sum() != distributorCircuits)
 				{
                     errorMessage = "Nesutampa konturu skaicius nurodytas nomenklaturoje ir paskirstytoje";
                     return;

@@ -21,8 +21,7 @@ namespace RalneTec.Classes_etc
                 }
             }
             double convertedValue;
-            bool isValid = double.TryParse(input, NumberStyles.Any, CultureInfo.InvariantCulture, out convertedValue);
-            if (isValid) { return System.Convert.ToString(convertedValue, CultureInfo.CurrentCulture); }
+            if (double.TryParse(input, NumberStyles.Any, CultureInfo.InvariantCulture, out convertedValue)) { return System.Convert.ToString(convertedValue, CultureInfo.CurrentCulture); }
             else { return string.Empty; }
         }
     }
