@@ -13,6 +13,15 @@ namespace RalneTec
     /// </summary>
     public partial class NotificationWindow : Elysium.Controls.Window
     {
+        /// <summary>
+        /// Top of the popup (Top in NotificationWindow.xaml): its Height (120) and 30 above the bottom
+        /// of the work area; WindowLoaded slides in only Left.
+        /// </summary>
+        public static double PopupTop
+        {
+            get { return SystemParameters.WorkArea.Bottom - 120 - 30; }
+        }
+
         public NotificationWindow(string caption, string message)
         {
             InitializeComponent();
