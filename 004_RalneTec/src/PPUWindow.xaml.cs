@@ -700,12 +700,10 @@ namespace RalneTec
             #region Reference number
             var st = Properties.Settings.Default;
 
-            var num = st.ReferenceNo + 1;
-
             // The counter is advanced before saving. The saved file has the new number in its
             // name, as the report does, and Save persists the increment so the next report gets a
             // new one.
-            st.ReferenceNo = num;
+            var num = ++st.ReferenceNo;
 
             IssaugomFaila(path + num.ToString("00000"));
 

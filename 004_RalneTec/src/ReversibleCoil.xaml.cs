@@ -1712,8 +1712,7 @@ namespace RalneTec
         private void ReportGenerator_Click(object sender, RoutedEventArgs e) {
             var path = AppDomain.CurrentDomain.BaseDirectory;
             const string dir = "CalcHistory/5_";
-            var refno = Settings.Default.ReferenceNo + 1;
-            Settings.Default.ReferenceNo = refno;
+            var refno = ++Settings.Default.ReferenceNo;
             IssaugomFaila(path + dir + refno.ToString("00000"));
             Settings.Default.Save();
             SetDocument();
