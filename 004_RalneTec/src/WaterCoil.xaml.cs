@@ -2837,8 +2837,8 @@ namespace RalneTec
                 // FluidTypeValue_SelectionChanged sets or clamps.
                 glycol.Text = wcs.GlycolRatio;
 
-                // Koilo tipo indeksas ribojamas iki 2
-                wcs.CoilType = Math.Min(wcs.CoilType, 2);
+                // Koilo tipo indeksas ribojamas iki paskutinio sąrašo punkto
+                wcs.CoilType = Math.Min(wcs.CoilType, coilTypeValue.Items.Count - 1);
 
                 coilTypeValue.SelectedIndex = wcs.CoilType;
                 geometryType.SelectedIndex = wcs.GeometryType;

@@ -197,7 +197,7 @@ namespace RalneTec.Classes_etc
             this.wnd = wnd;
             // Korpusas
             frData = new FactoryReportData();
-            frData.korpusas = new Korpusas(koiloTipas, korpusoTipas, coilDepth, finnedLength, finnedHeight, rowsNumber);
+            frData.korpusas = new Korpusas(geomType, korpusoTipas, coilDepth, finnedLength, finnedHeight, rowsNumber);
 
 
             // Korys
@@ -532,7 +532,7 @@ namespace RalneTec.Classes_etc
 
         int position = -1;
 
-        public Korpusas(string coilType, string caseType, int depth, int finLength, int finHeight, int rowsNumber)
+        public Korpusas(string geomType, string caseType, int depth, int finLength, int finHeight, int rowsNumber)
         {
             StringBuilder sbSkydas = new StringBuilder(); // Warehouse code builder
 
@@ -563,8 +563,7 @@ namespace RalneTec.Classes_etc
             // Begin of building code
             sbSkydas.Clear().Append("CK").Append("_");
             string sideLenght;
-            // This compares the coil type, not the geometry, with "G1".
-            if (coilType == "G1") sideLenght = "38"; //if G1 - "38" "12"
+            if (geomType == "G1") sideLenght = "38"; //if G1 - "38" "12"
             else sideLenght = "12";
             sbSkydas.Append(sideLenght).Append("_");
             sbSkydas.Append(sideWallSize).Append("_");
