@@ -33,7 +33,6 @@ namespace RalneTec.Classes_etc
         readonly int coilDepth;
         int[] konturuSkaicius;
         double finPitch;
-        readonly string koiloTipas;
         string korpusoTipas;
         readonly string inspSide;
         readonly bool freezSensor;
@@ -101,7 +100,6 @@ namespace RalneTec.Classes_etc
             // = -1, but foilType is checked before that count is used.
             if (finTarpas[0] == 'X') finPitch = Double.PositiveInfinity;
             else finPitch = (double.Parse(finTarpas.Remove(finTarpas.Length - 1))) / 10;
-            koiloTipas = nomenclatures[8];
             korpusoTipas = nomenclatures[9];
             inspSide = nomenclatures[10];
             freezSensor = (nomenclatures[11] == "FS") ? true : false;
